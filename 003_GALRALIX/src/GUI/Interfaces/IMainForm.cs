@@ -1,0 +1,10 @@
+namespace GALRALIX.GUI.Interfaces
+{
+	public interface IMainForm
+	{
+		/// <summary>
+		/// Closes the main application window.
+		/// </summary>
+		void Close();
+	}
+}

@@ -1,0 +1,31 @@
+using GALRALIX.GUI.Exceptions;
+
+namespace GALRALIX.GUI.WXNET.Translate
+{
+	/// <summary>
+	/// Summary description for MessageBoxButtons.
+	/// </summary>
+    public class MessageBoxButtons
+    {
+
+        public static long FromCommon(GALRALIX.GUI.Common.MessageBoxButtons mbb)
+        {
+            switch (mbb)
+            {
+                // wx has no separate yes-no-cancel flag here, so YesNoCancel maps to the same
+                // YES_NO value and shows no Cancel button.
+                case GALRALIX.GUI.Common.MessageBoxButtons.YesNoCancel:
+                    return MessageBoxWX.wxYES_NO;
+                case GALRALIX.GUI.Common.MessageBoxButtons.YesNo:
+                    return MessageBoxWX.wxYES_NO;
+                case GALRALIX.GUI.Common.MessageBoxButtons.OK:
+                    return MessageBoxWX.wxOK;
+                default:
+                    throw new TranslateException();
+            }
+
+        }
+       
+
+    }
+}
