@@ -1,4 +1,4 @@
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace GALRALIX.Comparer
 {
@@ -31,7 +31,7 @@ namespace GALRALIX.Comparer
 			// 
 			// ComparerTreeTabPage
 			// 
-			this.AllowRedocking = false;
+			this.AllowEndUserDocking = false;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(840, 414);
 			this.CloseButton = false;

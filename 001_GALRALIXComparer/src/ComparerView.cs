@@ -6,7 +6,6 @@ namespace GALRALIX.Comparer
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
 	using System.Windows.Forms;
-	using Tarpan.Controls;
 
 	public class ComparerView : ListView
 	{

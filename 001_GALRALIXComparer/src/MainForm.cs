@@ -4,10 +4,9 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
-using GALRALIX.PDA.Editor;
+using WeifenLuo.WinFormsUI.Docking;
 using GALRALIX.DatabaseModel;
-using GALRALIX.DatabaseModel.Common;
+using static GALRALIX.DatabaseModel.Common;
 using GALRALIX.Comparer.Logic;
 using GALRALIX.Comparer;
 
@@ -72,7 +71,7 @@ namespace GALRALIX.Comparer
             this.PMImageList = new System.Windows.Forms.ImageList(this.components);
             this.nodesImageList = new System.Windows.Forms.ImageList(this.components);
             this.fontDialog = new System.Windows.Forms.FontDialog();
-            this.dockPanel = new WeifenLuo.WinFormsUI.DockPanel();
+            this.dockPanel = new WeifenLuo.WinFormsUI.Docking.DockPanel();
             this.filesPanel.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -253,9 +252,10 @@ namespace GALRALIX.Comparer
             // 
             // dockPanel
             // 
+            this.dockPanel.Theme = new DockThemes.PlainTheme();
             this.dockPanel.ActiveAutoHideContent = null;
             this.dockPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.dockPanel.DocumentStyle = WeifenLuo.WinFormsUI.DocumentStyles.DockingWindow;
+            this.dockPanel.DocumentStyle = WeifenLuo.WinFormsUI.Docking.DocumentStyle.DockingWindow;
             this.dockPanel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
             this.dockPanel.Location = new System.Drawing.Point(0, 32);
             this.dockPanel.Name = "dockPanel";
@@ -377,8 +377,8 @@ namespace GALRALIX.Comparer
             fontDialog.Reset();
 
             compareViewTab = new ComparerTreeTabPage();
-            compareViewTab.DockableAreas = WeifenLuo.WinFormsUI.DockAreas.Document;
-            compareViewTab.Show(dockPanel, WeifenLuo.WinFormsUI.DockState.Document);
+            compareViewTab.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.Document;
+            compareViewTab.Show(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
             compareViewTab.Invalidate();
             // This caption is replaced by the resource string in InitResources.
             compareViewTab.Text = "Tree comparing";
@@ -395,13 +395,13 @@ namespace GALRALIX.Comparer
             leftPropViewTab = new PropertiesTabPage();
             leftPropViewTab.Text = "Left case properties";
             leftPropViewTab.Show(dockPanel, DockState.DockBottom);
-            DockPane leftPropViewTabPane = new DockPane(leftPropViewTab, DockState.DockBottom, true);
+            DockPane leftPropViewTabPane = dockPanel.Theme.Extender.DockPaneFactory.CreateDockPane(leftPropViewTab, DockState.DockBottom, true);
             leftPropViewTab.Pane = leftPropViewTabPane;
 
             rightPropViewTab = new PropertiesTabPage();
             rightPropViewTab.Text = "Right case properties";
             rightPropViewTab.Show(dockPanel, DockState.DockBottom);
-            DockPane rightPropViewTabPane = new DockPane(rightPropViewTab, DockState.DockBottom, true);
+            DockPane rightPropViewTabPane = dockPanel.Theme.Extender.DockPaneFactory.CreateDockPane(rightPropViewTab, DockState.DockBottom, true);
 
             colorsOptionsForm = new ColorsOptions();
         }
@@ -760,6 +760,6 @@ namespace GALRALIX.Comparer
         private PropertiesTabPage rightPropViewTab = null;
         private ColorsOptions colorsOptionsForm = null;
         private System.Windows.Forms.MenuItem menuItemDefaults;
-        private WeifenLuo.WinFormsUI.DockPanel dockPanel;
+        private WeifenLuo.WinFormsUI.Docking.DockPanel dockPanel;
 }
 }

@@ -2,13 +2,13 @@ using System;
 using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using GALRALIX.DatabaseModel.Database;
 using RennoVia.Controls;
 
 namespace GALRALIX.Comparer
 {
-	public class PropertiesTabPage : WeifenLuo.WinFormsUI.DockContent
+	public class PropertiesTabPage : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		private ListView listViewProperties;
 		
@@ -34,7 +34,7 @@ namespace GALRALIX.Comparer
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(292, 266);
 			this.CloseButton = false;
-			this.DockableAreas = DockAreas.DockLeft | DockAreas.DockRight | DockAreas.DockTop | DockAreas.DockBottom;
+			this.DockAreas = DockAreas.DockLeft | DockAreas.DockRight | DockAreas.DockTop | DockAreas.DockBottom;
 			this.Controls.Add(this.listViewProperties);
 			this.Name = "PropertiesTabPage";
 			this.ResumeLayout(false);

@@ -6,14 +6,12 @@ namespace GALRALIX {
     using GALRALIX.DatabaseModel;
     using GALRALIX.DatabaseModel.Database;
     using GALRALIX.GUI.Common;
-    using GALRALIX.GUI.Forms;
-    using GALRALIX.GUI.Controls;
 
 
     /**
      * BookmarkTabPage class
      */
-    public class BookmarkTabPage : WeifenLuo.WinFormsUI.DockContent {
+    public class BookmarkTabPage : WeifenLuo.WinFormsUI.Docking.DockContent {
 
         private System.Windows.Forms.ContextMenu   contextMenu;
         private System.Windows.Forms.MenuItem    menuItemEditBookmark;
@@ -153,13 +151,13 @@ namespace GALRALIX {
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.ClientSize = new System.Drawing.Size(292, 273);
             this.Controls.Add(this.listViewBookmarks);
-            this.DockableAreas = ((WeifenLuo.WinFormsUI.DockAreas)((((WeifenLuo.WinFormsUI.DockAreas.DockLeft | WeifenLuo.WinFormsUI.DockAreas.DockRight) 
-                | WeifenLuo.WinFormsUI.DockAreas.DockTop) 
-                | WeifenLuo.WinFormsUI.DockAreas.DockBottom)));
+            this.DockAreas = ((WeifenLuo.WinFormsUI.Docking.DockAreas)((((WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft | WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight) 
+                | WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop) 
+                | WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom)));
             this.HideOnClose = true;
             this.Icon = Common.ResourceManager.GetIcon("ToolbarXP.Bookmark.ico");
             this.Name = "BookmarkTabPage";
-            this.AllowRedocking = true;
+            this.AllowEndUserDocking = true;
             this.CloseButton = true;
             this.ResumeLayout(false);
 

@@ -7,13 +7,11 @@ namespace GALRALIX {
     using GALRALIX.DatabaseModel;  
     using GALRALIX.DatabaseModel.Database;  
     using GALRALIX.GUI.Common;  
-    using GALRALIX.GUI.Forms;  
-    using GALRALIX.GUI.Controls;  
 
     /**
      * DockContentProperties.
      */
-    public class DockContentProperties : WeifenLuo.WinFormsUI.DockContent {
+    public class DockContentProperties : WeifenLuo.WinFormsUI.Docking.DockContent {
 
         /**
          * constructor.
@@ -64,15 +62,15 @@ namespace GALRALIX {
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.ClientSize = new System.Drawing.Size(292, 273);
             this.Controls.Add(this.listViewProperties);
-            this.DockableAreas = ((WeifenLuo.WinFormsUI.DockAreas)((((WeifenLuo.WinFormsUI.DockAreas.DockLeft | WeifenLuo.WinFormsUI.DockAreas.DockRight) 
-                | WeifenLuo.WinFormsUI.DockAreas.DockTop) 
-                | WeifenLuo.WinFormsUI.DockAreas.DockBottom)));
+            this.DockAreas = ((WeifenLuo.WinFormsUI.Docking.DockAreas)((((WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft | WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight) 
+                | WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop) 
+                | WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom)));
             this.HideOnClose = true;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "DockContentProperties";
             this.Text = "DockContentProperties";
             this.Resize += new System.EventHandler(this.DockContentProperties_Resize);
-            this.AllowRedocking = true;
+            this.AllowEndUserDocking = true;
             this.CloseButton = true;
             this.ResumeLayout(false);
 

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 using GALRALIX.DatabaseModel;
 using GALRALIX.DatabaseModel.Database;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel.Collections;
 using RennoVia.Controls.TalnelorTreeView;

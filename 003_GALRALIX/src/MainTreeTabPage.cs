@@ -5,11 +5,12 @@ using System.Resources;
 using System.Data;
 using System.Text;
 using System.Xml.Schema;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using RennoVia.Controls;
 using GALRALIX.DatabaseModel;
 using GALRALIX.DatabaseModel.Collections;
 using GALRALIX.DatabaseModel.Database;
+using Database = GALRALIX.DatabaseModel.Database;
 
 namespace GALRALIX
 {
@@ -124,16 +125,16 @@ namespace GALRALIX
             // 
             // MainTreeTabPage
             // 
-            this.AllowRedocking = true;
+            this.AllowEndUserDocking = true;
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.ClientSize = new System.Drawing.Size(292, 273);
             this.CloseButton = true;
             this.Controls.Add(this.treeView);
-            this.DockableAreas = WeifenLuo.WinFormsUI.DockAreas.DockLeft | WeifenLuo.WinFormsUI.DockAreas.DockRight | WeifenLuo.WinFormsUI.DockAreas.DockTop | WeifenLuo.WinFormsUI.DockAreas.DockBottom;
+            this.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft | WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight | WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop | WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom;
             this.HideOnClose = true;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "MainTreeTabPage";
-            this.ShowHint = WeifenLuo.WinFormsUI.DockState.DockLeft;
+            this.ShowHint = WeifenLuo.WinFormsUI.Docking.DockState.DockLeft;
             this.ResumeLayout(false);
         }
 		#endregion

@@ -6,18 +6,15 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Collections;
 
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 using RennoVia.Controls;
 
 using GALRALIX.GUI.Interfaces;
-using GALRALIX.DatabaseModel.View;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel;
 using GALRALIX.GUI.MWF;
-using DS.ResourceManager;
-using GZIP;
-using Comparer;
+using Database = GALRALIX.DatabaseModel.Database;
 
 
 

@@ -9,8 +9,8 @@ using System.Diagnostics;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Resources;
-using WeifenLuo.WinFormsUI;
-using DS.TreeViewMS;
+using WeifenLuo.WinFormsUI.Docking;
+using MenuBar = GALRALIX.GUI.MWF.MenuBar;
 
 namespace GALRALIX
 {
@@ -28,7 +28,7 @@ namespace GALRALIX
 		private StatusBar statusBarControl;
 		private ViewContainer viewControl;
         private CommandBarContainer toolBarControl;
-        private WeifenLuo.WinFormsUI.DockPanel dockPanel = new WeifenLuo.WinFormsUI.DockPanel();
+        private WeifenLuo.WinFormsUI.Docking.DockPanel dockPanel = new WeifenLuo.WinFormsUI.Docking.DockPanel();
         private DockContentProperties dockContentProperties = null;
 
         //statusBar controls
@@ -1331,6 +1331,7 @@ namespace GALRALIX
 			statusBarControl = (StatusBar)this.StatusBar;
 			viewControl = (ViewContainer)this.ViewContainer;
             
+			this.dockPanel.Theme = new DockThemes.PlainTheme();
 			this.dockPanel.ActiveAutoHideContent  = null;
 			// 
 			// dockPanel
@@ -1943,7 +1944,7 @@ namespace GALRALIX
                 this.sorterTabPage.Show(this.dockPanel, DockState.DockBottom);
                 // Places the sorter in the same bottom pane as the bookmarks, so the two share one
                 // area as tabs instead of splitting it.
-                DockPane p = new DockPane(bookmarkTabPage, DockState.DockBottom, true);
+                DockPane p = this.dockPanel.Theme.Extender.DockPaneFactory.CreateDockPane(bookmarkTabPage, DockState.DockBottom, true);
                 this.sorterTabPage.Pane = p;
             }
 			
@@ -1958,7 +1959,7 @@ namespace GALRALIX
 				container = workspaceTabPage.Pane;
                 // Splits the workspace's pane and puts properties below it, taking about a quarter
                 // (0.248) of that pane's height.
-                new DockPane(dockContentProperties, container, DockAlignment.Bottom, 0.248, true);
+                this.dockPanel.Theme.Extender.DockPaneFactory.CreateDockPane(dockContentProperties, container, DockAlignment.Bottom, 0.248, true);
 
 			}
 			

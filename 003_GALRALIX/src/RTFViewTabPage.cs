@@ -3,10 +3,9 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using GALRALIX.DatabaseModel;
 using GALRALIX;
-using GALRALIX.Controls.Grid;
 
 namespace GALRALIX
 {
@@ -81,7 +80,7 @@ namespace GALRALIX
             this.Controls.Add(this.richTextBox);
             this.Name = "RTFViewTabPage";
             this.Layout += new LayoutEventHandler(RTFViewTabPage_Layout);
-            this.DockableAreas = DockAreas.Document;
+            this.DockAreas = DockAreas.Document;
             this.ResumeLayout(false);
         }
         private void HookToModel()
@@ -161,7 +160,7 @@ namespace GALRALIX
 			}
 		}
 
-        public override void ReDraw()
+        public void ReDraw()
         {
             if (Common.Manager.SelectedValue != null)
             {

@@ -5,10 +5,10 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Resources;
 using System.Xml.Schema;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel;
-using GALRALIX.DatabaseModel.Devices;
+using Database = GALRALIX.DatabaseModel.Database;
 
 namespace GALRALIX
 {
@@ -61,12 +61,12 @@ namespace GALRALIX
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(292, 273);
 			this.Controls.Add(this.treeView);
-			this.DockableAreas = WeifenLuo.WinFormsUI.DockAreas.DockLeft | WeifenLuo.WinFormsUI.DockAreas.DockRight | WeifenLuo.WinFormsUI.DockAreas.DockTop | WeifenLuo.WinFormsUI.DockAreas.DockBottom;
+			this.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft | WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight | WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop | WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom;
 			this.HideOnClose = true;
 			this.Icon = Common.ResourceManager.GetIcon("GUIXP.Sorter.ico");
 			this.Name = "SorterTabPage";
-			this.ShowHint = WeifenLuo.WinFormsUI.DockState.DockBottom;
-            this.AllowRedocking = true;
+			this.ShowHint = WeifenLuo.WinFormsUI.Docking.DockState.DockBottom;
+            this.AllowEndUserDocking = true;
             this.CloseButton = true;
 			this.ResumeLayout(false);
 		}

@@ -6,7 +6,6 @@ using GALRALIX.DatabaseModel;
 using System.IO;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel.Collections;
-using DS.Bookmarks;
 
 namespace GALRALIX
 {
@@ -166,7 +165,7 @@ namespace GALRALIX
                 Common.Manager.SearchParameters.SearchResult = streamHexView.SearchFirst(Common.Manager.SearchParameters.SearchBytes, System.Text.Encoding.ASCII);
                 Common.Manager.SearchParameters.SearchView = Views.Hex;
                 OnMenuStatusChanged(true);
-                Show(Common.Manager.DockPanel, WeifenLuo.WinFormsUI.DockState.Document);
+                Show(Common.Manager.DockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
             }
         }
 
@@ -262,7 +261,7 @@ namespace GALRALIX
             {
                 // Update hex view tab.
                 OnMenuStatusChanged(true);
-                Show(Common.Manager.DockPanel, WeifenLuo.WinFormsUI.DockState.Document);
+                Show(Common.Manager.DockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
 
                 switch (Common.Manager.SelectedValue.Type)
                 {

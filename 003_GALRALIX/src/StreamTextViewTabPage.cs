@@ -1,8 +1,7 @@
 using System;
 using System.Windows.Forms;
-using GALRALIX.DatabaseModel.Data;
 using GALRALIX.DatabaseModel;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 using System.Drawing;
 using System.ComponentModel;
 using RennoVia.Controls;

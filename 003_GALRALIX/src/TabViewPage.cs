@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace GALRALIX
 {
@@ -11,7 +11,7 @@ namespace GALRALIX
     /// Docked document page that hides itself when the manager has no selected node. Derived pages
     /// override the manager handlers and Repopulate.
     /// </summary>
-    public class TabViewPage : WeifenLuo.WinFormsUI.DockContent, IView, IContainerItem
+    public class TabViewPage : WeifenLuo.WinFormsUI.Docking.DockContent, IView, IContainerItem
 	{
         public delegate void MenuStatusChangedHandler(bool status);
         public event MenuStatusChangedHandler MenuStatusChanged;
@@ -85,10 +85,10 @@ namespace GALRALIX
 
         private void InitializeComponent()
 		{
-			this.AllowRedocking = true;
+			this.AllowEndUserDocking = true;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(292, 273);
-			this.DockableAreas = WeifenLuo.WinFormsUI.DockAreas.Document;
+			this.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.Document;
 			this.HideOnClose = true;
 			this.Name = "TabViewPage";
 		}

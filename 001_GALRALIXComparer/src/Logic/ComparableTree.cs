@@ -1,4 +1,4 @@
-using GALRALIX.DatabaseModel.Common;
+using static GALRALIX.DatabaseModel.Common;
 using GALRALIX.DatabaseModel.Database;
 
 namespace GALRALIX.Comparer.Logic
