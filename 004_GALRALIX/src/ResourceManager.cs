@@ -9,7 +9,10 @@ using System.Drawing;
 namespace GALRALIX
 {
 
-	public enum Language { EN, RU };
+	// English and Russian are other names of EN and RU. ToString() of a value with two names picks
+	// by declaration order, and the tables and the configuration read "EN"/"RU": so each long name
+	// stands before its short one.
+	public enum Language { English = EN, EN = 0, RU, Russian = RU };
 	public enum ServiceEnum {
 		Undefined,
 		Cell,
@@ -17,7 +20,30 @@ namespace GALRALIX
 		Pda,
 		Sim,
 		CI,
-		Device
+		Device,
+		DEVICE = Device,
+		PDA,
+		ALL_CELL,
+		VIEWER,
+		SIM,
+		SAFE,
+		OTHER,
+		CELLULAR,
+		MDA,
+		StartAPI,
+		CORPORATION,
+		Roaming,
+		TDS,
+		Adaptive,
+		Plugins,
+		CGUMS,
+		Autodetect,
+		Select,
+		PdaExport,
+		CellExport,
+		ServicesBase,
+		ZipFormat,
+		CryzipFormat
 	};
 
 	/// <summary>
