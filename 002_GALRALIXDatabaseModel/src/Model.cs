@@ -1,4 +1,4 @@
-using DataType = GALRALIX.DatabaseModel.Disk.DataType;
+using DataType = GALRALIX.DatabaseModel.DataType;
 using System;
 using System.Diagnostics;
 using System.Drawing;

@@ -4,7 +4,6 @@ using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel.Storage;
 using System.IO;
 using GALRALIX.DatabaseModel.Disk;
-using RennoVia.DatabaseModel;
 
 namespace GALRALIX.DatabaseModel.Convertors
 {

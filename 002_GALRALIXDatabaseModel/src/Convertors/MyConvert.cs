@@ -21,9 +21,9 @@ namespace GALRALIX.DatabaseModel.Convertors
 		public const int    FILE_ATTRIBUTE_ROMMODULE = 8192;
 		public const int    MASK_RAM            = 1;
 		public const int    MASK_DATABASE       = 1;
-		public static readonly DateTime datetTime1970;
-        public static long timeConversionFactor;
-        private static Encoding encoding;
+		public static readonly DateTime datetTime1970 = new DateTime(1970, 1, 1);
+        public static long timeConversionFactor = TimeSpan.TicksPerSecond;
+        private static Encoding encoding = Encoding.Default;
 
 		public static string convertBytesToString(byte[] value)
 		{

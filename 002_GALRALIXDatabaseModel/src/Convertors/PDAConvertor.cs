@@ -566,9 +566,9 @@ namespace GALRALIX.DatabaseModel.Convertors
 				{
 					byte[] outData = null;
 					Cryptor.SetService(ServiceEnumDM.REAL);
-					int length = Cryptor.DecryptData(small, out outData);
-					small = new byte[length];
-					Array.Copy(outData, 0, small, 0, length);
+					int smallLength = Cryptor.DecryptData(small, out outData);
+					small = new byte[smallLength];
+					Array.Copy(outData, 0, small, 0, smallLength);
 				}
 			}
 

@@ -1,12 +1,9 @@
 using System.Windows.Forms;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel.Collections;
-using GALRALIX.DatabaseModel.DialogBoxes;
-using GALRALIX.DatabaseModel.BackgroundProcesses;
 using RennoVia.Controls;
 using RennoVia.Controls.Common;
 using RennoVia.Controls.Utils;
-using RennoVia.Controls.TarpanTreeView.Drawings;
 
 namespace GALRALIX.DatabaseModel.Database
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using GALRALIX.DatabaseModel.Collections;
 using GALRALIX.DatabaseModel.Disk;
 using RennoVia.Controls.Common;
-using RennoVia.Controls.TarpanTreeView.Drawings;
 using RennoVia.Controls.Utils;
 
 namespace GALRALIX.DatabaseModel.Database
@@ -29,7 +28,7 @@ namespace GALRALIX.DatabaseModel.Database
 			set
 			{
 				fileName_ = value;
-				physName_ = Database.Data.CorrectName(fileName_, Common.Model.ViewStorage);
+				physName_ = Data.CorrectName(fileName_, Common.Model.ViewStorage);
 			}
 		}
 

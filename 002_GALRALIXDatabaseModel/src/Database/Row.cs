@@ -3,7 +3,6 @@ namespace GALRALIX.DatabaseModel.Database
 	using System;
 	using GALRALIX.DatabaseModel.Collections;
 	using RennoVia.Controls;
-	using GALRALIX.DatabaseModel.Misc;
 	using System.Xml.Serialization;
 
 	/// <summary>

@@ -121,9 +121,28 @@ namespace GALRALIX.DatabaseModel.Database
 			}
 		}
 
+		/// <summary>
+		/// Reading gives text as its string, a number as long, an image as Image and other binary
+		/// content as its bytes.
+		/// </summary>
 		[XmlIgnoreAttribute]
 		public object Data
 		{
+			get
+			{
+				switch (this.Type)
+				{
+					case DataType.Image :
+						return this.Image;
+					case DataType.Sound :
+					case DataType.Binary :
+						return this.ByteData;
+					case DataType.Number :
+						return this.Number;
+					default :
+						return data;
+				}
+			}
 			set
 			{
 				// Type must be set first, since it selects how value is converted.
@@ -208,6 +227,42 @@ namespace GALRALIX.DatabaseModel.Database
 
 				// Raised only after a successful conversion, since an exception skips it.
 				Common.Data.OnValueChanged(this);
+			}
+		}
+
+		/// <summary>
+		/// The content as bytes: binary content read from its storage, text encoded the way the
+		/// Data setter decodes it. Null for a value without content.
+		/// </summary>
+		[XmlIgnoreAttribute]
+		public byte[] ByteData
+		{
+			get
+			{
+				switch (this.Type)
+				{
+					case DataType.Image :
+					case DataType.Sound :
+					case DataType.Binary :
+						MemoryStream memStream = new MemoryStream();
+						this.OpenStream();
+						try
+						{
+							Utils.Copy(this.Stream, memStream);
+						}
+						finally
+						{
+							this.CloseStream();
+						}
+						return memStream.ToArray();
+					default :
+						if (data == null)
+						{
+							return null;
+						}
+						Encoding encoding = (StreamTextView.CurrentEncoding == null) ? Encoding.Unicode : StreamTextView.CurrentEncoding;
+						return encoding.GetBytes(data);
+				}
 			}
 		}
 

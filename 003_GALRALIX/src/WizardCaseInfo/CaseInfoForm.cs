@@ -110,7 +110,7 @@ namespace GALRALIX.WizardCaseInfo
 			// Closing before the finish page is selected asks for confirmation, and any answer
 			// other than Yes keeps the form open. This also applies to the Close made by the
 			// Cancel handler.
-			if (!wizardControl.SelectedPage.Equals((int)SelectPage.PagePositionEnum.Finish))
+			if (!wizardControl.SelectedPage.Equals((int)CaseInfoPageCodes.Finish))
 			{
 				result = MessageBox.Show(this, 
 								Common.ResourceManager.GetString("WizardAcquisition.Action.Cancel"), 
@@ -134,13 +134,13 @@ namespace GALRALIX.WizardCaseInfo
 
 			// Welcome and finish indices come from the same enum values used as AddPage keys.
 			// OnClosing compares against the same Finish value.
-			wizardControl.WelcomePage = (int)SelectPage.PagePositionEnum.CaseInfo;
-			wizardControl.FinishPage = (int)SelectPage.PagePositionEnum.Finish;
+			wizardControl.WelcomePage = (int)CaseInfoPageCodes.CaseInfo;
+			wizardControl.FinishPage = (int)CaseInfoPageCodes.Finish;
 
-			wizardControl.AddPage((int)SelectPage.PagePositionEnum.CaseInfo, caseInfoPage); 
-			wizardControl.AddPage((int)SelectPage.PagePositionEnum.ExaminerInfo, examinerInfoPage);
-			wizardControl.AddPage((int)SelectPage.PagePositionEnum.Summary, summaryPage);
-			wizardControl.AddPage((int)SelectPage.PagePositionEnum.Finish, finishPage);
+			wizardControl.AddPage((int)CaseInfoPageCodes.CaseInfo, caseInfoPage); 
+			wizardControl.AddPage((int)CaseInfoPageCodes.ExaminerInfo, examinerInfoPage);
+			wizardControl.AddPage((int)CaseInfoPageCodes.Summary, summaryPage);
+			wizardControl.AddPage((int)CaseInfoPageCodes.Finish, finishPage);
 			
 			// Called only after every page has been added.
 			wizardControl.Activate();

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows;
 using System.Windows.Forms;
-using Common;
 
 namespace GALRALIX.WizardCaseInfo
 {

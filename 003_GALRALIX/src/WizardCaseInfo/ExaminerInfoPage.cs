@@ -46,7 +46,7 @@ namespace GALRALIX.WizardCaseInfo
 		{
 			// Throws if the wizard's parent is not a CaseInfoForm: the as cast yields null and
 			// reading CaseInfo from it fails.
-			CaseInfo Info = (((RennoVia.Controls.Wizard.Wizard)Wizard).Parent as CaseInfoForm).CaseInfo;
+			CaseInfo Info = (((RennoVia.Controls.Wizard.WizardControl)Wizard).Parent as CaseInfoForm).CaseInfo;
 
 			textBoxExaminer.Text = Info.Examiner;
 			textBoxAddress1.Text = Info.Address1;
@@ -78,7 +78,7 @@ namespace GALRALIX.WizardCaseInfo
 		/// </summary>
 		public override void OnLeavePage(System.EventArgs args)
 		{
-			CaseInfo Info = (((RennoVia.Controls.Wizard.Wizard)Wizard).Parent as CaseInfoForm).CaseInfo;
+			CaseInfo Info = (((RennoVia.Controls.Wizard.WizardControl)Wizard).Parent as CaseInfoForm).CaseInfo;
 
 			Info.Examiner = textBoxExaminer.Text;
 			Info.Address1 = textBoxAddress1.Text;

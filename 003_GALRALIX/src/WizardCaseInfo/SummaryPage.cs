@@ -21,7 +21,7 @@ namespace GALRALIX.WizardCaseInfo
 			// Without this clear, each visit would append another full set of rows.
 			listboxMessage.Items.Clear();
 			// CaseInfo
-			CaseInfo Info = (((RennoVia.Controls.Wizard.Wizard)Wizard).Parent as CaseInfoForm).CaseInfo;
+			CaseInfo Info = (((RennoVia.Controls.Wizard.WizardControl)Wizard).Parent as CaseInfoForm).CaseInfo;
 
 			AddMessage(	Common.ResourceManager.GetString("WizardCaseInfo.CaseInfo.CaseNumber"),
 				Info.CaseNumber);

@@ -27,6 +27,17 @@ namespace RennoVia.Controls.TalnelorTreeView
 		public Point[] regions_without_pictures;
 
 		/// <summary>
+		/// Offsets from a node's Bounds.X, one per NodeRegion value: left of the text come the
+		/// picture, the check box and the +/- box, 19 pixels (a 16-pixel icon and a gap) each.
+		/// </summary>
+		public TalnelorTreeView()
+		{
+			this.regions_with_pictures = new Point[] { new Point(-57, 0), new Point(-38, 0), new Point(-19, 0), new Point(0, 0) };
+			this.regions_without_pictures = new Point[] { new Point(-38, 0), new Point(-19, 0), new Point(0, 0), new Point(0, 0) };
+			this.regions = this.regions_without_pictures;
+		}
+
+		/// <summary>
 		/// InitializeComponent.
 		/// </summary>
 		private void InitializeComponent()

@@ -35,9 +35,9 @@ namespace GALRALIX.DatabaseModel.Disk.LDOStorage
         {
         }
 
-        protected abstract void SaveData(Stream file);
-        protected abstract void LoadData(Stream file);
-        public void Save(Stream file)
+        protected abstract void SaveData(System.IO.Stream file);
+        protected abstract void LoadData(System.IO.Stream file);
+        public void Save(System.IO.Stream file)
         {
             // The writer is not disposed, since that would close the file. Length must be set
             // before Save.
@@ -46,7 +46,7 @@ namespace GALRALIX.DatabaseModel.Disk.LDOStorage
             SaveData(file);
         }
 
-        public void Load(Stream file)
+        public void Load(System.IO.Stream file)
         {
             BinaryReader rdr = new BinaryReader(file);
             // Length is read before LoadData, so subclasses can rely on it.
