@@ -1,12 +1,12 @@
 namespace RennoVia.Controls {
 	/// <summary>
-	/// How the searched text is matched, or which kind of data is searched. The views run the
-	/// regular-expression path for Wildcard and RegularExpression and a plain match for the others.
+	/// How the searched text is matched. The views take Wildcard and RegularExpression, under any
+	/// of their spellings, to the regular-expression path and match the others as plain text.
 	/// </summary>
 	public enum TypeSearch {
 		None				= 0,
 		/// <summary>
-		/// Plain match; the default of the search parameters
+		/// Default of the search parameters; a plain match
 		/// </summary>
 		Forward				= 1,
 		/// <summary>
@@ -18,21 +18,13 @@ namespace RennoVia.Controls {
 		/// </summary>
 		RegularExpression	= 3,
 		/// <summary>
-		/// Search of the bytes entered as hex pairs
+		/// Set by the hex view page; a plain match (case follows MatchCase)
 		/// </summary>
-		Hex					= 4,
+		Insensitive			= 4,
 		/// <summary>
-		/// Search of the bytes of the entered text
+		/// Set by the comparer's views; a plain match
 		/// </summary>
-		ASCII				= 5,
-		/// <summary>
-		/// Plain match, ignoring case
-		/// </summary>
-		Insensitive			= 6,
-		/// <summary>
-		/// Plain match used by the comparer's views
-		/// </summary>
-		MistakenOneSymbol	= 7,
+		MistakenOneSymbol	= 5,
 
 		/// <summary>
 		/// Same as Wildcard
@@ -41,6 +33,14 @@ namespace RennoVia.Controls {
 		/// <summary>
 		/// Same as RegularExpression
 		/// </summary>
-		Regex				= RegularExpression
+		Regex				= RegularExpression,
+		/// <summary>
+		/// The search dialog's "Use" entry 1 (wildcards); same as Wildcard
+		/// </summary>
+		ASCII				= Wildcard,
+		/// <summary>
+		/// The search dialog's "Use" entry 0 (regular expressions); same as RegularExpression
+		/// </summary>
+		Hex					= RegularExpression
 	}
 }

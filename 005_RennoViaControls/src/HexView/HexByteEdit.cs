@@ -109,7 +109,7 @@ namespace RennoVia.Controls.HexView
         {
             int currentCursorPosition = this.SelectionStart;
             string val = this.Text;
-            string cmpStr = (string) Clipboard.GetDataObject().GetData(DataFormats.Text);
+            string cmpStr = Clipboard.GetText();
             int selLength = this.SelectionLength; 
             switch (keyData)
             {
