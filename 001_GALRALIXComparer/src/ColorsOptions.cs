@@ -183,6 +183,7 @@ namespace GALRALIX.Comparer
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Colors";
 			this.Activated += new System.EventHandler(this.formEnter);
+			this.VisibleChanged += new System.EventHandler(this.formEnter);
 			this.colorsGroupBox.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -247,8 +248,9 @@ namespace GALRALIX.Comparer
 		}
 
 		/// <summary>
-		/// Swatches are repainted from the fields on every activation, because the designer paints
-		/// all three Firebrick.
+		/// Swatches are repainted from the fields on every showing and activation (Mono under X raises
+		/// no activation without a window manager that reports it), because the designer paints all
+		/// three Firebrick.
 		/// </summary>
 		private void formEnter(object sender, System.EventArgs e)
 		{

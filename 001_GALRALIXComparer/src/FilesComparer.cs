@@ -95,9 +95,9 @@ namespace GALRALIX.Comparer
 							leftByte = secondData.ReadByte();
 							++i;
 						}
-						// Offsets 4 and 5 differing, then a match at 6, leave Position at 7, so
-						// the range ends at 5.
-						long lastPosition = firstData.Position - 2;
+						// Offsets 4 and 5 differing, then a match at 6, leave i at 6, so the range
+						// ends at 5; at the end of the streams i is one past the last offset.
+						long lastPosition = i - 1;
 						differences.Add(new Difference(firstPosition, lastPosition));
 					}
 				}
@@ -195,6 +195,8 @@ namespace GALRALIX.Comparer
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.FilesComparer_KeyDown);
 			this.SizeChanged += new System.EventHandler(this.FilesComparerWindowResized);
+			// Mono scales the form and its panes to its font on loading; the panes are laid out again.
+			this.Load += new System.EventHandler(this.FilesComparerWindowResized);
 			this.ResumeLayout(false);
 		}
 		#endregion

@@ -413,6 +413,10 @@ namespace GALRALIX.Comparer
 		#region 事件处理函数
         private void MainForm_Load(object sender, System.EventArgs e)
         {
+            // Mono's ShowDialog disables every other open form, the panes of this one too, before
+            // it loads this form; the panes are enabled again so they take the mouse and keys.
+            foreach (DockContent content in dockPanel.Contents)
+                content.Enabled = true;
             // The model's dirty flag is saved here and put back on closing, so that opening and
             // closing trees in this window leaves the shared flag as it was.
             backUpChanges_ = GALRALIX.DatabaseModel.Common.Model.IsDirty;

@@ -6,6 +6,7 @@ namespace GALRALIX {
     using GALRALIX.DatabaseModel;
     using GALRALIX.DatabaseModel.Database;
     using GALRALIX.GUI.Common;
+    using View = GALRALIX.DatabaseModel.View;
 
 
     /**

@@ -6,7 +6,6 @@ using GALRALIX.DatabaseModel;
 using GALRALIX.DatabaseModel.Convertors;
 using GALRALIX.Logic;
 using GALRALIX.Device;
-using DS.Localization;
 using GALRALIX.GUI.Interfaces;
 
 namespace GALRALIX
@@ -182,6 +181,18 @@ namespace GALRALIX
 			set
 			{
 				wizardExportManager = value;
+			}
+		}
+		private static WizardImportManager wizardImportManager;
+		public static WizardImportManager WizardImportManager
+		{
+			get
+			{
+				return wizardImportManager;
+			}
+			set
+			{
+				wizardImportManager = value;
 			}
 		}
 		private static BookmarkManager bookmarkManager;

@@ -57,7 +57,7 @@ namespace GALRALIX
 			// Selection changes are pushed to the manager as the selected value; see
 			// SelectionChanged for how feedback is avoided.
 			this.dataGrid.Selection.SelectionChange += new System.EventHandler(this.SelectionChanged);
-			this.dataGrid.CellLinkClicked += new TarpanGrid.CellLinkClickedEventHanlder(dataGrid_CellLinkClicked);
+			this.dataGrid.CellLinkClicked += new CellLinkClickedEventHanlder(dataGrid_CellLinkClicked);
 			this.Controls.Add(this.dataGrid);		
 		}
 		/// <summary>

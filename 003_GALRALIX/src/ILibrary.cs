@@ -54,4 +54,25 @@ namespace GALRALIX
 		void Add(IView view);
 		void Remove(IView view);
 	}
+
+	/// <summary>
+	/// An item of a command bar: a button, a menu.
+	/// </summary>
+	public interface ICommandBarItem
+	{
+	}
+
+	/// <summary>
+	/// A panel of the status bar.
+	/// </summary>
+	public interface IStatusBarItem
+	{
+	}
+
+	/// <summary>
+	/// A view held by a view container: a viewer page.
+	/// </summary>
+	public interface IView
+	{
+	}
 }

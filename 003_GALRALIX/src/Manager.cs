@@ -13,7 +13,7 @@ using RennoVia.Controls;
 using GALRALIX.GUI.Interfaces;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel;
-using GALRALIX.GUI.MWF;
+using View = GALRALIX.DatabaseModel.View;
 using Database = GALRALIX.DatabaseModel.Database;
 
 
@@ -453,7 +453,7 @@ namespace GALRALIX
 		/// </summary>
 		public void OnSearchText()
 		{
-		    DatabaseModel.ManagerProxy.Instance.OnSearchText();
+		    ManagerProxy.Instance.OnSearchText();
 			if (SearchText != null)
 				SearchText();
 		}

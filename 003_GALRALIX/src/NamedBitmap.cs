@@ -3,6 +3,7 @@ namespace GALRALIX
 	using System.Drawing;
 
 	using GALRALIX.DatabaseModel;
+	using Database = GALRALIX.DatabaseModel.Database;
 
 	public class NamedBitmap
 	{

@@ -137,7 +137,7 @@ namespace GALRALIX
 			// Link holds the item's text, so export writes that text as ASCII bytes; characters
 			// outside ASCII become '?' in the exported data.
 			MemoryStream memoryStream = new MemoryStream(Encoding.ASCII.GetBytes(Common.Manager.SelectedValue.Link));
-			Common.Manager.ExportData(memoryStream, Common.Manager.SelectedValue.Type, "");
+			Common.Manager.ExportData(memoryStream.ToArray(), Common.Manager.SelectedValue.Type, "");
 			memoryStream.Close();
 			memoryStream = null;
         }

@@ -39,7 +39,7 @@ namespace GALRALIX
 		// Component initialization.
 		private void InitializeComponent()
 		{
-			ResourceManager resources = new ResourceManager(typeof(GALRALIX.SorterTabPage));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(GALRALIX.SorterTabPage));
 			this.treeView = new TreeView();
 			this.SuspendLayout();
 			// 

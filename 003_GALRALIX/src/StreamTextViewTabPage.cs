@@ -112,7 +112,7 @@ namespace GALRALIX
 		{
 			// Searches only when a value is selected, it is not CryHistory, the search is
 			// text-only and a stream is loaded.
-			if ((Common.Manager.SelectedValue != null) && (!Common.Manager.SelectedValue.Type.Equals(DatabaseModel.DataType.CryHistory)) && ((int)Common.Manager.SearchParameters.TypeData == (int)TypeDataEnum.OnlyText) && this.streamTextView.Stream != null)
+			if ((Common.Manager.SelectedValue != null) && (!Common.Manager.SelectedValue.Type.Equals(DatabaseModel.DataType.CryHistory)) && ((int)Common.Manager.SearchParameters.TypeData == (int)TypeData.Text) && this.streamTextView.Stream != null)
 			{
                 this.streamTextView.SearchUp = Common.Manager.SearchParameters.SearchUP;
                 this.streamTextView.MatchCase = Common.Manager.SearchParameters.MatchCase;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
-using GALRALIX.GUI.Forms;
 using GALRALIX.GUI.Interfaces;
 
 using GALRALIX.DatabaseModel.Database;

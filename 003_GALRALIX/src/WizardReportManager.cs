@@ -4,10 +4,9 @@ using System.Xml;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
-using GALRALIX.GUI.Forms;
 using GALRALIX.GUI.Interfaces;
 
-using DS.AcquisitionResult;
+using GALRALIX.AcquisitionResult;
 using GALRALIX.DatabaseModel.Database;
 
 namespace GALRALIX
@@ -432,7 +431,7 @@ namespace GALRALIX
                 // taken out again.
                 AddToDevideAcqInfo();
     		    // Needs a selected scheme. Mode Selected limits the report to the selected data.
-    		    Common.Model.ReportTo(_target, _scheme.File.FullName, false, _mode == WizardReport.ReportMode.Selected, _type, Common.ResourceManager.GetString("Application.Name.Full"), IncludeCaseInfo);
+    		    Common.Model.ReportTo(_target, _scheme.File.FullName, false, _mode == WizardReport.ReportMode.Selected, _type, Common.ResourceManager.GetString("Application.Name.Full"), IncludeCaseInfo, true);
     		    RemoveAcqInfo();
     		}
     		catch (System.Threading.ThreadAbortException)

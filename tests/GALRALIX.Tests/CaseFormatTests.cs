@@ -165,6 +165,26 @@ namespace GALRALIX.Tests
 		}
 
 		[Fact]
+		public void PropertiesNotSavedThroughSavePropertyReopenWithTheCase()
+		{
+			string name = CaseName("properties");
+			Common.Model.New(name);
+			Node device = Common.Data.AddNode("Phone", true);
+			Common.Data.AddProperty("Vendor", device, "Acme", DataType.Text);
+			Node file = AddBinary("Blob", device, StorageType.Data);
+			Common.Data.AddProperty("Size", file, "37", DataType.Text);
+			Common.Data.SaveProperty(file);
+			Common.Data.AddProperty("Location", file, "RAM", DataType.Text);
+			Common.Model.Save();
+			Common.Model.Close();
+
+			Common.Model.Open(name);
+			device = Common.Data.Root.Nodes[0];
+			Assert.Equal("Acme", Common.Data.GetProperty("Vendor", device).ToString());
+			Assert.Equal("RAM", Common.Data.GetProperty("Location", device.Nodes[0]).ToString());
+		}
+
+		[Fact]
 		public void OpenDataLoadsASecondCaseBesideTheOpenOne()
 		{
 			string second = CaseName("second");

@@ -397,7 +397,6 @@ namespace GALRALIX.Converter
 			fstream = new FileStream(path + title + DOCUMENT, FileMode.Open, FileAccess.Read );
 
 			zstream = new ZipInputStream(fstream);
-			zstream.Seek(0,System.IO.SeekOrigin.Begin);
 
 			while((entry = zstream.GetNextEntry()) != null)
 			{			
@@ -446,7 +445,6 @@ namespace GALRALIX.Converter
 			fstream = new FileStream(path + title + VIEW, FileMode.Open, FileAccess.Read );
 
 			zstream = new ZipInputStream(fstream);
-			zstream.Seek(0,System.IO.SeekOrigin.Begin);
 
 			while((entry = zstream.GetNextEntry()) != null)
 			{

@@ -7,7 +7,6 @@ using GALRALIX.DatabaseModel;
 using GALRALIX.DatabaseModel.Convertors;
 using GALRALIX.DatabaseModel.Disk;
 using ICSharpCode.SharpZipLib.Zip;
-using Common;
 using System.Text;
 
 namespace GALRALIX.Converter
@@ -276,7 +275,6 @@ namespace GALRALIX.Converter
 //-----------------------тут формется DataSet з документу
 			fs = new FileStream(path + justName + DOCUMENT, FileMode.Open, FileAccess.Read);
 			zis = new ZipInputStream(fs);
-			zis.Seek(0, SeekOrigin.Begin);
 
 			// Every entry of both archives is stored in objs under its entry name. A name found in
 			// both archives keeps the bytes from the view archive, which is read second.
@@ -321,7 +319,6 @@ namespace GALRALIX.Converter
 //-----------------------тут формется DataSet з представлення
 			fs = new FileStream(path + justName + VIEW, FileMode.Open, FileAccess.Read);
 			zis = new ZipInputStream(fs);
-			zis.Seek(0, SeekOrigin.Begin);
 
 			for (zEntry = zis.GetNextEntry(); zEntry != null; zEntry = zis.GetNextEntry())
 			{
@@ -362,7 +359,7 @@ namespace GALRALIX.Converter
 			CellConvertor.Objects = objs;
 			CellConvertor.DataSet = data_1_3_0;
 
-			ConverterManager.ConvertFile(name, backupFile);
+			Common.ConverterManager.ConvertFile(name, backupFile);
 		}
 
 		/// <summary>

@@ -293,7 +293,6 @@ namespace GALRALIX.Converter{
       //1. Открываем документ
       fs = new System.IO.FileStream(dp + n + DOCUMENT, System.IO.FileMode.Open, System.IO.FileAccess.Read);
       s = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(fs);
-      s.Seek(0, System.IO.SeekOrigin.Begin);
       
       //2. Создаем список файлов ОФ документа
       zipEntry = s.GetNextEntry();
@@ -364,7 +363,6 @@ namespace GALRALIX.Converter{
       //1. Открываем документ
       fs = new System.IO.FileStream(dp + n + VIEW, System.IO.FileMode.Open, System.IO.FileAccess.Read);
       s = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(fs);
-      s.Seek(0, System.IO.SeekOrigin.Begin);
       
       //2. Создаем список файлов ОФ вида
       zipEntry = s.GetNextEntry();

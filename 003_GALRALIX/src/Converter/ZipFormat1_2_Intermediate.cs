@@ -231,7 +231,6 @@ namespace GALRALIX.Converter
                                     FileMode.OpenOrCreate, FileAccess.Read);
       zipIn					= new ZipInputStream(fileStreamIn);
 
-      zipIn.Seek(0,System.IO.SeekOrigin.Begin);
       theEntry				= zipIn.GetNextEntry();
 
       while (theEntry != null)
@@ -288,7 +287,6 @@ namespace GALRALIX.Converter
                                     FileMode.OpenOrCreate, FileAccess.Read);
       zipIn					= new ZipInputStream(fileStreamIn);
 
-      zipIn.Seek(0,System.IO.SeekOrigin.Begin);
       theEntry				= zipIn.GetNextEntry();
 
       while (theEntry != null)

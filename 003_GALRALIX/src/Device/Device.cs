@@ -421,7 +421,7 @@ namespace GALRALIX.Device
 					// Use ReadInt32 to get the value from the IntPtr.
 					Int32 value = Marshal.ReadInt32(memPtr);
 					// Look at the next memory location.
-					memPtr = (IntPtr)((int)memPtr+Marshal.SizeOf(value));
+					memPtr = IntPtr.Add(memPtr, Marshal.SizeOf(value));
 					idDatabases[i] = value;
 				}
 			}
@@ -433,7 +433,7 @@ namespace GALRALIX.Device
 				for (int i = 0; i<con.paramsSize; i++) 
 				{
 					Int32 value = Marshal.ReadInt32(memPtr);
-					memPtr = (IntPtr)((int)memPtr+Marshal.SizeOf(value));
+					memPtr = IntPtr.Add(memPtr, Marshal.SizeOf(value));
 					parameters[i] = value;
 				}
 			}

@@ -159,10 +159,8 @@ namespace GALRALIX.Device
 				childrenGuids[i] = (Guid)System.Runtime.InteropServices.Marshal.PtrToStructure(guidPtr, typeof(Guid));
 				childrenTypes[i] = (IStructure.TypeEnum)System.Runtime.InteropServices.Marshal.ReadInt32(typePtr);
 
-				// The pointer is cast to int before the offset is added, so this walk assumes
-				// addresses fit in 32 bits.
-				guidPtr = (IntPtr)((int)guidPtr + System.Runtime.InteropServices.Marshal.SizeOf(childrenGuids[i]));
-				typePtr = (IntPtr)((int)typePtr + System.Runtime.InteropServices.Marshal.SizeOf(typeof(int)));
+				guidPtr = IntPtr.Add(guidPtr, System.Runtime.InteropServices.Marshal.SizeOf(childrenGuids[i]));
+				typePtr = IntPtr.Add(typePtr, System.Runtime.InteropServices.Marshal.SizeOf(typeof(int)));
 			}
 		}
 		internal struct Marshal
@@ -219,7 +217,46 @@ namespace GALRALIX.Device
 		internal RawData()
 		{
 		}
+		/// <summary>
+		/// Copies the bytes out of the native form; a zero pointer gives an empty array.
+		/// </summary>
+		internal RawData(MarshalClass raw)
+		{
+			this.type = (TypeEnum)raw.type;
+			this.data = new byte[raw.size];
+			if (raw.data != System.IntPtr.Zero && raw.size > 0)
+			{
+				System.Runtime.InteropServices.Marshal.Copy(raw.data, this.data, 0, raw.size);
+			}
+		}
 
+		/// <summary>
+		/// Native form with the bytes copied into a new CoTaskMem block, which the taker frees.
+		/// </summary>
+		internal MarshalClass Marshal
+		{
+			get
+			{
+				MarshalClass raw = new MarshalClass();
+				raw.type = (int)this.type;
+				raw.size = this.data.Length;
+				raw.data = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(raw.size);
+				System.Runtime.InteropServices.Marshal.Copy(this.data, 0, raw.data, raw.size);
+				return raw;
+			}
+		}
+
+		/// <summary>
+		/// A cell or a Ui value as it crosses to the native side: the type, then the bytes by
+		/// pointer and count.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
+		internal struct MarshalClass
+		{
+			public int type;
+			public IntPtr data;
+			public int size;
+		}
 	}
 	#endregion
 }

@@ -1,11 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using DS.Common;
 using GALRALIX.DatabaseModel;
 using GALRALIX.DatabaseModel.Database;
 using GALRALIX.DatabaseModel.Collections;
-using DS.Presentation;
 
 namespace GALRALIX.Import
 {

@@ -12,15 +12,15 @@ namespace GALRALIX.Logic
 
 
 		/// <summary>
-		/// Reads the hardware ID from a process environment variable through the Win32 call, with a
-		/// 100 character buffer.
+		/// Reads the hardware ID from a process environment variable.
 		/// </summary>
 		public static string HardwareId()
 		{
 			try 
 			{
 				StringBuilder lpName = new StringBuilder();
-				GetEnviromentVariable("WLHardwareGetID", out lpName, 100);
+				// kernel32's GetEnvironmentVariable exists only on Windows: the runtime reads the same variable.
+				lpName.Append(Environment.GetEnvironmentVariable("WLHardwareGetID"));
 
 				if (lpName != null)
 					return lpName.ToString();

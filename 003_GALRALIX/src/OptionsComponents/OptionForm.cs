@@ -5,12 +5,9 @@ using System.Windows.Forms;
 using System.IO;
 
 using GALRALIX.GUI;
-using GALRALIX.GUI.Helpers;
-using GALRALIX.GUI.UseProtocol;
-using GALRALIX.GUI.MWF.Translate;
 using GALRALIX.GUI.Interfaces;
 
-using Common = GALRALIX.GUI.Common.Aliases;
+using Common = GALRALIX.Common;
 
 namespace GALRALIX.OptionsComponents
 {

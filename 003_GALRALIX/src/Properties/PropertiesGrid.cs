@@ -5,6 +5,9 @@ namespace GALRALIX.Properties
 	using System.Windows.Forms;
 	using TarpanGrid;
 	using GALRALIX.DatabaseModel;
+	using Database = GALRALIX.DatabaseModel.Database;
+	using Collections = GALRALIX.DatabaseModel.Collections;
+	using Common = GALRALIX.Common;
 
 
 	/// <summary>

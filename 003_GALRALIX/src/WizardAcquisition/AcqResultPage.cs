@@ -5,7 +5,7 @@ using System.Data;
 using System.Windows.Forms;
 using RennoVia.Controls;
 using RennoVia.Controls.Wizard;
-using DS.AcquisitionResult;
+using Message = GALRALIX.AcquisitionResult.Message;
 
 namespace GALRALIX.WizardAcquisition
 {
@@ -91,19 +91,19 @@ namespace GALRALIX.WizardAcquisition
             
 			listboxMessage.Refresh();
             
-			// Disk and quick acquisitions go straight to completion; all other types go on to the
-			// files page.
-			if (Common.AcquisitionManager.AcquisitionType.Equals(AcquisitionTypes.Disk))
+			// Every type goes on to its completion page; a continued acquisition numbers its pages
+			// by ContinueAcquirePageCodes.
+			if (Common.AcquisitionManager.AcquisitionType.Equals(AcquisitionTypes.ContinueAcquire))
 			{
-				this.NextPage = (int)Pages.CompletionPage;				
+				this.NextPage = (int)ContinueAcquirePageCodes.Finish;				
 			}
 			else if (Common.AcquisitionManager.AcquisitionType.Equals(AcquisitionTypes.QuickAcquisition))
 			{
-				this.NextPage = (int)Pages.CompletionPage;				
+				this.NextPage = (int)PageCodes.Finish;				
 			}
 			else
 			{
-				this.NextPage = (int)Pages.FilesPage;
+				this.NextPage = (int)PageCodes.Finish;
 			}
 			
 			base.OnEnterPage(agrs, PrevPage);

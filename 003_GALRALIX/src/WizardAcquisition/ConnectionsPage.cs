@@ -8,7 +8,6 @@ namespace GALRALIX.WizardAcquisition
     using RennoVia.Controls;
     using RennoVia.Controls.Wizard;
 
-    using GALRALIX.GraphPanel;
     using GALRALIX.Device;
 
     /// <summary>

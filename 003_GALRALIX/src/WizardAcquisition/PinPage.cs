@@ -46,7 +46,7 @@ namespace GALRALIX.WizardAcquisition
 			this.Subtitle = Common.ResourceManager.GetString("WizardAcquisition.PinPukPage.Subtitle");
 		}
 
-		public delegate void dlUpdatePage(string textInf, GALRALIX.PageCodes code);
+		public delegate void dlUpdatePage(string textInf, PageCodes code);
 		private System.Windows.Forms.ErrorProvider errorProviderPinPuk;
 
 		private void InitializeComponent()
@@ -235,7 +235,7 @@ namespace GALRALIX.WizardAcquisition
 			}
 		}
 
-		public void UpdatePage( string textInf, GALRALIX.PageCodes code )
+		public void UpdatePage( string textInf, PageCodes code )
 		{
 			// textInf must be non-empty, because its last character is always dropped before it is
 			// shown.
@@ -246,7 +246,7 @@ namespace GALRALIX.WizardAcquisition
 			{
 				// A PIN request makes only the PIN field editable and puts the tries count in the
 				// PIN caption.
-				case GALRALIX.PageCodes.Pin:
+				case PageCodes.Pin:
 					// get pin and set
 					groupBoxPinCode.Text = Common.ResourceManager.GetString("WizardAcquisition.Pin.Inf") + " ( " + parsedText + " " + withIndex + " ): ";					
 					editPin.Enabled=true;
@@ -256,7 +256,7 @@ namespace GALRALIX.WizardAcquisition
 
 				// A PUK request makes both fields editable and puts the tries count in the PUK
 				// caption.
-				case GALRALIX.PageCodes.Puk:
+				case PageCodes.Puk:
 					// get puk and so on
 					groupBoxPukCode.Text = Common.ResourceManager.GetString("WizardAcquisition.Puk.Inf") + " ( " + parsedText + " " + withIndex + " ): ";
 					editPin.Enabled=true;

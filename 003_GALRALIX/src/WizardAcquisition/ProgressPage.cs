@@ -124,19 +124,19 @@ namespace GALRALIX.WizardAcquisition
 			// page does not start it again. An unlisted type leaves 0.
 			switch( Common.AcquisitionManager.AcquisitionType )
 			{
-				case GALRALIX.AcquisitionTypes.Acquisition:
+				case AcquisitionTypes.Acquisition:
 					specifySelectionPage=32792;
 					break;
-				case GALRALIX.AcquisitionTypes.QuickAcquisition:
+				case AcquisitionTypes.QuickAcquisition:
 					specifySelectionPage=32792;
 					break;
-				case GALRALIX.AcquisitionTypes.ContinueAcquire:
+				case AcquisitionTypes.ContinueAcquire:
 					if( Common.AcquisitionManager.FullAcquisition )
 						specifySelectionPage=32784;
 					else
 						specifySelectionPage=32788;
 					break;
-				case GALRALIX.AcquisitionTypes.ParseData:
+				case AcquisitionTypes.ParseData:
 					specifySelectionPage=32786;
 					break;
 			}

@@ -17,8 +17,7 @@ using GALRALIX.Device;
 using GALRALIX.DatabaseModel;
 using GALRALIX.DatabaseModel.Collections;
 using GALRALIX.DatabaseModel.Database;
-using GALRALIX.DatabaseModel.Dataset;
-using DS.AcquisitionResult;
+using GALRALIX.AcquisitionResult;
 using Database = GALRALIX.DatabaseModel.Database;
 using Dt = GALRALIX.GUI.MWF.Translate.DialogResult;
 using GC = GALRALIX.GUI.Common;
@@ -133,59 +132,59 @@ namespace GALRALIX.WizardAcquisition
                 pageAutodetectProgress = new AutodetectProgressPage();
             }
 
-            wizardControl.WelcomePage = (int)WizardStep.Welcome;
-            wizardControl.FinishPage = (int)WizardStep.Finish;
+            wizardControl.WelcomePage = (int)PageCodes.Welcome;
+            wizardControl.FinishPage = (int)PageCodes.Finish;
 
-            wizardControl.AddPage((int)WizardStep.Welcome, pageWelcome);
+            wizardControl.AddPage((int)PageCodes.Welcome, pageWelcome);
 
             if (Common.Service.Equals(ServiceEnum.Plugins))
             {
                 // has autodetect service
-                wizardControl.AddPage((int)WizardStep.WizardType, pageWizardType);
-                wizardControl.AddPage((int)WizardStep.AutodetectProgress, pageAutodetectProgress);
+                wizardControl.AddPage((int)PageCodes.WizardType, pageWizardType);
+                wizardControl.AddPage((int)PageCodes.AutodetectProgress, pageAutodetectProgress);
             }
 
-            wizardControl.AddPage((int)WizardStep.Name, pageAutoname);
-            wizardControl.AddPage((int)WizardStep.Manufacturer, pageManufacturer);
-            wizardControl.AddPage((int)WizardStep.Model, pageModels);
-            wizardControl.AddPage((int)WizardStep.Connection, pageConnections);
-            wizardControl.AddPage((int)WizardStep.Entities, pageEntities);
-            wizardControl.AddPage((int)WizardStep.Summary, pageSummary);
-            wizardControl.AddPage((int)WizardStep.Progress, pageProgress);
-            wizardControl.AddPage((int)WizardStep.StartWait, pageWaitProgress);
-            wizardControl.AddPage((int)WizardStep.Password, pagePassword);
-            wizardControl.AddPage((int)WizardStep.Pin, pagePin);
-            wizardControl.AddPage((int)WizardStep.Finish, pageFinish);
-            wizardControl.AddPage((int)WizardStep.Failed, pageFailed);
-            wizardControl.AddPage((int)WizardStep.Help, pageHelp);
-            wizardControl.AddPage((int)WizardStep.AcqResult, pageAcqResult);
+            wizardControl.AddPage((int)PageCodes.Autoname, pageAutoname);
+            wizardControl.AddPage((int)PageCodes.Manufacturer, pageManufacturer);
+            wizardControl.AddPage((int)PageCodes.Models, pageModels);
+            wizardControl.AddPage((int)PageCodes.Connections, pageConnections);
+            wizardControl.AddPage((int)PageCodes.Entities, pageEntities);
+            wizardControl.AddPage((int)PageCodes.Summary, pageSummary);
+            wizardControl.AddPage((int)PageCodes.Progress, pageProgress);
+            wizardControl.AddPage((int)PageCodes.WaitProgress, pageWaitProgress);
+            wizardControl.AddPage((int)PageCodes.Password, pagePassword);
+            wizardControl.AddPage((int)PageCodes.Pin, pagePin);
+            wizardControl.AddPage((int)PageCodes.Finish, pageFinish);
+            wizardControl.AddPage((int)PageCodes.Failed, pageFailed);
+            wizardControl.AddPage((int)PageCodes.Help, pageHelp);
+            wizardControl.AddPage((int)PageCodes.AcqResult, pageAcqResult);
         }
 
         /// <summary>
         /// Continue mode has no name, manufacturer, model or entities pages. Its ids come from
-        /// Step2, except Welcome.
+        /// ContinueAcquirePageCodes, except Welcome.
         /// </summary>
         private void InitContinueAcquire()
         {
             pageDevices = new DevicesPage();
             pageSpecifySelection = new SpecifySelectionPage();
 
-            wizardControl.WelcomePage = (int)WizardStep.Welcome;
-            wizardControl.FinishPage  = (int)Step2.Finish;
+            wizardControl.WelcomePage = (int)PageCodes.Welcome;
+            wizardControl.FinishPage  = (int)ContinueAcquirePageCodes.Finish;
 
-            wizardControl.AddPage((int)WizardStep.Welcome, pageWelcome);
-            wizardControl.AddPage((int)Step2.Devices, pageDevices);
-            wizardControl.AddPage((int)Step2.SpecifySelection, pageSpecifySelection);
-            wizardControl.AddPage((int)Step2.Connection, pageConnections);
-            wizardControl.AddPage((int)Step2.Summary, pageSummary);
-            wizardControl.AddPage((int)Step2.Progress, pageProgress);
-            wizardControl.AddPage((int)Step2.StartWait, pageWaitProgress);
-            wizardControl.AddPage((int)Step2.Password, pagePassword);
-            wizardControl.AddPage((int)Step2.Pin, pagePin);
-            wizardControl.AddPage((int)Step2.Finish, pageFinish);
-            wizardControl.AddPage((int)Step2.Failed, pageFailed);
-            wizardControl.AddPage((int)Step2.Help, pageHelp);
-            wizardControl.AddPage((int)Step2.AcqResult, pageAcqResult);
+            wizardControl.AddPage((int)PageCodes.Welcome, pageWelcome);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Devices, pageDevices);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.SpecifySelection, pageSpecifySelection);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Connections, pageConnections);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Summary, pageSummary);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Progress, pageProgress);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.WaitProgress, pageWaitProgress);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Password, pagePassword);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Pin, pagePin);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Finish, pageFinish);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Failed, pageFailed);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.Help, pageHelp);
+            wizardControl.AddPage((int)ContinueAcquirePageCodes.AcqResult, pageAcqResult);
         }
 
         /// <summary>
@@ -196,16 +195,16 @@ namespace GALRALIX.WizardAcquisition
             pageDevices = new DevicesPage();
             pageSpecifySelection = new SpecifySelectionPage();
 
-            wizardControl.WelcomePage = (int)WizardStep.Welcome;
-            wizardControl.FinishPage = (int)Step3.Finish;
+            wizardControl.WelcomePage = (int)PageCodes.Welcome;
+            wizardControl.FinishPage = (int)ParseDataPageCodes.Finish;
 
-            wizardControl.AddPage((int)WizardStep.Welcome, pageWelcome);
-            wizardControl.AddPage((int)Step3.Devices, pageDevices);
-            wizardControl.AddPage((int)Step3.SpecifySelection, pageSpecifySelection);
-            wizardControl.AddPage((int)Step3.Progress, pageProgress);
-            wizardControl.AddPage((int)Step3.StartWait, pageWaitProgress);
-            wizardControl.AddPage((int)Step3.Finish, pageFinish);
-            wizardControl.AddPage((int)Step3.Failed, pageFailed);
+            wizardControl.AddPage((int)PageCodes.Welcome, pageWelcome);
+            wizardControl.AddPage((int)ParseDataPageCodes.Devices, pageDevices);
+            wizardControl.AddPage((int)ParseDataPageCodes.SpecifySelection, pageSpecifySelection);
+            wizardControl.AddPage((int)ParseDataPageCodes.Progress, pageProgress);
+            wizardControl.AddPage((int)ParseDataPageCodes.WaitProgress, pageWaitProgress);
+            wizardControl.AddPage((int)ParseDataPageCodes.Finish, pageFinish);
+            wizardControl.AddPage((int)ParseDataPageCodes.Failed, pageFailed);
         }
 
         /// <summary>
@@ -1214,7 +1213,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { defaultPassword });
 
                         // show password page
-                        wizardControl.ChangeWizardPage((int)WizardStep.Password);
+                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Password : (int)PageCodes.Password });
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1276,7 +1275,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { defaultPin, PageCodes.Pin });
 
                         // show pin page
-                        wizardControl.ChangeWizardPage((int)WizardStep.Pin);
+                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Pin : (int)PageCodes.Pin });
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1303,7 +1302,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { defaultPin, PageCodes.Puk });
 
                         // show pin page
-                        wizardControl.ChangeWizardPage((int)WizardStep.Pin);
+                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Pin : (int)PageCodes.Pin });
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1325,7 +1324,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { helpFile });
 
                         // show help page
-                        wizardControl.ChangeWizardPage((int)WizardStep.Help);
+                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Help : (int)PageCodes.Help });
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1450,28 +1449,28 @@ namespace GALRALIX.WizardAcquisition
                 {
                     case AcquisitionTypes.Acquisition:
 
-                        failedPage = (int)WizardStep.Failed;
-                        finishPage = (int)WizardStep.Finish;
-                        progressPage = (int)WizardStep.Progress;
+                        failedPage = (int)PageCodes.Failed;
+                        finishPage = (int)PageCodes.Finish;
+                        progressPage = (int)PageCodes.Progress;
                         break;
 
                     case AcquisitionTypes.QuickAcquisition:
 
-                        failedPage = (int)WizardStep.Failed;
-                        finishPage = (int)WizardStep.Finish;
-                        progressPage = (int)WizardStep.Progress;
+                        failedPage = (int)PageCodes.Failed;
+                        finishPage = (int)PageCodes.Finish;
+                        progressPage = (int)PageCodes.Progress;
                         break;
 
                     case AcquisitionTypes.ContinueAcquire:
-                        failedPage = (int)Step2.Failed;
-                        finishPage = (int)Step2.Finish;
-                        progressPage = (int)Step2.Progress;
+                        failedPage = (int)ContinueAcquirePageCodes.Failed;
+                        finishPage = (int)ContinueAcquirePageCodes.Finish;
+                        progressPage = (int)ContinueAcquirePageCodes.Progress;
                         break;
                     
                     case AcquisitionTypes.ParseData:
-                        failedPage = (int)Step3.Failed;
-                        finishPage = (int)Step3.Finish;
-                        progressPage = (int)Step3.Progress;
+                        failedPage = (int)ParseDataPageCodes.Failed;
+                        finishPage = (int)ParseDataPageCodes.Finish;
+                        progressPage = (int)ParseDataPageCodes.Progress;
                         break;
                 }
 
@@ -1515,8 +1514,28 @@ namespace GALRALIX.WizardAcquisition
             Close();
         }
 
+        private delegate void dlChangeWizardPage(int page);
+
+        /// <summary>
+        /// The device raises its events on its own thread. The handlers run them on the form's
+        /// thread, except a request that waits for the user's answer: that one stays on the
+        /// device's thread and only switches the page on the form's thread.
+        /// </summary>
+        private bool WaitsForUser(IStructure[] structures)
+        {
+            Ui ui = structures.Length > 0 ? structures[0] as Ui : null;
+            return ui != null && (ui.Request == Ui.RequestEnum.RequestPassword || ui.Request == Ui.RequestEnum.RequestPin
+                || ui.Request == Ui.RequestEnum.RequestPuk || ui.Request == Ui.RequestEnum.RequestHelp);
+        }
+
         private void DeviceManagerSessionOpening(GALRALIX.Device.DeviceManager sender, IStructure[] structures)
         {
+            if (InvokeRequired && !WaitsForUser(structures))
+            {
+                Invoke(new GALRALIX.Device.DeviceManager.SessionOpeningEventHandler(DeviceManagerSessionOpening), new object[] { sender, structures });
+                return;
+            }
+
             ParseStructures(structures);
         }
 
@@ -1526,6 +1545,12 @@ namespace GALRALIX.WizardAcquisition
         /// </summary>
         private void DeviceManagerSessionOpened(GALRALIX.Device.DeviceManager sender)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new GALRALIX.Device.DeviceManager.SessionOpenedEventHandler(DeviceManagerSessionOpened), new object[] { sender });
+                return;
+            }
+
             Trace.WriteLine("<WizardForm::DeviceManagerSessionOpened>");
 
             // enable the Cancel button
@@ -1549,11 +1574,11 @@ namespace GALRALIX.WizardAcquisition
                     break;
 
                 case AcquisitionTypes.ContinueAcquire:
-                    wizardControl.ChangeWizardPage((int)Step2.StartWait);
+                    wizardControl.ChangeWizardPage((int)ContinueAcquirePageCodes.WaitProgress);
                     break;
 
                 case AcquisitionTypes.ParseData:
-                    wizardControl.ChangeWizardPage((int)Step3.StartWait);
+                    wizardControl.ChangeWizardPage((int)ParseDataPageCodes.WaitProgress);
                     break;
             }
 
@@ -1562,6 +1587,12 @@ namespace GALRALIX.WizardAcquisition
 
         private void DeviceManagerDeviceDatabaseFinished(GALRALIX.Device.DeviceManager sender, Status status, Table[] tables)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new GALRALIX.Device.DeviceManager.DatabaseFinishedEventHandler(DeviceManagerDeviceDatabaseFinished), new object[] { sender, status, tables });
+                return;
+            }
+
             Trace.WriteLine("<WizardForm::DeviceManagerDeviceDatabaseFinished>");
 
             try
@@ -1571,7 +1602,7 @@ namespace GALRALIX.WizardAcquisition
                     case AcquisitionTypes.ParseData:
                         SetParseTree(tables);
 
-                        wizardControl.ChangeWizardPage((int)Step3.StartWait);
+                        wizardControl.ChangeWizardPage((int)ParseDataPageCodes.WaitProgress);
                         break;
 
                     case AcquisitionTypes.Acquisition:
@@ -1582,7 +1613,7 @@ namespace GALRALIX.WizardAcquisition
                         // is requested at once.
                         if (pageWaitProgress.needToShow)
                         {
-                            wizardControl.ChangeWizardPage((int)WizardStep.StartWait);
+                            wizardControl.ChangeWizardPage((int)PageCodes.WaitProgress);
                         }
                         else
                         {
@@ -1593,9 +1624,17 @@ namespace GALRALIX.WizardAcquisition
 
                     case AcquisitionTypes.ContinueAcquire:
                     default:
+                        // A continued acquisition adds its tables under the device node it
+                        // continues.
+                        if (AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType)
+                        {
+                            node = Common.Data.FindNode(Common.AcquisitionManager.DeviceNodeID);
+                            SetTree(tables);
+                        }
+
                         if (pageWaitProgress.needToShow)
                         {
-                            wizardControl.ChangeWizardPage((int)Step2.StartWait);
+                            wizardControl.ChangeWizardPage((int)ContinueAcquirePageCodes.WaitProgress);
                         }
                         else
                         {
@@ -1621,6 +1660,12 @@ namespace GALRALIX.WizardAcquisition
         /// </summary>
         private void DeviceManagerDeviceDatabaseFailed(GALRALIX.Device.DeviceManager sender, Status status, Table[] tables)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new GALRALIX.Device.DeviceManager.DatabaseFinishedEventHandler(DeviceManagerDeviceDatabaseFailed), new object[] { sender, status, tables });
+                return;
+            }
+
             if (AcquisitionTypes.Acquisition == Common.AcquisitionManager.AcquisitionType)
             {
                 SetTree(tables);
@@ -1633,6 +1678,12 @@ namespace GALRALIX.WizardAcquisition
 
         private void DeviceManagerDeviceDatabasePending(GALRALIX.Device.DeviceManager sender, IStructure[] structures)
         {
+            if (InvokeRequired && !WaitsForUser(structures))
+            {
+                Invoke(new GALRALIX.Device.DeviceManager.DatabasePendingEventHandler(DeviceManagerDeviceDatabasePending), new object[] { sender, structures });
+                return;
+            }
+
             try
             {
                 ParseStructures(structures);

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GALRALIX.Comparer;
 using RennoVia.Controls.Wizard;
 
 namespace GALRALIX.WizardAcquisition
@@ -21,7 +20,7 @@ namespace GALRALIX.WizardAcquisition
 		{
 			if (radioButtonAutodetect.Checked == true)
 			{
-				NextPage = (int)WindowsPageTypes.StartPage;
+				NextPage = (int)PageCodes.AutodetectProgress;
 			}
 		}
 
@@ -29,7 +28,7 @@ namespace GALRALIX.WizardAcquisition
 		{
 			if (radioButtonCustomSelection.Checked == true)
 			{
-				NextPage = (int)WindowsPageTypes.SelectPage;
+				NextPage = (int)PageCodes.Autoname;
 			}
 		}
 
@@ -125,7 +124,7 @@ namespace GALRALIX.WizardAcquisition
 
 			// Step Selection is checked by default in the designer. Checking an already-checked
 			// button raises no event, so only this line gives NextPage its value in that case.
-			NextPage = (int)WindowsPageTypes.SelectPage;
+			NextPage = (int)PageCodes.Autoname;
 			Icon = Common.ResourceManager.GetImage("icon.bmp", Common.Service);
 			Title = Common.ResourceManager.GetString("WizardAcquisition.WizardTypePage.Title");
 			Subtitle = Common.ResourceManager.GetString("WizardAcquisition.WizardTypePage.Subtitle");

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using DatabaseModel;
 using RennoVia.Controls.Wizard;
 
 namespace GALRALIX.WizardReport

@@ -5,7 +5,6 @@ using System.Resources;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using GALRALIX.GUI.Common;
 
 namespace GALRALIX.WizardReport
 {

@@ -47,6 +47,11 @@ namespace GALRALIX.GUI.Interfaces
 
 		IDialog CreateExportForm();
 
+		/// <summary>
+		/// The import wizard is a Windows Forms form, shown by its manager over a parent form.
+		/// </summary>
+		System.Windows.Forms.Form CreateImportForm();
+
 		IStartForm CreateStartForm();
 	}
 }

@@ -25,7 +25,7 @@ namespace GALRALIX.GUI.MWF
 		{
 			InitializeComponent();
 
-			ResourceManager resourceManager = 
+			System.Resources.ResourceManager resourceManager = 
 				new System.Resources.ResourceManager(typeof(AboutFormCell));
 
 			// The corporation service shows its own small icon. Every other service falls back to

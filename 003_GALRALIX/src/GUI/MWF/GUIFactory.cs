@@ -1,7 +1,6 @@
 namespace GALRALIX.GUI.MWF
 {
 	using System;
-	using GALRALIX.GUI.Stuctures;
 	using GALRALIX.GUI.Interfaces;
 
 	/// <summary>
@@ -113,7 +112,7 @@ namespace GALRALIX.GUI.MWF
 
 		public GALRALIX.GUI.Interfaces.IAboutForm CreateAboutForm()
 		{
-            return new AboutFormDS();
+            return new AboutFormCell();
         }
 
 		public GALRALIX.GUI.Interfaces.IDialog CreateOptionsForm()
@@ -130,6 +129,11 @@ namespace GALRALIX.GUI.MWF
 		{
             return new GALRALIX.WizardExport.ExportForm();
         }
+
+		public System.Windows.Forms.Form CreateImportForm()
+		{
+			return new GALRALIX.WizardImport.ImportForm();
+		}
 
 		public GALRALIX.GUI.Interfaces.IStartForm CreateStartForm()
 		{

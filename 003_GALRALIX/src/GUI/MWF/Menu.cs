@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using GALRALIX.GUI.Interfaces;
-using WX=wx;
 
 namespace GALRALIX.GUI.MWF {
 	public class Menu : MenuItem, IMenu {

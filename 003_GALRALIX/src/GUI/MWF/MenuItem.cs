@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using WX=wx;
 using GALRALIX.GUI.BaseClasses;
 using GALRALIX.GUI.Interfaces;
 

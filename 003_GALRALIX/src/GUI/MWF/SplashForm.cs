@@ -6,10 +6,6 @@ using System.Windows.Forms;
 
 using GALRALIX.GUI.Interfaces;
 using GALRALIX.GUI.Common;
-using DS.Common.Serializers;
-using DS.DataModel;
-using DS.DataModel.Common;
-using DSResourceManager=DS.Common.ResourceManager;
 
 namespace GALRALIX.GUI.MWF {
 	/// <summary>
@@ -47,7 +43,7 @@ namespace GALRALIX.GUI.MWF {
 			// Escape is enabled by default, so the user can dismiss the splash early.
 			CanEscape = true;
 			
-			picture.Image = DSResourceManager.GetImage("splash.bmp", GALRALIX.Common.Service);
+			picture.Image = GALRALIX.Common.ResourceManager.GetImage("splash.bmp", GALRALIX.Common.Service);
 		}
 		#endregion
 		
