@@ -453,7 +453,11 @@ namespace GALRALIX.DatabaseModel.Disk
 			record.Level = level;
 			Node property = node.Property;
 			if (property != null && property.DataEntity is GridValue)
+			{
+				// Properties added since the last SaveProperty, or never saved, reach the file too.
+				Common.Data.SaveProperty(node);
 				record.Property = MakeRecord(property);
+			}
 			records.Add(record);
 			foreach (Node child in node.Nodes)
 				AddRecords(records, child, level + 1);
@@ -477,7 +481,7 @@ namespace GALRALIX.DatabaseModel.Disk
 			else if (grid != null)
 			{
 				// GridValue.Save names the stream after the grid's own node; a properties node gets
-				// its name from Data.SaveProperty, so unsaved properties have no stream yet.
+				// its name from Data.SaveProperty, which AddRecords runs before this.
 				string owner = grid.Node != null ? grid.Node.PhisicalName : node.PhisicalName;
 				if (owner != null)
 					record.Grid = owner + GRID;
