@@ -387,7 +387,9 @@ namespace GALRALIX.Comparer
             compareViewTab.ComparerView.ImageListPlusMinus = PMImageList;
 
             compareViewTab.ComparerView.Dock = DockStyle.Fill;
-            compareViewTab.ComparerView.Font = fontDialog.Font;
+            // The view takes copies: Mono's FontDialog disposes the font it hands out when its
+            // choice changes.
+            compareViewTab.ComparerView.Font = (Font)fontDialog.Font.Clone();
             compareViewTab.ComparerView.SelectedIndexChanged += new EventHandler(ComparerView_SelectedIndexChanged);
             compareViewTab.ComparerView.DoubleClick += new EventHandler(ComparerView_DoubleClick);
             compareViewTab.ComparerView.ContextMenu = this.contextMenu;
@@ -459,7 +461,7 @@ namespace GALRALIX.Comparer
         {
             if (fontDialog.ShowDialog() == DialogResult.OK)
             {
-                compareViewTab.ComparerView.Font = fontDialog.Font;
+                compareViewTab.ComparerView.Font = (Font)fontDialog.Font.Clone();
             }
         }
 
@@ -731,7 +733,9 @@ namespace GALRALIX.Comparer
         private void menuItemDefaults_Click(object sender, System.EventArgs e)
         {
             fontDialog.Reset();
-            compareViewTab.ComparerView.Font = fontDialog.Font;
+            // Mono's Reset keeps the chosen font; the reset value elsewhere is the default font.
+            fontDialog.Font = Control.DefaultFont;
+            compareViewTab.ComparerView.Font = (Font)fontDialog.Font.Clone();
             
             this.colorsOptionsForm.Reset();
             compareViewTab.ComparerView.NewNodeColor = colorsOptionsForm.firstColor;

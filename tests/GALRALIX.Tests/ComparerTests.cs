@@ -13,7 +13,8 @@ namespace GALRALIX.Tests
 	using Common = GALRALIX.DatabaseModel.Common;
 
 	/// <summary>
-	/// The comparer (001): the tree comparison of two cases, built the way its MainForm builds it.
+	/// The comparer (001) on cases made through the data model: the open case on the first side, a
+	/// saved case loaded beside it on the second.
 	/// </summary>
 	[Collection("DatabaseModel")]
 	public class ComparerTests : IDisposable
@@ -33,109 +34,155 @@ namespace GALRALIX.Tests
 			Directory.Delete(dir_, true);
 		}
 
-		private static Node AddBinary(string title, Node parent, string content)
+		private static void AddBinary(string title, Node parent, string content)
 		{
 			Node node = Common.Data.AddNode(title, parent, NodeTypeEnum.Binary, false);
 			node.DataEntity = new Value(Encoding.ASCII.GetBytes(content), DataType.Binary, StorageType.External, node);
-			return node;
 		}
 
-		private static Node AddGrid(string title, Node parent)
+		private static void AddGrid(string title, Node parent)
 		{
 			Node node = Common.Data.AddNode(title, parent, NodeTypeEnum.PhoneItem, false);
 			GridValue grid = new GridValue(node);
 			grid.AddColumn("Name");
 			node.DataEntity = grid;
-			return node;
-		}
-
-		private static string Row(TreeLine line)
-		{
-			return line.LeftItem.Text + "|" + line.RightItem.Text + "|" + line.MiddleText + "|" + line.ComparingResult + "|" + line.Deep;
+			grid.Save();
 		}
 
 		/// <summary>
-		/// MainForm passes the second case first and the first case second; the first case's nodes
-		/// come out as the LeftItem of each line.
+		/// Builds a case of a phone folder holding the binaries given as title, content pairs and a grid.
+		/// </summary>
+		private string MakeCase(string name, params string[] binaries)
+		{
+			string fileName = Path.Combine(dir_, name + ".pds");
+			Common.Model.New(fileName);
+			Node phone = Common.Data.AddNode("Phone", true);
+			for (int i = 0; i < binaries.Length; i += 2)
+				AddBinary(binaries[i], phone, binaries[i + 1]);
+			AddGrid("Contacts", phone);
+			Common.Model.Save();
+			return fileName;
+		}
+
+		/// <summary>
+		/// As MainForm compares: the second side's root first, the first side's second, so the first
+		/// case's nodes are the LeftItem of each line.
 		/// </summary>
 		[Fact]
 		public void TreeComparerPairsNodesByTitleAndBinariesByMD5()
 		{
-			Common.Model.New(Path.Combine(dir_, "case.pds"));
-			Node first = Common.Data.AddNode("Phone", true);
-			Node firstFolder = Common.Data.AddNode("Files", first, NodeTypeEnum.Folder, true);
-			AddBinary("Same", firstFolder, "abcdef");
-			AddBinary("Longer", firstFolder, "abcdef");
-			AddBinary("Edited", firstFolder, "abcdef");
-			AddBinary("Removed", firstFolder, "abc");
-			AddGrid("Contacts", first);
-			Node second = Common.Data.AddNode("Phone", true);
-			Node secondFolder = Common.Data.AddNode("Files", second, NodeTypeEnum.Folder, true);
-			AddBinary("Same", secondFolder, "abcdef");
-			AddBinary("Longer", secondFolder, "abc");
-			AddBinary("Edited", secondFolder, "abcxef");
-			AddBinary("Added", secondFolder, "abc");
-			AddGrid("Contacts", second);
+			string second = MakeCase("second", "Same", "abcdef", "Longer", "abc", "Edited", "abcxef", "Added", "abc");
+			MakeCase("first", "Same", "abcdef", "Longer", "abcdef", "Edited", "abcdef", "Removed", "abc");
+			ComparableTree firstTree = new ComparableTree();
+			ComparableTree secondTree = new ComparableTree();
+			firstTree.Open(Common.Model.Database);
+			secondTree.Open(second);
 
-			TreeComparer comparer = new TreeComparer(second, first);
+			TreeComparer comparer = new TreeComparer(secondTree.Root, firstTree.Root);
 			comparer.Do();
+			secondTree.Close();
+			firstTree.Close();
 
 			string[] rows = new string[comparer.Result.Count];
 			for (int i = 0; i < rows.Length; i++)
-				rows[i] = Row(comparer.Result[i]);
+			{
+				TreeLine line = comparer.Result[i];
+				rows[i] = line.LeftItem.Text + "|" + line.RightItem.Text + "|" + line.MiddleText + "|" + line.ComparingResult + "|" + line.Deep;
+			}
 			Assert.Equal(new string[]
 				{
-					"Files|Files||Equal|0",
+					"Phone|Phone||Equal|0",
 					"Same|Same||Equal|1",
 					"Longer|Longer|different size (3 bytes)|Different|1",
 					"Edited|Edited|different content|Different|1",
 					"|Added||RightOne|1",
+					"Contacts|Contacts|Grids|Equal|1",
 					"Removed|||LeftOne|1",
-					"Contacts|Contacts|Grids|Equal|0",
 				}, rows);
+		}
+
+		/// <summary>
+		/// The open case is on the first side; choosing it in the second side's Browse dialog brings
+		/// the program's message box and leaves the second side empty.
+		/// </summary>
+		[Fact]
+		public void TheFileOfTheOtherSideIsRefused()
+		{
+			string open = MakeCase("open", "Blob", "abc");
+			ResourceManager.Initialize(Language.EN, ServiceEnum.DEVICE);
+			MainForm form = new MainForm();
+			form.Show();
+			string caption = null;
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach (Form dialog in Application.OpenForms)
+				{
+					if (dialog.Modal && dialog.ActiveControl is ComboBox)
+					{
+						dialog.ActiveControl.Text = open;
+						((Button)dialog.AcceptButton).PerformClick();
+						return;
+					}
+					if (dialog.Modal)
+					{
+						caption = dialog.Text;
+						timer.Stop();
+						dialog.Close();
+						return;
+					}
+				}
+			};
+			timer.Start();
+			((Button)form.Controls.Find("loadSecondFileButton", true)[0]).PerformClick();
+			ComparerView view = (ComparerView)form.Controls.Find("comparerView_", true)[0];
+			string secondFile = form.Controls.Find("secondFilesComboBox", true)[0].Text;
+			form.Close();
+
+			Assert.Equal(ResourceManager.Instance.GetString("Application.Database.Opening"), caption);
+			Assert.Equal("", secondFile);
+			Assert.Equal(TreeLine.Comparing.LeftOne, view.Lines[0].ComparingResult);
 		}
 	}
 
 	/// <summary>
-	/// The comparer's hex window on two streams.
+	/// The comparer's hex window on two streams: the ranges both views mark.
 	/// </summary>
 	[Collection("Controls")]
 	public class FilesComparerTests
 	{
-		private static string Ranges(FilesComparer form)
+		private static string Ranges(Stream first, Stream second)
 		{
 			StringBuilder text = new StringBuilder();
-			foreach (Control control in form.Controls)
+			using (FilesComparer form = new FilesComparer(first, second))
 			{
-				ComparerHexView view = (ComparerHexView)control;
-				text.Append(view.Name).Append(':');
-				foreach (Difference difference in view.differences.Values)
-					text.Append(' ').Append(difference.Start).Append('-').Append(difference.End);
-				text.Append(';');
+				foreach (ComparerHexView view in form.Controls)
+				{
+					text.Append(view.Name).Append(':');
+					foreach (Difference difference in view.differences.Values)
+						text.Append(' ').Append(difference.Start).Append('-').Append(difference.End);
+					text.Append(';');
+				}
 			}
 			return text.ToString();
 		}
 
-		[Fact]
-		public void DifferingRangesAndTheLongerTailAreMarkedInBothViews()
+		private static Stream Bytes(string text)
 		{
-			MemoryStream first = new MemoryStream(Encoding.ASCII.GetBytes("0123456789AB"));
-			MemoryStream second = new MemoryStream(Encoding.ASCII.GetBytes("01x3yz6789"));
-			using (FilesComparer form = new FilesComparer(first, second))
-			{
-				Assert.Equal("leftHexView: 2-2 4-5 10-12;rightHexView: 2-2 4-5 10-12;", Ranges(form));
-			}
+			return new MemoryStream(Encoding.ASCII.GetBytes(text));
 		}
 
 		[Fact]
-		public void ADifferenceAtTheEndIsMarked()
+		public void DifferingRangesAndTheLongerTailAreMarked()
 		{
-			MemoryStream first = new MemoryStream(Encoding.ASCII.GetBytes("0123"));
-			MemoryStream second = new MemoryStream(Encoding.ASCII.GetBytes("01xy"));
-			using (FilesComparer form = new FilesComparer(first, second))
-			{
-				Assert.Equal("leftHexView: 2-3;rightHexView: 2-3;", Ranges(form));
-			}
+			Assert.Equal("leftHexView: 2-2 4-5 10-12;rightHexView: 2-2 4-5 10-12;", Ranges(Bytes("0123456789AB"), Bytes("01x3yz6789")));
+		}
+
+		[Fact]
+		public void ARangeRunningToTheEndIsMarkedToTheLastByte()
+		{
+			Assert.Equal("leftHexView: 2-3;rightHexView: 2-3;", Ranges(Bytes("0123"), Bytes("01xy")));
 		}
 	}
 }
