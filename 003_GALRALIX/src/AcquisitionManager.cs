@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
@@ -262,8 +261,8 @@ namespace GALRALIX
 
 		/// <summary>
 		/// Continues the acquisition of the given nodes: the list keeps only those not taken yet
-		/// and, when any is left, the Continue acquire wizard takes them as its workspace
-		/// selection.
+		/// and, when any is left, the Continue acquire wizard opens, where a workspace selection
+		/// takes the checked ones.
 		/// </summary>
 		public void Acquire(ref NodesCollection list)
 		{
@@ -312,7 +311,7 @@ namespace GALRALIX
 		}
 
 		/// <summary>
-		/// Sets the port the device node was acquired on; a parse asks for no port.
+		/// Sets the port the device node was acquired on, for a parse, which asks for none.
 		/// </summary>
 		public void SetPort()
 		{

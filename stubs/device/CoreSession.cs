@@ -12,10 +12,10 @@
 //            acquire, one batch of empty DataLocked tables names the databases not taken; then
 //            SessionFinished.
 //            DeviceCancel: SessionAborted. Finish: the session ends without an event.
-//   parse    Parse data needs no phone: for each database of the connection the session asks
-//            the program for the data of that name (a Ui RequestDataDetails followed by an
-//            Item) and answers with the tables it parses from it. The data holds records
-//            separated by zero bytes; "CONTACT|<name>|<number>" and
+//   parse    Parse data needs no phone: for each database of the connection that the plug-in
+//            marks "parse" the session asks the program for the data of that name (a Ui
+//            RequestDataDetails followed by an Item) and answers with the tables it parses from
+//            it. The data holds records separated by zero bytes; "CONTACT|<name>|<number>" and
 //            "SMS|<from>|<yyyy-MM-dd HH:mm>|<text>" records become a phonebook and an SMS
 //            table, anything else is skipped.
 using System;
@@ -317,6 +317,13 @@ namespace GALRALIX.Device.StandIn
 		/// </summary>
 		private void Parse(int database, string name)
 		{
+			if (!(bool)plugin.Parsable[database])
+			{
+				AcquisitionCore.Raise(Api.Event.DatabaseFinished, Ok());
+				Inform(name, "The plug-in cannot parse it.");
+				return;
+			}
+
 			CoreUi request = new CoreUi(Ui.RequestEnum.RequestDataDetails, RawData.TypeEnum.Binary, new byte[0]);
 			AcquisitionCore.Raise(Api.Event.DatabasePending, request, new CoreItem(connection.Module, database, 0, name));
 

@@ -404,8 +404,14 @@ namespace GALRALIX.WizardAcquisition
             Trace.WriteLine("</WizardForm::OnClosed>");
         }
 
+        /// <summary>
+        /// Whether the wizard closes is decided by its Cancel and Finish handlers. Under Mono,
+        /// closing validates every child control, those of hidden pages too, and the empty PIN
+        /// fields would keep the form open; that check is dropped here.
+        /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
+            e.Cancel = false;
             base.OnClosing(e);
         }
 
