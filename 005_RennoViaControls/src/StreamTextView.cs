@@ -501,8 +501,8 @@ namespace RennoVia.Controls {
 
 
                 case Keys.End:
-                    // End scrolls to the last full page of lines.
-                    VScrollBar.Value = linesCount - visibleLinesCount;
+                    // End scrolls to the last full page of lines (the top when all fit).
+                    VScrollBar.Value = Math.Max(0, linesCount - visibleLinesCount);
                     break;
 
                 case Keys.Clear:
