@@ -379,13 +379,15 @@ namespace GALRALIX.DatabaseModel
 
 		#region Item counts
 		/// <summary>
-		/// Counts again the items of every device and of all that hangs from it.
+		/// Counts again the items of every device and of all that hangs from it; a device's own
+		/// count becomes all it holds, which the tree shows beside it.
 		/// </summary>
 		public void SetItemCount()
 		{
 			foreach (Node device in root_.Nodes)
 			{
-				SetChildNodeSubItemCount(device);
+				device.ItemCount = 0;
+				device.ItemCount = SetChildNodeSubItemCount(device);
 			}
 		}
 

@@ -301,9 +301,10 @@ namespace GALRALIX.DatabaseModel
 		/// <summary>
 		/// Exports the whole live tree or only its checked part. Embedded binaries and attachments
 		/// are written next to the report, then the tree is serialized to XML and transformed with
-		/// xslfile. Only the name of filename is used, so all output lands in the current
-		/// directory. For example, "D:\out\case.htm" with type "html" gives "case.xml", "case.html"
-		/// and the folder "case.html Files".
+		/// xslfile. Only the name of filename is used: all output lands in the current directory,
+		/// which the caller makes the target's folder, and the files folder is linked by its
+		/// relative name. For example, "D:\out\case.htm" with type "html" gives "case.xml",
+		/// "case.html" and the folder "case.html Files".
 		/// </summary>
 		public void ReportTo(string filename, string xslfile, 
 										bool saveXml, bool isSelected, string type,  string AplicationName, 
@@ -332,7 +333,6 @@ namespace GALRALIX.DatabaseModel
 			string directoryName=htmlFile+" Files";
 			try
 			{
-				CrearDirectory(directoryName);
 				storageRootNode=GetStorageRootNode(isSelected);
 
 				// SaveValue and SaveAttachment read the output folder from this Value on the live
@@ -350,6 +350,9 @@ namespace GALRALIX.DatabaseModel
 					storageRootNode.Add(caseInfoNode);
 				if (attachmentNode!=null)
 					storageRootNode.Add(attachmentNode);
+				// Made once the tree holds all it takes out again, so that the finally block
+				// below finds it when the folder can't be made.
+				CrearDirectory(directoryName);
 				SaveBinaryRecurrent(storageRootNode);
 				CreateXMLFile(AplicationName,storageRootNode,xmlFile);
 				CreateHTMLFile(xslfile,xmlFile, htmlFile);

@@ -327,6 +327,14 @@ namespace GALRALIX
         }
 
 		/// <summary>
+		/// True while the focus is in this pane; see TabViewPage.IsActivated.
+		/// </summary>
+		public new bool IsActivated
+		{
+			get { return base.IsActivated || ContainsFocus; }
+		}
+
+		/// <summary>
 		/// copy to clipboard the selected node title.
 		/// </summary>
 		private void Manager_Copy()

@@ -608,9 +608,10 @@ namespace GALRALIX
             {
 
                 case NodeTypeEnum.Image:
-                    // An Image node holds one bitmap. An ImageBitmaps node holds one bitmap per
-                    // child, and every child's bitmap carries the parent's title. Null or empty
-                    // byte data is skipped, and other node types yield an empty array.
+                    // An Image node holds one bitmap. An ImageBitmaps node, or the Folder that Fill
+                    // Sorter makes for a file or table holding several pictures, holds one bitmap
+                    // per child, and every child's bitmap carries the parent's title. Null or
+                    // empty byte data is skipped, and other node types yield an empty array.
                     byte[] BitmapBytes = ((Value)node.DataEntity).ByteData;
                     if (BitmapBytes != null && BitmapBytes.Length!=0)
                     {
@@ -623,6 +624,7 @@ namespace GALRALIX
                     }
                     break;
                 case NodeTypeEnum.ImageBitmaps:
+                case NodeTypeEnum.Folder:
                     foreach (Node sub in node.Nodes)
                     {
                         byte[] BitmapBytes1 = ((Value)sub.DataEntity).ByteData;
@@ -932,6 +934,20 @@ namespace GALRALIX
 			// change events.
 			if ( SelectedNode == node )
 				SelectedNode = null;
+
+			// The bookmarks of the node, or of a node under it, go with it; each deletion raises
+			// BookmarkDeleted. A copy of the list is walked, as deleting changes it.
+			foreach ( Bookmark bookmark in new ArrayList( Common.View.Bookmarks.Nodes ) )
+			{
+				for ( DataEntity entity = bookmark.Node; entity != null; entity = entity.parent )
+				{
+					if ( entity == node )
+					{
+						Common.View.DeleteBookmark( bookmark );
+						break;
+					}
+				}
+			}
 		}
 		#endregion
 		

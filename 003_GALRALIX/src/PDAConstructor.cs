@@ -463,13 +463,15 @@ namespace GALRALIX
 		#region Manager events
 		/// <summary>
 		/// Bookmarks need a selection. Open With depends on whether the model can open the selected
-		/// node's data.
+		/// node's data. Export To File is set here too, as Mono's shortcut (Ctrl+E) does not raise the
+		/// File menu's Popup that sets it.
 		/// </summary>
 		private void Manager_SelectedNodeChanged(object sender, System.EventArgs args)
 		{
 			toolBarButtonBookmarks.Enabled = Common.Manager.SelectedNode!=null;
 			menuItemBookmarksDialog.Enabled = toolBarButtonBookmarks.Enabled;
 			menuItemOpenWith.Enabled=Common.Model.CanOpenData(Common.Manager.SelectedNode);
+			menuItemExport.Enabled=Common.Model.CanExportData(Common.Manager.SelectedNode);
 		}
 		
 		/// <summary>

@@ -762,12 +762,14 @@ namespace GALRALIX
 				// needle for this mode.
 				text = text.ToLower();                
 			}
+			// Each occurrence is tried in turn, so a whole word is still found after the text
+			// occurred inside a longer word.
 			int index = text.IndexOf(searchText);
-			if (index == -1 || !CheckWholeWord(text, searchText, index))
+			while (index != -1 && !CheckWholeWord(text, searchText, index))
 			{
-				return false;
-			}	
-			return true;
+				index = text.IndexOf(searchText, index + 1);
+			}
+			return index != -1;
 		}
 
 		private void ConvertByte(byte[] source)

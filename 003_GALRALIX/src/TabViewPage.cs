@@ -31,6 +31,15 @@ namespace GALRALIX
             HookToManager();
 		}
 
+		/// <summary>
+		/// True while the focus is in this page. The dock panel tracks that through a Windows hook
+		/// it cannot install under Mono, where its own flag stays false; the focus is asked then.
+		/// </summary>
+		public new bool IsActivated
+		{
+			get { return base.IsActivated || ContainsFocus; }
+		}
+
 		#region  *** object tag ***
 
         private object tag;

@@ -301,12 +301,14 @@ namespace GALRALIX
 			   	// получаем координаты сохранения
 				string subpath = path + System.IO.Path.DirectorySeparatorChar + dirName;
 				
-				// Only these container node types become subdirectories and are walked
-				// recursively. Every other node writes its data entity into the parent path.
+				// Container nodes become subdirectories and are walked recursively: these types,
+				// and any node with children (devices and folders of an acquisition hold no data
+				// of their own). Every other node writes its data entity into the parent path.
 				if (cnode.NodeType == NodeTypeEnum.NT_UNDEFINED 
 					|| cnode.NodeType == NodeTypeEnum.NT_FILE_INFO 
 					|| cnode.NodeType == NodeTypeEnum.NT_APP_INFO 
-					|| cnode.NodeType == NodeTypeEnum.NT_DEVICE_INFO)
+					|| cnode.NodeType == NodeTypeEnum.NT_DEVICE_INFO
+					|| cnode.Nodes.Count > 0)
 				{
 					// создаем её в файловой системе
 					DirectoryInfo subDir = new DirectoryInfo(subpath);

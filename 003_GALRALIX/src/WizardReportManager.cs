@@ -427,6 +427,9 @@ namespace GALRALIX
 		    OnReporting();
     		try 
     		{
+    		    // ReportTo writes into the current directory; the target's folder is made current,
+    		    // as the save dialog does on Windows but not under Mono.
+    		    Directory.SetCurrentDirectory(Path.GetDirectoryName(_target));
                 // Message nodes are added to the tree only for the time ReportTo runs, and then
                 // taken out again.
                 AddToDevideAcqInfo();

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
@@ -580,6 +581,41 @@ namespace RennoVia.Controls
 				last = Math.Max(firstSelectedByte, lastSelectedByte);
 			if (first != -1 && line >= first / bytesInLine && line <= last / bytesInLine)
 				chr = highlightSelectionBrush;
+		}
+		#endregion
+
+
+		#region Search
+
+		/// <summary>
+		/// Finds the bytes themselves. The text form the base class searches turns every byte below
+		/// 32 or above 127 into '.', so that "de ad be ef" would also match "03 0a 11 18".
+		/// </summary>
+		/// <param name="val">Bytes to find</param>
+		public override void ReadDataText(byte[] val)
+		{
+			table.Clear();
+			// Blocks overlap by one byte less than the bytes sought, so a hit across the end of a
+			// block is whole in the next one.
+			int blockSize = Math.Max(1000, val.Length * 2);
+			byte[] data = new byte[blockSize];
+			long position = 0;
+			while (true)
+			{
+				stream.Seek(position, SeekOrigin.Begin);
+				int count = stream.Read(data, 0, blockSize);
+				for (int i = 0; i + val.Length <= count; i++)
+				{
+					int j = 0;
+					while (j < val.Length && data[i + j] == val[j])
+						j++;
+					if (j == val.Length)
+						table[(int)(position + i)] = val.Length;
+				}
+				if (count < blockSize)
+					break;
+				position += blockSize - val.Length + 1;
+			}
 		}
 		#endregion
 

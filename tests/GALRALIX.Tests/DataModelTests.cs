@@ -7,10 +7,12 @@ using GALRALIX.DatabaseModel.Collections;
 using GALRALIX.DatabaseModel.Convertors;
 using GALRALIX.DatabaseModel.Database;
 using Xunit;
-using Common = GALRALIX.DatabaseModel.Common;
 
 namespace GALRALIX.Tests
 {
+	// Inside the namespace, so it wins over the program's GALRALIX.Common.
+	using Common = GALRALIX.DatabaseModel.Common;
+
 	/// <summary>
 	/// The rules of the case tree (Data) and of its view, on a new case of the current format, built
 	/// the way the program builds it: Service, then Common.Init.
@@ -179,7 +181,7 @@ namespace GALRALIX.Tests
 
 			Common.Data.SetItemCount();
 
-			Assert.Equal(0, device.ItemCount);
+			Assert.Equal(3, device.ItemCount);
 			Assert.Equal(3, device.SubItemsCount);
 			Assert.Equal(1, folder.SubItemsCount);
 			Assert.Equal(2, gridNode.SubItemsCount);

@@ -491,7 +491,8 @@ namespace GALRALIX.DatabaseModel.Disk
 
 		/// <summary>
 		/// Reads the "view" stream into Common.View. The object is kept, with the handlers of its
-		/// events; what it holds is replaced.
+		/// events; what it holds is replaced. XML keeps copies of what a bookmark marks: it gets
+		/// back the node of the loaded tree and the value of that node with the same ids.
 		/// </summary>
 		private static void LoadView(Storage.IWrapper view)
 		{
@@ -505,12 +506,45 @@ namespace GALRALIX.DatabaseModel.Disk
 			{
 				stream.Close();
 			}
+			foreach (Bookmark bookmark in saved.Bookmarks.Nodes)
+			{
+				if (bookmark.Node == null)
+					continue;
+				bookmark.Node = Common.Data.FindNode(bookmark.Node.id);
+				if (bookmark.Value != null)
+					bookmark.Value = FindValue(bookmark.Node, bookmark.Value.id);
+			}
 			Common.View.Bookmarks = saved.Bookmarks;
 			Common.View.Attachments = saved.Attachments;
 			Common.View.CaseInfo = saved.CaseInfo;
 			Common.View.Images = saved.Images;
 			Common.View.CheckedIds = saved.CheckedIds;
 			Common.View.IndeterminateIds = saved.IndeterminateIds;
+		}
+
+		/// <summary>
+		/// The node's value, or the value of its grid, with that id, or null.
+		/// </summary>
+		private static Value FindValue(Node node, int id)
+		{
+			if (node == null)
+				return null;
+			Value value = node.DataEntity as Value;
+			if (value != null)
+				return value.id == id ? value : null;
+			GridValue grid = node.DataEntity as GridValue;
+			if (grid != null)
+			{
+				foreach (Row row in grid.Rows)
+				{
+					for (int i = 0; i < row.Values.Count; i++)
+					{
+						if (row[i].id == id)
+							return row[i];
+					}
+				}
+			}
+			return null;
 		}
 
 		/// <summary>

@@ -107,7 +107,7 @@ namespace GALRALIX.Logic
 			}
 			catch (ApplicationException ex)
 			{
-				Manager.GUIFactory.MessageBox.Show(Common.ResourceManager.GetString("Application.Name.Full"), ex.Message + "\n" + ex.StackTrace, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				Manager.GUIFactory.MessageBox.Show(ex.Message + "\n" + ex.StackTrace, Common.ResourceManager.GetString("Application.Name.Full"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 		/// <summary>
@@ -304,8 +304,9 @@ namespace GALRALIX.Logic
 
 		/// <summary>
 		/// Writes the selected node's bytes to a uniquely named temp file and opens it with its
-		/// associated program. If that fails, the shell's Open With dialog is shown instead. Always
-		/// returns true.
+		/// associated program. If that fails, the shell's Open With dialog is shown instead, and
+		/// where there is none (Mono), xdg-open opens it. Returns false when nothing can be
+		/// started, so the caller says so.
 		/// </summary>
 		public bool OpenSelectedNodeFile()
 		{
@@ -330,7 +331,22 @@ namespace GALRALIX.Logic
 					openFile.StartInfo.FileName = "RUNDLL32.EXE";
 					openFile.StartInfo.Arguments = "shell32.dll,OpenAs_RunDLL " + path;
 					openFile.StartInfo.Verb = "Open";
-					openFile.Start();
+					try
+					{
+						openFile.Start();
+					}
+					catch (System.ComponentModel.Win32Exception)
+					{
+						// Mono's own shell execute never reaches xdg-open for a data file.
+						try
+						{
+							Process.Start("xdg-open", "\"" + path + "\"");
+						}
+						catch (System.ComponentModel.Win32Exception)
+						{
+							return false;
+						}
+					}
 				}
 			}
 

@@ -749,8 +749,9 @@ namespace GALRALIX.OptionsComponents
 		}
 		public void Save()
 		{
-			// This saves the whole configuration, so only values already written into the section
-			// by AddSettings are stored.
+			// The values edited in the dialog go into the section before the whole configuration is saved.
+			AppSettings settings = null;
+			AddSettings(out settings);
 			Common.Configuration.SaveConfiguration();
 		}
 		public void Refresh()

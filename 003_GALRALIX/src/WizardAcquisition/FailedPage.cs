@@ -79,17 +79,18 @@ namespace GALRALIX.WizardAcquisition
 		}
 
 		/// <summary>
-		/// Raised on the device's thread; Invoke runs the rest on the page's thread and blocks
-		/// until it returns.
+		/// Raised on the device's thread; Invoke runs the rest on the wizard's thread and blocks
+		/// until it returns. The wizard, not the page: a page never shown has no handle yet, and
+		/// Mono then runs the call on the device's thread.
 		/// </summary>
 		public void DeviceManagerSessionFailed(DeviceManager sender, Status status)
 		{
-			Invoke(new dlSessionEnded(SessionEnded), new object[] { status });
+			Wizard.Invoke(new dlSessionEnded(SessionEnded), new object[] { status });
 		}
 
 		public void DeviceManagerSessionAborted(DeviceManager sender, Status status)
 		{
-			Invoke(new dlSessionEnded(SessionEnded), new object[] { status });
+			Wizard.Invoke(new dlSessionEnded(SessionEnded), new object[] { status });
 		}
 
 		/// <summary>

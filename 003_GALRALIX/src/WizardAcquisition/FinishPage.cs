@@ -79,12 +79,13 @@ namespace GALRALIX.WizardAcquisition
 		}
 
 		/// <summary>
-		/// Raised on the device's thread; Invoke runs the rest on the page's thread and blocks
-		/// until it returns.
+		/// Raised on the device's thread; Invoke runs the rest on the wizard's thread and blocks
+		/// until it returns. The wizard, not the page: a page never shown has no handle yet, and
+		/// Mono then runs the call on the device's thread.
 		/// </summary>
 		public void DeviceManagerSessionFinished(DeviceManager sender)
 		{
-			Invoke(new MethodInvoker(SessionFinished));
+			Wizard.Invoke(new MethodInvoker(SessionFinished));
 		}
 
 		/// <summary>

@@ -303,8 +303,7 @@ namespace GALRALIX.WizardAcquisition
             {
                 Text = Common.ResourceManager.GetString("WizardAcquisition.Continue.Text");
             }
-
-            if (Common.AcquisitionManager.AcquisitionType.Equals(AcquisitionTypes.ParseData))
+            else if (Common.AcquisitionManager.AcquisitionType.Equals(AcquisitionTypes.ParseData))
             {
                 Text = Common.ResourceManager.GetString("WizardAcquisition.Parsing.Text");
             }

@@ -98,9 +98,10 @@ namespace GALRALIX.WizardExport
 			ParseMessageEventArgs itm=new ParseMessageEventArgs(ParseMessageType.Error,"Exporting error",text);
 			listBoxMessage.Items.Add(itm);		
 			// Invoke runs the page switch on the UI thread and blocks the raising thread until it
-			// returns.
+			// returns. It goes through the shown wizard: under Mono, this page, hidden and without
+			// a handle yet, would get it on the raising thread and never be painted.
 			WizardExportManager.FailedEventHandler eh=new WizardExportManager.FailedEventHandler(InvokeeManagerFailed);
-            Invoke(eh,new object[]{result,text});
+            Wizard.Invoke(eh,new object[]{result,text});
 		}
 		#endregion
 		public void InvokeeManagerFailed(bool result, string text)

@@ -180,7 +180,15 @@ namespace GALRALIX.WizardReport
 				pSl.StartInfo.Verb = "Open";
 				pSl.Start();
 			}
-      catch {}
+			catch
+			{
+				// Mono's own shell execute never reaches xdg-open for a document.
+				try
+				{
+					System.Diagnostics.Process.Start("xdg-open", "\"" + Common.WizardReportManager.Target + "\"");
+				}
+				catch {}
+			}
     }
 		#endregion
 

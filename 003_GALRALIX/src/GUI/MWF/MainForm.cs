@@ -28,16 +28,20 @@ namespace GALRALIX.GUI.MWF {
 
 		#region Private methods
 		private void Init() {
-			// ParentControl must be set before Load and Build, so the constructor has a parent to
-			// place controls into. The title is set between the two calls.
+			// ParentControl must be set before Build and Load, so the constructor has a parent to
+			// place controls into. Load comes last: closing its splash shows the form and opens a
+			// case named on the command line, which the panes made by Build must receive.
 			constructor = new PDAConstructor();
 			
 			constructor.ParentControl = this;
-			constructor.Load();
 			
 			this.Text = GALRALIX.Common.ResourceManager.GetString("Application.Name.Full");
 			
 			constructor.Build();
+			constructor.Load();
+			// Load returns once the splash has closed and shown the form: a later first activation
+			// (under a window manager it may come only when a dialog closes) must not hide it.
+			firstBoot = false;
 		}
 		#endregion
 			
@@ -93,8 +97,8 @@ namespace GALRALIX.GUI.MWF {
         #endregion
 
         /// <summary>
-        /// Only the first activation hides the window. The firstBoot flag stops later activations
-        /// from changing its visibility.
+        /// An activation while the splash is up hides the window. The firstBoot flag, cleared once
+        /// Load has shown the form, stops later activations from changing its visibility.
         /// </summary>
         private void MainForm_Activated(object sender, System.EventArgs e) {
             if (firstBoot) {

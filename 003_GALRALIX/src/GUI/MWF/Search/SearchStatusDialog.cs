@@ -178,8 +178,15 @@ namespace GALRALIX.GUI.MWF.Search
 			return GALRALIX.GUI.MWF.Translate.DialogResult.ToCommon(base.ShowDialog());
 		}
 
+		/// <summary>
+		/// The search thread closes the dialog when it ends, maybe before the dialog is up: the
+		/// close is passed to the thread that shows it and ends its modal loop by the result.
+		/// </summary>
 		void GALRALIX.GUI.Interfaces.IDialog.Close() {
-			base.Close();
+			if (InvokeRequired)
+				BeginInvoke(new MethodInvoker(delegate { DialogResult = System.Windows.Forms.DialogResult.Cancel; }));
+			else
+				base.Close();
 		}
 
 		bool  GALRALIX.GUI.Interfaces.IDialog.Visible {
