@@ -32,12 +32,12 @@ namespace GALRALIX
 		}
 
 		/// <summary>
-		/// True while the focus is in this page. The dock panel tracks that through a Windows hook
-		/// it cannot install under Mono, where its own flag stays false; the focus is asked then.
+		/// True while this page is shown as its pane's page and the focus is in that pane; the dock
+		/// panel's own flag stays false under Mono, so the focus is asked then.
 		/// </summary>
 		public new bool IsActivated
 		{
-			get { return base.IsActivated || ContainsFocus; }
+			get { return !IsHidden && (base.IsActivated || (Pane != null && Pane.ActiveContent == this && Pane.ContainsFocus)); }
 		}
 
 		#region  *** object tag ***

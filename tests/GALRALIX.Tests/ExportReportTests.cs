@@ -39,12 +39,15 @@ namespace GALRALIX.Tests
 		}
 
 		/// <summary>
-		/// A case of a device holding a binary, a table and a folder with a picture.
+		/// A case of a device, with a property and an internal one, holding a binary, a table and
+		/// a folder with a picture.
 		/// </summary>
 		private void MakeCase()
 		{
 			Common.Model.New(Path.Combine(dir_, "case.pds"));
 			Node device = Common.Data.AddNode("Phone", true);
+			Common.Data.AddProperty("IMEI", device, "350000000000001", DataType.Text);
+			Common.Data.AddProperty("[internal]Connection", device, "c2VyaWFs", DataType.Text);
 			Node blob = Common.Data.AddNode("Blob.bin", device, NodeTypeEnum.Binary, false);
 			blob.DataEntity = new Value(bytes_, DataType.Binary, StorageType.Data, blob);
 			Node contacts = Common.Data.AddNode("Contacts", device, NodeTypeEnum.Contact, false);
@@ -157,6 +160,8 @@ namespace GALRALIX.Tests
 			string html = File.ReadAllText(Path.Combine(dir_, "report.html"));
 			Assert.Contains("Phone", html);
 			Assert.Contains("Alice", html);
+			Assert.Contains("350000000000001", html);
+			Assert.DoesNotContain("[internal]", html);
 			Assert.Equal(bytes_, File.ReadAllBytes(Path.Combine(dir_, "report.html Files", "Blob.bin")));
 		}
 

@@ -413,6 +413,33 @@ namespace GALRALIX.Tests
 		}
 
 		[Fact]
+		public void CopyTakesTheGridsCellAndAfterFindTheFoundText()
+		{
+			Run(CopyAfterFind);
+		}
+
+		private static void CopyAfterFind(string dir)
+		{
+			string name = MakeCase(dir);
+			WithMainWindow(delegate(Form main)
+			{
+				Node phone = Open(name);
+				Program.Manager.SelectedNode = phone.Nodes[2];
+				GridControl table = Page<GridTabPage>(main).dataGrid;
+				table.Focus();
+				table[1, 2].Focus();
+				Menu(main, 1, "Menu.Edit.Copy").PerformClick();
+				Assert.Equal("Zed", Clipboard.GetText());
+
+				Search(delegate(Form dialog) { FindNext(dialog, "concatenate"); });
+				// The window manager gives the window back its focus, and Mono its last focused control.
+				typeof(Form).GetMethod("SelectActiveControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+				Menu(main, 1, "Menu.Edit.Copy").PerformClick();
+				Assert.Equal("concatenate", Clipboard.GetText());
+			});
+		}
+
+		[Fact]
 		public void FillSorterFillsTheSorterAndTheGalleryShowsATablesPicturesOrSaysThereAreNone()
 		{
 			Run(FillSorter);
@@ -438,6 +465,38 @@ namespace GALRALIX.Tests
 				Program.Model.New(Path.Combine(dir, "empty.pds"));
 				Menu(main, 3, "Menu.View.Tools.FillSorter").PerformClick();
 				Assert.Equal(Text("FillSorter.Finished.MessageBox.Noimages"), Notes.Box.Shown.Last());
+			});
+		}
+
+		[Fact]
+		public void AClickOnATreeNodesExpandBoxOnlyExpandsItAndOneOnItsCheckBoxTicksAllUnderIt()
+		{
+			Run(TreeClicks);
+		}
+
+		private static void TreeClicks(string dir)
+		{
+			string name = MakeCase(dir);
+			WithMainWindow(delegate(Form main)
+			{
+				Node phone = Open(name);
+				MainTree tree = Find<MainTree>(Page<MainTreeTabPage>(main));
+				MainTreeNode device = (MainTreeNode)tree.Nodes[0];
+				MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
+				Action<int> click = x => mouseDown.Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, device.Bounds.Y + 8, 0) });
+				bool expanded = device.IsExpanded;
+				CheckState state = device.CheckStatus;
+
+				click(9);
+				Assert.NotEqual(expanded, device.IsExpanded);
+				Assert.Equal(state, device.CheckStatus);
+				Assert.False(Program.Model.IsDirty);
+
+				click(2);
+				Assert.Equal(CheckState.Checked, device.CheckStatus);
+				Assert.All(device.Nodes.Cast<MainTreeNode>(), node => Assert.Equal(CheckState.Checked, node.CheckStatus));
+				Assert.All(((GridValue)phone.Nodes[2].DataEntity).Rows.Cast<Row>(), row => Assert.True(Program.Data.GetRowChecked(row)));
+				Assert.True(Program.Model.IsDirty);
 			});
 		}
 

@@ -65,10 +65,11 @@
 		</li>
 	</xsl:template>
 
-	<!-- Properties: one row per property, its name as the row's header. -->
+	<!-- Properties: one row per property, its name as the row's header; the "[internal]" ones, which the program
+	     never shows, are left out. -->
 	<xsl:template match="*" mode="properties">
 		<table>
-			<xsl:for-each select="Rows/Row">
+			<xsl:for-each select="Rows/Row[not(starts-with(Values/Value[1]/Link, '[internal]'))]">
 				<tr>
 					<th><xsl:value-of select="Values/Value[1]/Link"/></th>
 					<xsl:for-each select="Values/Value[position() &gt; 1]">

@@ -97,8 +97,8 @@ namespace RennoVia.Controls.TalnelorTreeView
 				case NodeRegion.NR_TEXT:
 					this.TreeView.Refresh();
 					break;
-				// Expand/collapse and picture clicks do nothing here. The view still calls
-				// base.OnMouseDown after this returns.
+				// Expand/collapse and picture clicks do nothing here; the view has handed the click
+				// to base.OnMouseDown before.
 				case NodeRegion.NR_EXPAND_COLLAPSE:
 				case NodeRegion.NR_PICTURE:
 					break;

@@ -134,10 +134,12 @@ namespace RennoVia.Controls.TalnelorTreeView
 		/// <param name="e">MouseEventArgs.</param>
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			// GetNodeAt returns null when the click lands below the last node.
+			// GetNodeAt returns null when the click lands below the last node. A click that expanded
+			// or collapsed the node (Mono's box lies under the check box) is not a click on its parts.
 			TalnelorTreeNode to = (TalnelorTreeNode) this.GetNodeAt(e.X, e.Y);
-			if (to != null) to.OnMouseDown(e);
+			bool expanded = (to != null) && to.IsExpanded;
 			base.OnMouseDown (e);
+			if (to != null && to.IsExpanded == expanded) to.OnMouseDown(e);
 		}
 
 		/// <summary>
