@@ -248,9 +248,8 @@ namespace GALRALIX.Comparer
 		}
 
 		/// <summary>
-		/// Swatches are repainted from the fields on every showing and activation (Mono under X raises
-		/// no activation without a window manager that reports it), because the designer paints all
-		/// three Firebrick.
+		/// Swatches are repainted from the fields on every showing (Mono may raise no activation) and
+		/// activation, because the designer paints all three Firebrick.
 		/// </summary>
 		private void formEnter(object sender, System.EventArgs e)
 		{

@@ -54,8 +54,7 @@ namespace GALRALIX.Comparer
 				| ControlStyles.ResizeRedraw,
 				true);
 
-			// Mono's ListView covers its client area with an item control of its own, shown again
-			// at each layout, which would hide these rows and take their clicks; it is kept hidden.
+			// Mono's ListView covers these rows with an item control of its own; it is kept hidden.
 			System.Reflection.FieldInfo itemControl = typeof(ListView).GetField("item_control",
 				System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			if (itemControl != null)

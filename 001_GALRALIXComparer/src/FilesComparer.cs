@@ -95,8 +95,7 @@ namespace GALRALIX.Comparer
 							leftByte = secondData.ReadByte();
 							++i;
 						}
-						// Offsets 4 and 5 differing, then a match at 6, leave i at 6, so the range
-						// ends at 5; at the end of the streams i is one past the last offset.
+						// The range ends before i, the first match or one past the last offset.
 						long lastPosition = i - 1;
 						differences.Add(new Difference(firstPosition, lastPosition));
 					}

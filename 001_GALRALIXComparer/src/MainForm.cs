@@ -387,8 +387,7 @@ namespace GALRALIX.Comparer
             compareViewTab.ComparerView.ImageListPlusMinus = PMImageList;
 
             compareViewTab.ComparerView.Dock = DockStyle.Fill;
-            // The view takes copies: Mono's FontDialog disposes the font it hands out when its
-            // choice changes.
+            // The view takes copies: Mono's FontDialog disposes the font it hands out.
             compareViewTab.ComparerView.Font = (Font)fontDialog.Font.Clone();
             compareViewTab.ComparerView.SelectedIndexChanged += new EventHandler(ComparerView_SelectedIndexChanged);
             compareViewTab.ComparerView.DoubleClick += new EventHandler(ComparerView_DoubleClick);
@@ -415,8 +414,7 @@ namespace GALRALIX.Comparer
 		#region 事件处理函数
         private void MainForm_Load(object sender, System.EventArgs e)
         {
-            // Mono's ShowDialog disables every other open form, the panes of this one too, before
-            // it loads this form; the panes are enabled again so they take the mouse and keys.
+            // Mono's ShowDialog disabled the panes of this form too; they are enabled again.
             foreach (DockContent content in dockPanel.Contents)
                 content.Enabled = true;
             // The model's dirty flag is saved here and put back on closing, so that opening and

@@ -350,8 +350,7 @@ namespace GALRALIX.DatabaseModel
 					storageRootNode.Add(caseInfoNode);
 				if (attachmentNode!=null)
 					storageRootNode.Add(attachmentNode);
-				// Made once the tree holds all it takes out again, so that the finally block
-				// below finds it when the folder can't be made.
+				// Made after the additions, which the finally block takes out even when this fails.
 				CrearDirectory(directoryName);
 				SaveBinaryRecurrent(storageRootNode);
 				CreateXMLFile(AplicationName,storageRootNode,xmlFile);

@@ -935,8 +935,7 @@ namespace GALRALIX
 			if ( SelectedNode == node )
 				SelectedNode = null;
 
-			// The bookmarks of the node, or of a node under it, go with it; each deletion raises
-			// BookmarkDeleted. A copy of the list is walked, as deleting changes it.
+			// The bookmarks of the node and of those under it go with it; deleting changes the list.
 			foreach ( Bookmark bookmark in new ArrayList( Common.View.Bookmarks.Nodes ) )
 			{
 				for ( DataEntity entity = bookmark.Node; entity != null; entity = entity.parent )

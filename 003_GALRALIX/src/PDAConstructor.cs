@@ -463,8 +463,7 @@ namespace GALRALIX
 		#region Manager events
 		/// <summary>
 		/// Bookmarks need a selection. Open With depends on whether the model can open the selected
-		/// node's data. Export To File is set here too, as Mono's shortcut (Ctrl+E) does not raise the
-		/// File menu's Popup that sets it.
+		/// node's data, and so does Export To File (set here, as Mono's Ctrl+E raises no menu Popup).
 		/// </summary>
 		private void Manager_SelectedNodeChanged(object sender, System.EventArgs args)
 		{

@@ -32,8 +32,7 @@ namespace GALRALIX
 		}
 
 		/// <summary>
-		/// True while this page is shown as its pane's page and the focus is in that pane; the dock
-		/// panel's own flag stays false under Mono, so the focus is asked then.
+		/// True while this page is shown in its pane and the focus is there (Mono's flag stays false).
 		/// </summary>
 		public new bool IsActivated
 		{

@@ -301,9 +301,8 @@ namespace GALRALIX
 			   	// получаем координаты сохранения
 				string subpath = path + System.IO.Path.DirectorySeparatorChar + dirName;
 				
-				// Container nodes become subdirectories and are walked recursively: these types,
-				// and any node with children (devices and folders of an acquisition hold no data
-				// of their own). Every other node writes its data entity into the parent path.
+				// Only these container node types and nodes with children become subdirectories and
+				// are walked recursively. Every other node writes its data entity into the parent path.
 				if (cnode.NodeType == NodeTypeEnum.NT_UNDEFINED 
 					|| cnode.NodeType == NodeTypeEnum.NT_FILE_INFO 
 					|| cnode.NodeType == NodeTypeEnum.NT_APP_INFO 

@@ -427,8 +427,7 @@ namespace GALRALIX
 		    OnReporting();
     		try 
     		{
-    		    // ReportTo writes into the current directory; the target's folder is made current,
-    		    // as the save dialog does on Windows but not under Mono.
+    		    // ReportTo writes into the current directory; Mono's save dialog does not make it the target's.
     		    Directory.SetCurrentDirectory(Path.GetDirectoryName(_target));
                 // Message nodes are added to the tree only for the time ReportTo runs, and then
                 // taken out again.

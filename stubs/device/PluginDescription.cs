@@ -134,13 +134,5 @@ namespace GALRALIX.Device.StandIn
 			}
 			return fields;
 		}
-
-		/// <summary>
-		/// Index of the database of that name, -1 for none.
-		/// </summary>
-		internal int DatabaseId(string name)
-		{
-			return Databases.IndexOf(name);
-		}
 	}
 }

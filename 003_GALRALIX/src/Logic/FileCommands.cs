@@ -304,9 +304,8 @@ namespace GALRALIX.Logic
 
 		/// <summary>
 		/// Writes the selected node's bytes to a uniquely named temp file and opens it with its
-		/// associated program. If that fails, the shell's Open With dialog is shown instead, and
-		/// where there is none (Mono), xdg-open opens it. Returns false when nothing can be
-		/// started, so the caller says so.
+		/// associated program. If that fails, the shell's Open With dialog is shown instead, or
+		/// xdg-open under Mono. Returns false when nothing can be started.
 		/// </summary>
 		public bool OpenSelectedNodeFile()
 		{

@@ -404,9 +404,7 @@ namespace GALRALIX.WizardAcquisition
         }
 
         /// <summary>
-        /// Whether the wizard closes is decided by its Cancel and Finish handlers. Under Mono,
-        /// closing validates every child control, those of hidden pages too, and the empty PIN
-        /// fields would keep the form open; that check is dropped here.
+        /// The Cancel and Finish handlers decide the closing (Mono's validation of hidden pages is dropped).
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
@@ -1218,7 +1216,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { defaultPassword });
 
                         // show password page
-                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Password : (int)PageCodes.Password });
+                        ChangePageOnFormThread(PageCodes.Password, ContinueAcquirePageCodes.Password);
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1280,7 +1278,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { defaultPin, PageCodes.Pin });
 
                         // show pin page
-                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Pin : (int)PageCodes.Pin });
+                        ChangePageOnFormThread(PageCodes.Pin, ContinueAcquirePageCodes.Pin);
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1307,7 +1305,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { defaultPin, PageCodes.Puk });
 
                         // show pin page
-                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Pin : (int)PageCodes.Pin });
+                        ChangePageOnFormThread(PageCodes.Pin, ContinueAcquirePageCodes.Pin);
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1329,7 +1327,7 @@ namespace GALRALIX.WizardAcquisition
                             new object[] { helpFile });
 
                         // show help page
-                        wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)ContinueAcquirePageCodes.Help : (int)PageCodes.Help });
+                        ChangePageOnFormThread(PageCodes.Help, ContinueAcquirePageCodes.Help);
 
                         // wait for user input
                         this.eventResume.WaitOne();
@@ -1520,6 +1518,15 @@ namespace GALRALIX.WizardAcquisition
         }
 
         private delegate void dlChangeWizardPage(int page);
+
+        /// <summary>
+        /// Switches to the page, or to the continued acquisition's page, on the form's thread.
+        /// </summary>
+        private void ChangePageOnFormThread(PageCodes page, ContinueAcquirePageCodes continuePage)
+        {
+            int code = AcquisitionTypes.ContinueAcquire == Common.AcquisitionManager.AcquisitionType ? (int)continuePage : (int)page;
+            wizardControl.Invoke(new dlChangeWizardPage(wizardControl.ChangeWizardPage), new object[] { code });
+        }
 
         /// <summary>
         /// The device raises its events on its own thread. The handlers run them on the form's

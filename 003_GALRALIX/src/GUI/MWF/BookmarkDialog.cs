@@ -217,7 +217,6 @@ namespace GALRALIX.GUI.MWF
 		#region Event handler methods
 		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
-			// fill BookmarkData
 			bookmarkData.FileName = textBoxFile.Text;
 			bookmarkData.DetailDescription = textBoxDetailDescription.Text;
 			bookmarkData.ShortDescription = textBoxShortDescription.Text;
@@ -230,12 +229,10 @@ namespace GALRALIX.GUI.MWF
 
 			if (GALRALIX.Common.BookmarkManager.Bookmark != null)
 			{
-				// if bookmark is present - we want to edit it
 				bm = GALRALIX.Common.BookmarkManager.Bookmark;
 			}
 			else
 			{
-				// otherwise - we want to create a new one
 				bookmarkData.AddedTimestamp = System.DateTime.Now.ToString();
 				bm = new GALRALIX.DatabaseModel.Database.Bookmark(bookmarkData.ShortDescription);
 			}

@@ -29,8 +29,7 @@ namespace GALRALIX.GUI.MWF {
 		#region Private methods
 		private void Init() {
 			// ParentControl must be set before Build and Load, so the constructor has a parent to
-			// place controls into. Load comes last: closing its splash shows the form and opens a
-			// case named on the command line, which the panes made by Build must receive.
+			// place controls into. Load, whose splash opens a command line's case, comes last.
 			constructor = new PDAConstructor();
 			
 			constructor.ParentControl = this;
@@ -39,8 +38,7 @@ namespace GALRALIX.GUI.MWF {
 			
 			constructor.Build();
 			constructor.Load();
-			// Load returns once the splash has closed and shown the form: a later first activation
-			// (under a window manager it may come only when a dialog closes) must not hide it.
+			// The form is shown now: a later first activation (after a dialog, under X) must not hide it.
 			firstBoot = false;
 		}
 		#endregion

@@ -179,8 +179,7 @@ namespace GALRALIX.GUI.MWF.Search
 		}
 
 		/// <summary>
-		/// The search thread closes the dialog when it ends, maybe before the dialog is up: the
-		/// close is passed to the thread that shows it and ends its modal loop by the result.
+		/// The search thread may close the dialog before it is up: the result ends its modal loop.
 		/// </summary>
 		void GALRALIX.GUI.Interfaces.IDialog.Close() {
 			if (InvokeRequired)
