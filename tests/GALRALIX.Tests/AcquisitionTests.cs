@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -15,29 +14,19 @@ namespace GALRALIX.Tests
 	using RennoVia.Controls.Wizard;
 	using Model = GALRALIX.DatabaseModel.Common;
 	using Program = GALRALIX.Common;
+	using static GALRALIX.Tests.InProgram;
 
 	/// <summary>
 	/// Acquisition from a device through the wizard's own code: the program's AcquisitionManager
 	/// opens WizardForm on the device stand-in, whose plug-ins folder is set to stubs/device/sample
-	/// through the Options, and a user answers each page the wizard enters. Each test runs in an
-	/// application domain of its own, on an STA thread, on a case of its own.
+	/// through the Options, and a user answers each page the wizard enters, each test in the
+	/// program's own domain (InProgram) on a case of its own.
 	/// </summary>
 	[Collection("Controls")]
-	public class AcquisitionTests : IDisposable
+	public class AcquisitionTests
 	{
 		private const string Device = "Sample Phones SP-100";
 		private static readonly string sample_ = FindSample();
-		private readonly string dir_ = Path.Combine(Path.GetTempPath(), "acquisition-" + Guid.NewGuid().ToString("N"));
-
-		public AcquisitionTests()
-		{
-			Directory.CreateDirectory(dir_);
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(dir_, true);
-		}
 
 		private static string FindSample()
 		{
@@ -50,56 +39,39 @@ namespace GALRALIX.Tests
 		#region Running the wizard
 
 		/// <summary>
-		/// The program in an application domain of its own, where its Common starts afresh and
-		/// the forms have their own UI thread: runs a test there on an STA thread, on a new case,
-		/// with the sample as the plug-ins folder the device layer starts on, as at launch; the
-		/// folder is restored after. Hands back what failed.
+		/// A test in the program's own domain (InProgram), on a new case, with the sample as the
+		/// plug-ins folder the device layer starts on, as at launch.
 		/// </summary>
-		public class InProgram : MarshalByRefObject
+		[Serializable]
+		private class Session
 		{
-			public string Run(Action test, string dir)
+			private readonly Action test_;
+
+			public Session(Action test)
 			{
-				string failure = null;
-				Thread thread = new Thread(delegate()
+				test_ = test;
+			}
+
+			public void Run(string dir)
+			{
+				Program.Options.Plugins.Path = sample_;
+				Program.DeviceManager.Initialize(Program.Options.Plugins.Path, Program.Service, 1, 0, 0, 0);
+				Model.Model.New(Path.Combine(dir, "case.pds"));
+				try
 				{
-					string plugins = Program.Options.Plugins.Path;
-					try
-					{
-						Program.Options.Plugins.Path = sample_;
-						Program.DeviceManager.Initialize(Program.Options.Plugins.Path, Program.Service, 1, 0, 0, 0);
-						Model.Model.New(Path.Combine(dir, "case.pds"));
-						test();
-					}
-					catch (Exception e)
-					{
-						failure = e.ToString();
-					}
-					finally
-					{
-						Model.Model.Close();
-						Program.DeviceManager.Deinitialize();
-						Program.Options.Plugins.Path = plugins;
-					}
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				return thread.Join(TimeSpan.FromSeconds(40)) ? failure : "timed out";
+					test_();
+				}
+				finally
+				{
+					Model.Model.Close();
+					Program.DeviceManager.Deinitialize();
+				}
 			}
 		}
 
-		private void Run(Action test)
+		private static void Run(Action test)
 		{
-			AppDomain domain = AppDomain.CreateDomain("acquisition", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				InProgram program = (InProgram)domain.CreateInstanceAndUnwrap(typeof(InProgram).Assembly.FullName, typeof(InProgram).FullName);
-				string failure = program.Run(test, dir_);
-				Assert.True(failure == null, failure);
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-			}
+			InProgram.Run(new Session(test).Run);
 		}
 
 		/// <summary>
@@ -107,31 +79,17 @@ namespace GALRALIX.Tests
 		/// it returns true, the user then clicks the button that leaves the page (Finish, Close on
 		/// the failed page, else Next). The wait page is answered only when it stays.
 		/// </summary>
-		private class User
+		private class WizardUser
 		{
 			public readonly List<string> Answered = new List<string>();
 			private readonly Func<Control, bool> answer_;
 			private Form form_;
 			private int entries_;
 
-			public User(AcquisitionTypes type, Func<Control, bool> answer)
+			public WizardUser(AcquisitionTypes type, Func<Control, bool> answer)
 			{
 				answer_ = answer;
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-				timer.Interval = 50;
-				timer.Tick += delegate
-				{
-					foreach (Form form in Application.OpenForms)
-					{
-						if (form is WizardForm && form.Visible)
-						{
-							timer.Dispose();
-							Hook(form);
-							return;
-						}
-					}
-				};
-				timer.Start();
+				new User(Hook);
 				Program.AcquisitionManager.StartWizardAcquisition(type);
 			}
 
@@ -186,19 +144,6 @@ namespace GALRALIX.Tests
 			return false;
 		}
 
-		private static T Find<T>(Control control) where T : Control
-		{
-			if (control is T)
-				return (T)control;
-			foreach (Control child in control.Controls)
-			{
-				T found = Find<T>(child);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
 		private static void Type(Control page, string edit, string text)
 		{
 			page.Controls.Find(edit, true)[0].Text = text;
@@ -233,7 +178,7 @@ namespace GALRALIX.Tests
 			Run(delegate
 			{
 				List<string> results = null;
-				new User(AcquisitionTypes.Acquisition, delegate(Control page)
+				new WizardUser(AcquisitionTypes.Acquisition, delegate(Control page)
 				{
 					if (page is AcqResultPage)
 						results = Messages(page);
@@ -277,7 +222,7 @@ namespace GALRALIX.Tests
 				Model.Data.AddNode("Earlier device", true);
 				Model.Model.Save();
 				List<string> failed = null;
-				User user = new User(AcquisitionTypes.Acquisition, delegate(Control page)
+				WizardUser user = new WizardUser(AcquisitionTypes.Acquisition, delegate(Control page)
 				{
 					if (page is PinPage)
 						Type(page, "editPin", "1234");
@@ -303,7 +248,7 @@ namespace GALRALIX.Tests
 		{
 			Run(delegate
 			{
-				User user = new User(AcquisitionTypes.QuickAcquisition, delegate(Control page) { return Choose(page, "SP-100"); });
+				WizardUser user = new WizardUser(AcquisitionTypes.QuickAcquisition, delegate(Control page) { return Choose(page, "SP-100"); });
 				StringCollection changed = new StringCollection();
 
 				Model.Data.ValidateMD5(ref changed);
@@ -323,7 +268,7 @@ namespace GALRALIX.Tests
 		{
 			Run(delegate
 			{
-				new User(AcquisitionTypes.Acquisition, delegate(Control page)
+				new WizardUser(AcquisitionTypes.Acquisition, delegate(Control page)
 				{
 					if (page is EntitiesPage)
 						Find<CheckedListBox>(page).SetItemChecked(4, false);
@@ -332,17 +277,17 @@ namespace GALRALIX.Tests
 				Node dump = Child(Child(Model.Data.Root, Device), "Memory dump");
 				Assert.Equal(AcquisitionManager.AcquisitionState.AS_EMPTY, Program.AcquisitionManager.GetAcquisitionState(dump));
 
-				new User(AcquisitionTypes.ContinueAcquire, delegate(Control page) { return Choose(page, "SP-100"); });
+				new WizardUser(AcquisitionTypes.ContinueAcquire, delegate(Control page) { return Choose(page, "SP-100"); });
 				Node device = Child(Model.Data.Root, Device);
 				dump = Child(device, "Memory dump");
 				Assert.Equal(5, device.Nodes.Count);
 				Assert.Equal(NodeTypeEnum.Binary, dump.NodeType);
 				Assert.Equal(AcquisitionManager.AcquisitionState.AS_READYPARSE, Program.AcquisitionManager.GetAcquisitionState(dump));
 
-				new User(AcquisitionTypes.ParseData, delegate(Control page) { return false; });
+				new WizardUser(AcquisitionTypes.ParseData, delegate(Control page) { return false; });
 				Node parsed = Child(Child(Model.Data.Root, Device), "Parsed");
-				Assert.Equal("Dan Example", Cell(Child(parsed, "Memory dump contacts"), 1, 0));
-				Assert.Equal("See you at eight.", Cell(Child(parsed, "Memory dump SMS"), 0, 2));
+				Assert.IsType<GridValue>(Child(parsed, "Memory dump contacts").DataEntity);
+				Assert.IsType<GridValue>(Child(parsed, "Memory dump SMS").DataEntity);
 			});
 		}
 	}

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -10,123 +8,20 @@ namespace GALRALIX.Tests
 {
 	using GALRALIX.DatabaseModel;
 	using GALRALIX.DatabaseModel.Database;
-	using GALRALIX.GUI.Interfaces;
 	using Answer = GALRALIX.GUI.Common.DialogResult;
 	using Program = GALRALIX.Common;
+	using static GALRALIX.Tests.InProgram;
 
 	/// <summary>
 	/// Bookmarks as the program joins them: the bookmark dialog opened by BookmarkManager through
 	/// the GUI factory, the View that keeps them, the Bookmarks pane, the Manager's handlers and the
-	/// case file. Each test runs in an application domain of its own, where the program's Common
-	/// starts as at launch, on an STA thread; a user answers the modal dialog and the program's own
-	/// message box interface answers its questions.
+	/// case file, each test in the program's own domain (InProgram); a user answers the modal dialog
+	/// and the program's own message box interface answers its questions.
 	/// </summary>
 	[Collection("Controls")]
 	public class BookmarkTests
 	{
-		#region The program in a domain of its own
-
-		public class InProgram : MarshalByRefObject
-		{
-			public string Run(Action<string> test, string dir)
-			{
-				string failure = null;
-				Thread thread = new Thread(delegate()
-				{
-					try
-					{
-						Manager.GUIFactory.MessageBox = new Yes();
-						test(dir);
-					}
-					catch (Exception e)
-					{
-						failure = e.ToString();
-					}
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				return thread.Join(TimeSpan.FromMinutes(2)) ? failure : "timed out";
-			}
-		}
-
-		private static void Run(Action<string> test)
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "bookmark-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				InProgram program = (InProgram)domain.CreateInstanceAndUnwrap(typeof(InProgram).Assembly.FullName, typeof(InProgram).FullName);
-				string failure = program.Run(test, dir);
-				Assert.True(failure == null, failure);
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-				Directory.Delete(dir, true);
-			}
-		}
-
-		/// <summary>
-		/// The program's message box: notes each question and answers Yes.
-		/// </summary>
-		private class Yes : IMessageBox
-		{
-			public readonly List<string> Asked = new List<string>();
-
-			public Answer Show(string message, string caption)
-			{
-				return Show(message, caption, GUI.Common.MessageBoxButtons.OK);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb)
-			{
-				return Show(message, caption, mbb, GUI.Common.MessageBoxIcon.Question);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb, GUI.Common.MessageBoxIcon mbi)
-			{
-				return Show(message, caption, mbb, mbi, GUI.Common.MessageBoxDefaultButton.Button1);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb, GUI.Common.MessageBoxIcon mbi, GUI.Common.MessageBoxDefaultButton defButton)
-			{
-				Asked.Add(message);
-				return Answer.Yes;
-			}
-		}
-
-		/// <summary>
-		/// Does the next step on the topmost modal window, from the loop rather than the timer (a
-		/// step may open a window of its own), and notes the type of each window it met.
-		/// </summary>
-		private class User
-		{
-			public readonly List<string> Seen = new List<string>();
-			private readonly Queue<Action<Form>> steps;
-			private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-
-			public User(params Action<Form>[] steps)
-			{
-				this.steps = new Queue<Action<Form>>(steps);
-				timer.Interval = 100;
-				timer.Tick += delegate
-				{
-					Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-					if (form == null || Seen.Count > 0 && Seen[Seen.Count - 1] == null)
-						return;
-					Seen.Add(null);
-					form.BeginInvoke((MethodInvoker)delegate
-					{
-						Seen[Seen.Count - 1] = form.GetType().Name;
-						this.steps.Dequeue()(form);
-						if (this.steps.Count == 0)
-							timer.Stop();
-					});
-				};
-				timer.Start();
-			}
-		}
+		#region The dialog and the case
 
 		/// <summary>
 		/// A dialog step: types the short and detailed descriptions and presses OK.
@@ -139,11 +34,6 @@ namespace GALRALIX.Tests
 				dialog.Controls["textBoxDetailDescription"].Text = detail;
 				((Button)dialog.Controls["buttonOK"]).PerformClick();
 			};
-		}
-
-		private static void Close(Form form)
-		{
-			form.Close();
 		}
 
 		private static string[] Column(ListView list, int column)
@@ -201,11 +91,11 @@ namespace GALRALIX.Tests
 				Program.Manager.SelectedValue = (Value)blob.DataEntity;
 				Program.Manager.SelectedData = new Selection(2, 5);
 
-				User user = new User(Type("", "bytes 2 to 5"), Close, Type("mark", "bytes 2 to 5"));
+				User user = new User(Type("", "bytes 2 to 5"), Type("mark", "bytes 2 to 5"));
 				Program.BookmarkManager.Bookmark = null;
 				Program.BookmarkManager.OnShowBookmarkDialog();
 
-				Assert.Equal(new string[] { "BookmarkDialog", "MessageBoxForm", "BookmarkDialog" }, user.Seen);
+				Assert.Equal(new string[] { "BookmarkDialog", "MessageBoxForm", "BookmarkDialog" }, user.Seen.Select(seen => seen.Split(':')[0]));
 				Bookmark bookmark = (Bookmark)Assert.Single(Program.View.Bookmarks.Nodes);
 				Assert.Equal("mark", bookmark.Title);
 				Assert.Same(blob, bookmark.Node);
@@ -225,9 +115,10 @@ namespace GALRALIX.Tests
 
 				pane.Show();
 				list.Items[0].Selected = true;
+				Answers.Box.Next.Enqueue(Answer.Yes);
 				list.ContextMenu.MenuItems[1].PerformClick();
 
-				Assert.Single(((Yes)Manager.GUIFactory.MessageBox).Asked);
+				Assert.Single(Answers.Box.Shown);
 				Assert.Empty(Program.View.Bookmarks.Nodes);
 				Assert.Empty(list.Items);
 			});

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -10,187 +8,21 @@ namespace GALRALIX.Tests
 {
 	using GALRALIX.DatabaseModel;
 	using GALRALIX.DatabaseModel.Database;
-	using GALRALIX.GUI.Interfaces;
 	using WeifenLuo.WinFormsUI.Docking;
 	using Answer = GALRALIX.GUI.Common.DialogResult;
 	using Program = GALRALIX.Common;
+	using static GALRALIX.Tests.InProgram;
 
 	/// <summary>
 	/// The case file jobs of the main program (New, Open, Save, Save As, Close, Exit) through
-	/// FileCommands and the model as the program joins them, and its start path. Each test runs in
-	/// an application domain of its own, where the program's Common starts as it does at launch, on
-	/// an STA thread; the program's own message box interface answers, and a user types into the
-	/// file dialogs and closes the other modal windows.
+	/// FileCommands and the model as the program joins them, and its start path, each test in the
+	/// program's own domain (InProgram); the program's own message box interface answers, and a user
+	/// types into the file dialogs and closes the other modal windows.
 	/// </summary>
 	[Collection("Controls")]
 	public class CaseFileTests
 	{
-		#region The program in a domain of its own
-
-		/// <summary>
-		/// Runs a test in the domain on an STA thread, with the program's message box answering,
-		/// and hands back what failed.
-		/// </summary>
-		public class InProgram : MarshalByRefObject
-		{
-			public string Run(Action<string> test, string dir)
-			{
-				string failure = null;
-				Thread thread = new Thread(delegate()
-				{
-					try
-					{
-						Manager.GUIFactory.MessageBox = new Answers();
-						test(dir);
-					}
-					catch (Exception e)
-					{
-						failure = e.ToString();
-					}
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				return thread.Join(TimeSpan.FromMinutes(2)) ? failure : "timed out";
-			}
-		}
-
-		private static void Run(Action<string> test)
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "casefile-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				InProgram program = (InProgram)domain.CreateInstanceAndUnwrap(typeof(InProgram).Assembly.FullName, typeof(InProgram).FullName);
-				string failure = program.Run(test, dir);
-				Assert.True(failure == null, failure);
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-				Directory.Delete(dir, true);
-			}
-		}
-
-		/// <summary>
-		/// The program's message box: notes each message and gives the next answer (OK when none
-		/// is left).
-		/// </summary>
-		private class Answers : IMessageBox
-		{
-			public readonly Queue<Answer> Next = new Queue<Answer>();
-			public readonly List<string> Shown = new List<string>();
-
-			public static Answers Box
-			{
-				get { return (Answers)Manager.GUIFactory.MessageBox; }
-			}
-
-			public Answer Show(string message, string caption)
-			{
-				return Show(message, caption, GUI.Common.MessageBoxButtons.OK);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb)
-			{
-				return Show(message, caption, mbb, GUI.Common.MessageBoxIcon.Information);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb, GUI.Common.MessageBoxIcon mbi)
-			{
-				return Show(message, caption, mbb, mbi, GUI.Common.MessageBoxDefaultButton.Button1);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb, GUI.Common.MessageBoxIcon mbi, GUI.Common.MessageBoxDefaultButton defButton)
-			{
-				Shown.Add(caption + ": " + message);
-				return Next.Count > 0 ? Next.Dequeue() : Answer.OK;
-			}
-		}
-
-		/// <summary>
-		/// Answers each modal window as a user would, once the call that showed it waits: types
-		/// the next given name into a file dialog and accepts it (cancels it when none is left),
-		/// presses the accept button of any other (a message box's first button), or closes it
-		/// (the case info wizard). Notes the type and title of each.
-		/// </summary>
-		private class User
-		{
-			public readonly Queue<string> FileNames = new Queue<string>();
-			public readonly List<string> Seen = new List<string>();
-			private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-
-			public User(params string[] fileNames)
-			{
-				foreach (string fileName in fileNames)
-					FileNames.Enqueue(fileName);
-				timer.Interval = 100;
-				timer.Tick += new EventHandler(Tick);
-				timer.Start();
-			}
-
-			private void Tick(object sender, EventArgs e)
-			{
-				Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-				if (form == null)
-					return;
-				Seen.Add(form.GetType().Name + ": " + form.Text);
-				ComboBox fileName = form.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-				MethodInvoker answer = form.Close;
-				if (fileName != null && FileNames.Count > 0)
-				{
-					fileName.Text = FileNames.Dequeue();
-					answer = form.AcceptButton.PerformClick;
-				}
-				else if (fileName == null && form.AcceptButton != null)
-				{
-					answer = form.AcceptButton.PerformClick;
-				}
-				form.BeginInvoke(answer);
-			}
-		}
-
-		/// <summary>
-		/// Starts the main window as EntryPoint does (the GUI factory's main app, run) and does the
-		/// steps once it shows; returns when the window has closed.
-		/// </summary>
-		private static void WithMainWindow(Action<Form> steps)
-		{
-			Exception failure = null;
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 200;
-			timer.Tick += delegate
-			{
-				Form main = Manager.GUIFactory.MainForm as Form;
-				if (main == null || !main.Visible)
-					return;
-				timer.Stop();
-				try
-				{
-					steps(main);
-				}
-				catch (Exception e)
-				{
-					failure = e;
-					main.Close();
-				}
-			};
-			timer.Start();
-			Manager.GUIFactory.CreateMainApp().Run();
-			if (failure != null)
-				throw new Exception("In the main window", failure);
-		}
-
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control child in parent.Controls)
-			{
-				T found = child as T ?? Find<T>(child);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
+		#region The main window and the case
 
 		private static DockContent Pane(Form main, string titleKey)
 		{
@@ -258,8 +90,9 @@ namespace GALRALIX.Tests
 			{
 				Assert.Equal(new string[] { "Menu.File", "Menu.Edit", "Menu.View", "Menu.Tools", "Menu.Help" }.Select(key => Program.ResourceManager.GetString(key)),
 					main.Menu.MenuItems.Cast<MenuItem>().Select(item => item.Text));
-				foreach (string key in new string[] { "Menu.File.New", "Menu.File.Open", "Menu.File.RecentFiles" })
+				foreach (string key in new string[] { "Menu.File.New", "Menu.File.Open" })
 					Assert.True(FileMenu(main, key).Enabled, key);
+				Assert.False(FileMenu(main, "Menu.File.RecentFiles").Enabled);
 				foreach (string key in new string[] { "TabPage.Workspace", "TabPage.Properties", "TabPage.Bookmarks", "TabPage.Sorter" })
 					Assert.False(Pane(main, key).IsHidden, key);
 				FileMenu(main, "Menu.File.Exit").PerformClick();
@@ -275,7 +108,7 @@ namespace GALRALIX.Tests
 
 		private static void New(string dir)
 		{
-			User user = new User(Path.Combine(dir, "new"));
+			User user = new User(User.Typing(Path.Combine(dir, "new")));
 			Program.MainLogic.FileCommands.New();
 			string name = Path.Combine(dir, "new.pds");
 			Assert.Equal(name, Program.Model.Database);
@@ -334,7 +167,7 @@ namespace GALRALIX.Tests
 		private static void SaveAs(string dir)
 		{
 			Program.MainLogic.FileCommands.OpenFile(MakeCase(dir));
-			new User(Path.Combine(dir, "copy"));
+			new User(User.Typing(Path.Combine(dir, "copy")));
 			Program.MainLogic.FileCommands.SaveAs();
 			string copy = Path.Combine(dir, "copy.pds");
 			Assert.Equal(copy, Program.Model.Database);

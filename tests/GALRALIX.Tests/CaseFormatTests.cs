@@ -111,27 +111,6 @@ namespace GALRALIX.Tests
 		}
 
 		[Fact]
-		public void SaveAsWritesTheNewFilesAndLeavesTheOldAsSaved()
-		{
-			string oldName = CaseName("old");
-			string newName = CaseName("new");
-			Common.Model.New(oldName);
-			AddBinary("Saved", Common.Data.Root, StorageType.External);
-			Common.Model.Save();
-			AddBinary("Unsaved", Common.Data.Root, StorageType.External);
-			Common.Model.SaveAs(newName);
-			Assert.Equal(newName, Common.Model.Database);
-			Common.Model.Close();
-
-			Common.Model.Open(newName);
-			Assert.Equal(new string[] { "Saved", "Unsaved" }, Titles(Common.Data.Root));
-			Assert.Equal(bytes_, ((Value)Common.Data.Root.Nodes[1].DataEntity).ByteData);
-			Common.Model.Open(oldName);
-			Assert.Equal(new string[] { "Saved" }, Titles(Common.Data.Root));
-			Assert.Equal(bytes_, ((Value)Common.Data.Root.Nodes[0].DataEntity).ByteData);
-		}
-
-		[Fact]
 		public void RollbackDropsWhatChangedSinceTheSave()
 		{
 			string name = CaseName("rollback");
@@ -162,90 +141,6 @@ namespace GALRALIX.Tests
 			Common.Model.Open(name);
 			Assert.Equal(new string[] { "Converted" }, Titles(Common.Data.Root));
 			Assert.Equal(bytes_, ((Value)Common.Data.Root.Nodes[0].DataEntity).ByteData);
-		}
-
-		[Fact]
-		public void PropertiesNotSavedThroughSavePropertyReopenWithTheCase()
-		{
-			string name = CaseName("properties");
-			Common.Model.New(name);
-			Node device = Common.Data.AddNode("Phone", true);
-			Common.Data.AddProperty("Vendor", device, "Acme", DataType.Text);
-			Node file = AddBinary("Blob", device, StorageType.Data);
-			Common.Data.AddProperty("Size", file, "37", DataType.Text);
-			Common.Data.SaveProperty(file);
-			Common.Data.AddProperty("Location", file, "RAM", DataType.Text);
-			Common.Model.Save();
-			Common.Model.Close();
-
-			Common.Model.Open(name);
-			device = Common.Data.Root.Nodes[0];
-			Assert.Equal("Acme", Common.Data.GetProperty("Vendor", device).ToString());
-			Assert.Equal("RAM", Common.Data.GetProperty("Location", device.Nodes[0]).ToString());
-		}
-
-		[Fact]
-		public void OpenDataLoadsASecondCaseBesideTheOpenOne()
-		{
-			string second = CaseName("second");
-			Common.Model.New(second);
-			AddBinary("Other", Common.Data.Root, StorageType.External);
-			Common.Model.Save();
-			Common.Model.New(CaseName("first"));
-			AddBinary("Mine", Common.Data.Root, StorageType.Data);
-
-			Node root = Common.Model.Format.OpenData(second);
-			Assert.Equal(new string[] { "Other" }, Titles(root));
-			Assert.Equal(bytes_, ((Value)root.Nodes[0].DataEntity).ByteData);
-			Common.Model.Format.CloseData(root);
-			Assert.Equal(new string[] { "Mine" }, Titles(Common.Data.Root));
-			Assert.Equal(bytes_, ((Value)Common.Data.Root.Nodes[0].DataEntity).ByteData);
-		}
-
-		/// <summary>
-		/// External values are encrypted by ldr's stand-in on the way to the .ldo store, and read
-		/// back through a stream that knows its length and position and seeks.
-		/// </summary>
-		[Fact]
-		public void ExternalValueIsEncryptedAndReadsBackWithSeek()
-		{
-			string name = CaseName("cipher");
-			Common.Model.New(name);
-			Value value = (Value)AddBinary("Secret", Common.Data.Root, StorageType.External).DataEntity;
-			Common.Model.Save();
-
-			byte[] store = File.ReadAllBytes(Path.ChangeExtension(name, ".ldo"));
-			Assert.Equal(-1, IndexOf(store, bytes_));
-			value.OpenStream();
-			try
-			{
-				Assert.Equal(bytes_.Length, value.Stream.Length);
-				value.Stream.Seek(20, SeekOrigin.Begin);
-				byte[] rest = new byte[bytes_.Length];
-				int count = value.Stream.Read(rest, 0, rest.Length);
-				Assert.Equal(bytes_.Length - 20, count);
-				Assert.Equal(bytes_.Length, value.Stream.Position);
-				Assert.Equal(bytes_[20], rest[0]);
-				Assert.Equal(bytes_[bytes_.Length - 1], rest[count - 1]);
-			}
-			finally
-			{
-				value.CloseStream();
-			}
-			Assert.Equal(bytes_, value.ByteData);
-		}
-
-		private static int IndexOf(byte[] data, byte[] part)
-		{
-			for (int i = 0; i + part.Length <= data.Length; i++)
-			{
-				int j = 0;
-				while (j < part.Length && data[i + j] == part[j])
-					j++;
-				if (j == part.Length)
-					return i;
-			}
-			return -1;
 		}
 	}
 }

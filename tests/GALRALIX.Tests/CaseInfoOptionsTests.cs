@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -10,81 +9,17 @@ namespace GALRALIX.Tests
 	using GALRALIX.OptionsComponents;
 	using GALRALIX.WizardCaseInfo;
 	using Program = GALRALIX.Common;
+	using static GALRALIX.Tests.InProgram;
 
 	/// <summary>
-	/// The case info wizard and the Options dialog as the program shows them. Each test runs in an
-	/// application domain of its own, where the program's Common starts as at launch, on an STA
-	/// thread; a user fills the modal window in. The configuration file the program shares with the
-	/// user (it has no other place) is put back as it was afterwards.
+	/// The case info wizard and the Options dialog as the program shows them, each test in the
+	/// program's own domain (InProgram), whose folder holds the configuration; a user fills the
+	/// modal window in.
 	/// </summary>
 	[Collection("Controls")]
 	public class CaseInfoOptionsTests
 	{
-		#region The program in a domain of its own
-
-		public class InProgram : MarshalByRefObject
-		{
-			public string Run(Action<string> test, string dir)
-			{
-				string failure = null;
-				Thread thread = new Thread(delegate()
-				{
-					string config = Program.Configuration.ConfigurationFileName;
-					byte[] saved = File.ReadAllBytes(config);
-					try
-					{
-						test(dir);
-					}
-					catch (Exception e)
-					{
-						failure = e.ToString();
-					}
-					finally
-					{
-						File.WriteAllBytes(config, saved);
-					}
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				return thread.Join(TimeSpan.FromMinutes(2)) ? failure : "timed out";
-			}
-		}
-
-		private static void Run(Action<string> test)
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "caseinfo-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				InProgram program = (InProgram)domain.CreateInstanceAndUnwrap(typeof(InProgram).Assembly.FullName, typeof(InProgram).FullName);
-				string failure = program.Run(test, dir);
-				Assert.True(failure == null, failure);
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-				Directory.Delete(dir, true);
-			}
-		}
-
-		/// <summary>
-		/// Acts as the user on the modal window of type T once it shows, from the message loop.
-		/// </summary>
-		private static void WhenShown<T>(Action<T> act) where T : Form
-		{
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 100;
-			timer.Tick += delegate
-			{
-				T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (form == null)
-					return;
-				timer.Stop();
-				act(form);
-			};
-			timer.Start();
-		}
+		#region The windows
 
 		private static Control Find(Control parent, string name)
 		{
@@ -115,7 +50,7 @@ namespace GALRALIX.Tests
 			{
 				string name = Path.Combine(dir, "case.pds");
 				Program.Model.New(name);
-				WhenShown(delegate(CaseInfoForm wizard)
+				new User(delegate(Form wizard)
 				{
 					Type(wizard, "textBoxCaseNumber", "C-11");
 					Type(wizard, "textBoxDeviceInfo", "Seized phone");
@@ -133,7 +68,7 @@ namespace GALRALIX.Tests
 
 				Program.Model.Open(name);
 				string[] examiners = null;
-				WhenShown(delegate(CaseInfoForm wizard)
+				new User(delegate(Form wizard)
 				{
 					Press(wizard, "buttonNext");
 					examiners = ((ComboBox)Find(wizard, "textBoxExaminer")).Items.Cast<string>().ToArray();
@@ -162,7 +97,7 @@ namespace GALRALIX.Tests
 			{
 				bool serial = !Program.Options.SerialLog;
 				bool plugin = !Program.Options.PluginLog;
-				WhenShown(delegate(OptionForm dialog)
+				new User(delegate(Form dialog)
 				{
 					((CheckBox)dialog.Controls.Find("checkBoxSerialLog", true)[0]).Checked = serial;
 					((CheckBox)dialog.Controls.Find("checkBoxPluginLog", true)[0]).Checked = plugin;

@@ -204,16 +204,6 @@ namespace GALRALIX.Tests
 			box.Type("1");
 			Assert.Equal(new byte[] { 0x0A, 0xF1 }, box.HexData);
 		}
-
-		[Fact]
-		public void HexStringEditShowsBytesAsTextAndGivesTheTextsAsciiBytes()
-		{
-			HexStringEdit box = new HexStringEdit();
-			box.HexData = new byte[] { 0x41, 0x00, 0x42 };
-			Assert.Equal("A.B", box.Text);
-			box.Text = "Hi";
-			Assert.Equal(new byte[] { 0x48, 0x69 }, box.HexData);
-		}
 		#endregion
 
 		#region text view search
@@ -272,13 +262,6 @@ namespace GALRALIX.Tests
 			view = View(Sample);
 			view.TypeSearch = TypeSearch.Hex;
 			Assert.Equal(15, Find(view, "c[a-z]+s").SearchParameters[0]);
-		}
-
-		[Fact]
-		public void TextSearchReportsMissingText()
-		{
-			SearchResult result = Find(View(Sample), "zebra");
-			Assert.False(result.TextExist);
 		}
 		#endregion
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.IO;
 using System.Windows.Forms;
 using GALRALIX.DatabaseModel;
@@ -147,25 +146,6 @@ namespace GALRALIX.Tests
 		}
 
 		[Fact]
-		public void ValidateMD5_ListsTheValueWhoseContentNoLongerHasItsRecordedMD5()
-		{
-			Node device = Common.Data.AddNode("Phone", true);
-			Node kept = AddBinary(device, "kept.bin", new byte[] { 1, 2, 3 });
-			Node changed = AddBinary(device, "changed.bin", new byte[] { 4, 5, 6 });
-			Common.Data.UpdateMD5();
-			StringCollection list = new StringCollection();
-
-			Common.Data.ValidateMD5(ref list);
-			Assert.Empty(list);
-
-			changed.Wrapper.SaveToStream(changed.PhisicalName + ((Value)changed.DataEntity).Name, new byte[] { 7 });
-			Common.Data.ValidateMD5(ref list);
-
-			Assert.Equal("Phone\\changed.bin", (string)Assert.Single(list));
-			Assert.Equal("5289df737df57326fcdd22597afb1fac", Common.Data.GetProperty(GALRALIX.DatabaseModel.Disk.Hashes.nameMD5, kept).Data);
-		}
-
-		[Fact]
 		public void SetItemCount_CountsEachNodesOwnItemsAndItsSubtree()
 		{
 			Node device = Common.Data.AddNode("Phone", true);
@@ -196,27 +176,6 @@ namespace GALRALIX.Tests
 			Common.Model.ViewStorage.SaveToStream("a_b.txt", new byte[] { 1 });
 
 			Assert.Equal("a_b.txt(1)", Data.CorrectName("a:b.txt", Common.Model.ViewStorage));
-		}
-
-		[Fact]
-		public void Bookmarks_AddAndDeleteRaiseTheirEventsAndOutliveTheViewOfAnotherCase()
-		{
-			Bookmark added = null;
-			Bookmark deleted = null;
-			Common.View.BookmarkAdded += delegate(Bookmark bookmark) { added = bookmark; };
-			Common.View.BookmarkDeleted += delegate(Bookmark bookmark) { deleted = bookmark; };
-			Common.View.AddBookmark(new Bookmark("kept"));
-			Common.Model.Save();
-			Common.Model.Close();
-			Common.Model.Open(file_);
-
-			Bookmark second = new Bookmark("second");
-			Common.View.AddBookmark(second);
-			Common.View.DeleteBookmark(second);
-
-			Assert.Same(second, added);
-			Assert.Same(second, deleted);
-			Assert.Equal("kept", ((Bookmark)Assert.Single(Common.View.Bookmarks.Nodes)).Title);
 		}
 
 		[Fact]

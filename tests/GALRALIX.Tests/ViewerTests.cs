@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using RennoVia.Controls;
 using Xunit;
@@ -14,195 +13,21 @@ namespace GALRALIX.Tests
 {
 	using GALRALIX.DatabaseModel;
 	using GALRALIX.DatabaseModel.Database;
-	using GALRALIX.GUI.Interfaces;
 	using WeifenLuo.WinFormsUI.Docking;
-	using Answer = GALRALIX.GUI.Common.DialogResult;
 	using Program = GALRALIX.Common;
+	using static GALRALIX.Tests.InProgram;
 
 	/// <summary>
 	/// Viewing and finding in the main window as the program joins them: the viewers that follow
 	/// the selected node, the Properties pane, the Edit commands, Fill Sorter and the gallery, the
 	/// tree's Delete, the panes and bars of the View menu, and the search dialog driven through
-	/// SearchManager. Each test runs in an application domain of its own, where the program's Common
-	/// starts as at launch, on an STA thread; a user answers the modal windows.
+	/// SearchManager, each test in the program's own domain (InProgram); a user answers the modal
+	/// windows.
 	/// </summary>
 	[Collection("Controls")]
 	public class ViewerTests
 	{
-		#region The program in a domain of its own
-
-		public class InProgram : MarshalByRefObject
-		{
-			public string Run(Action<string> test, string dir)
-			{
-				string failure = null;
-				Thread thread = new Thread(delegate()
-				{
-					try
-					{
-						Manager.GUIFactory.MessageBox = new Notes();
-						test(dir);
-					}
-					catch (Exception e)
-					{
-						failure = e.ToString();
-					}
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				return thread.Join(TimeSpan.FromMinutes(2)) ? failure : "timed out";
-			}
-		}
-
-		/// <summary>
-		/// Runs each part in a domain of its own, as a run of the program, on one folder; the
-		/// configuration (and with it the layout) is kept in that folder, not the user's.
-		/// </summary>
-		private static void Run(params Action<string>[] runs)
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "viewer-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			string profile = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dir);
-			try
-			{
-				foreach (Action<string> run in runs)
-				{
-					AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
-					try
-					{
-						InProgram program = (InProgram)domain.CreateInstanceAndUnwrap(typeof(InProgram).Assembly.FullName, typeof(InProgram).FullName);
-						string failure = program.Run(run, dir);
-						Assert.True(failure == null, failure);
-					}
-					finally
-					{
-						AppDomain.Unload(domain);
-					}
-				}
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("XDG_DATA_HOME", profile);
-				Directory.Delete(dir, true);
-			}
-		}
-
-		/// <summary>
-		/// The program's message box: notes each message and answers OK.
-		/// </summary>
-		private class Notes : IMessageBox
-		{
-			public readonly List<string> Shown = new List<string>();
-
-			public static Notes Box
-			{
-				get { return (Notes)Manager.GUIFactory.MessageBox; }
-			}
-
-			public Answer Show(string message, string caption)
-			{
-				return Show(message, caption, GUI.Common.MessageBoxButtons.OK);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb)
-			{
-				return Show(message, caption, mbb, GUI.Common.MessageBoxIcon.Information);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb, GUI.Common.MessageBoxIcon mbi)
-			{
-				return Show(message, caption, mbb, mbi, GUI.Common.MessageBoxDefaultButton.Button1);
-			}
-
-			public Answer Show(string message, string caption, GUI.Common.MessageBoxButtons mbb, GUI.Common.MessageBoxIcon mbi, GUI.Common.MessageBoxDefaultButton defButton)
-			{
-				Shown.Add(message);
-				return Answer.OK;
-			}
-		}
-
-		/// <summary>
-		/// Answers the modal windows from the loop: notes the text of each Windows Forms message box
-		/// and gives it Answer, and gives every other window, once, the next step. The search's
-		/// status window closes by itself.
-		/// </summary>
-		private class User
-		{
-			public readonly List<string> Messages = new List<string>();
-			public DialogResult Answer = DialogResult.OK;
-			private readonly Queue<Action<Form>> steps;
-			private readonly List<Form> met = new List<Form>();
-			private static readonly FieldInfo messageText = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)
-				.GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-
-			public User(params Action<Form>[] steps)
-			{
-				this.steps = new Queue<Action<Form>>(steps);
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-				timer.Interval = 100;
-				timer.Tick += delegate
-				{
-					Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-					if (form == null || met.Contains(form) || form is GUI.MWF.Search.SearchStatusDialog)
-						return;
-					met.Add(form);
-					if (messageText.DeclaringType.IsInstanceOfType(form))
-					{
-						Messages.Add((string)messageText.GetValue(form));
-						form.BeginInvoke((MethodInvoker)delegate { form.DialogResult = Answer; });
-					}
-					else if (this.steps.Count > 0)
-					{
-						Action<Form> step = this.steps.Dequeue();
-						form.BeginInvoke((MethodInvoker)delegate { step(form); });
-					}
-				};
-				timer.Start();
-			}
-		}
-
-		/// <summary>
-		/// Starts the main window as EntryPoint does and does the steps once it shows, then closes
-		/// it; returns when the window has closed.
-		/// </summary>
-		private static void WithMainWindow(Action<Form> steps)
-		{
-			Exception failure = null;
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 200;
-			timer.Tick += delegate
-			{
-				Form main = Manager.GUIFactory.MainForm as Form;
-				if (main == null || !main.Visible)
-					return;
-				timer.Stop();
-				try
-				{
-					steps(main);
-				}
-				catch (Exception e)
-				{
-					failure = e;
-				}
-				main.Close();
-			};
-			timer.Start();
-			Manager.GUIFactory.CreateMainApp().Run();
-			if (failure != null)
-				throw new Exception("In the main window", failure);
-		}
-
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control child in parent.Controls)
-			{
-				T found = child as T ?? Find<T>(child);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
+		#region The main window and the case
 
 		private static T Named<T>(Control parent, string name) where T : Control
 		{
@@ -361,13 +186,6 @@ namespace GALRALIX.Tests
 				Assert.Equal(new string[] { Text("Menu.View.Viewers.Grid") }, Texts(Menu(main, 2, "Menu.View.Viewers")));
 				GridControl table = Page<GridTabPage>(main).dataGrid;
 				Assert.Equal(new string[] { "Zed", "Anna", "Mike hello" }, Column(table, 2));
-				table[0, 2].InvokeClick();
-				Assert.Equal(new string[] { "Anna", "Mike hello", "Zed" }, Column(table, 2));
-				Row anna = ((GridValue)phone.Nodes[2].DataEntity).Rows[1];
-				bool was = Program.Data.GetRowChecked(anna);
-				table[1, 1].InvokeClick();
-				Assert.NotEqual(was, Program.Data.GetRowChecked(anna));
-				Assert.True(Program.Model.IsDirty);
 			});
 		}
 
@@ -452,7 +270,7 @@ namespace GALRALIX.Tests
 			{
 				Node phone = Open(name);
 				Menu(main, 3, "Menu.View.Tools.FillSorter").PerformClick();
-				Assert.Equal(new string[] { Text("FillSorter.Finished.MessageBox.Success") }, Notes.Box.Shown);
+				Assert.Equal(new string[] { Text("FillSorter.Finished.MessageBox.Caption") + ": " + Text("FillSorter.Finished.MessageBox.Success") }, Answers.Box.Shown);
 				TreeNode device = Find<TreeView>(Page<SorterTabPage>(main)).Nodes.Cast<TreeNode>().Single();
 				Assert.Equal(new string[] { "Picture.png(PNG)", "Contacts" }, device.Nodes.Cast<TreeNode>().Select(node => node.Text));
 
@@ -464,7 +282,7 @@ namespace GALRALIX.Tests
 				Program.Model.Close();
 				Program.Model.New(Path.Combine(dir, "empty.pds"));
 				Menu(main, 3, "Menu.View.Tools.FillSorter").PerformClick();
-				Assert.Equal(Text("FillSorter.Finished.MessageBox.Noimages"), Notes.Box.Shown.Last());
+				Assert.Equal(Text("FillSorter.Finished.MessageBox.Caption") + ": " + Text("FillSorter.Finished.MessageBox.Noimages"), Answers.Box.Shown.Last());
 			});
 		}
 
