@@ -122,6 +122,7 @@ namespace GALRALIX.Comparer
 				// the scroll bar is sized.
 				lines_ = value;
 				UpdateLines();
+				SelectedLineNumber = -1;
 				ScrollUpdate();
 			}
 		}
@@ -149,6 +150,7 @@ namespace GALRALIX.Comparer
 				line.Expand();
 			}
 			GetVisibleLines();
+			SelectedLineNumber = -1;
 			ScrollUpdate();
 		}
 
@@ -159,6 +161,7 @@ namespace GALRALIX.Comparer
 				line.Collapse();
 			}
 			GetVisibleLines();
+			SelectedLineNumber = -1;
 			ScrollUpdate();
 		}
 
