@@ -159,8 +159,8 @@ namespace GALRALIX.DatabaseModel.Convertors
         }
         #endregion
         /// <summary>
-        /// Sim rolls back the cell converter here, although the hook step never subscribed it for
-        /// Sim.
+        /// Sim does not roll back the cell converter here, because the hook step never subscribed it
+        /// for Sim.
         /// </summary>
         public void Cancel()
         {
@@ -178,7 +178,8 @@ namespace GALRALIX.DatabaseModel.Convertors
                 case ServiceEnumDM.Sim:
                     if (cellConvertor != null)
                     {
-                        cellConvertor.Rollback();
+                        if (Common.Service != ServiceEnumDM.Sim)
+                            cellConvertor.Rollback();
                         this.OnConvertionInterrupted();
                     }
                     break;
