@@ -39,12 +39,12 @@ namespace GALRALIX.DatabaseModel.Convertors
 		};
 
 		/// <summary>
-		/// Casting to int keeps the address at 32 bits, so this shift only holds in a 32-bit
-		/// process.
+		/// The address is shifted as a 64-bit value, so this holds in both 32-bit and 64-bit
+		/// processes.
 		/// </summary>
 		public static IntPtr ShiftIntPtr(IntPtr ptr, int size)
 		{
-			return (IntPtr)(((int)ptr + size));
+			return new IntPtr(ptr.ToInt64() + size);
 		}
 		public static IntPtr ShiftIntPtr(IntPtr ptr, Type type)
 		{
