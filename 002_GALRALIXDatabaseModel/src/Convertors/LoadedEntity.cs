@@ -71,6 +71,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 			// When no stream name matches, an empty array is returned rather than null.
 			if (bb == null)
 				bb = new byte[0];
+			this._binary = bb;
 			return bb;
 		}
 
