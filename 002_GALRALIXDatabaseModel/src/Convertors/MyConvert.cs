@@ -114,10 +114,10 @@ namespace GALRALIX.DatabaseModel.Convertors
 			}
 			else if (dosTime.Length == 16)
 			{
-				// If any of the first four words is zero, the whole timestamp is treated as unset.
+				// If the year, month or day word is zero, the whole timestamp is treated as unset.
 				for (int i=0; i<4; i++)
 				{
-					if ((dosTime[i*2] == 0) && (dosTime[i*2+1] == 0))
+					if ((i != 2) && (dosTime[i*2] == 0) && (dosTime[i*2+1] == 0))
 					{
 						return DateTime.MinValue;
 					}
