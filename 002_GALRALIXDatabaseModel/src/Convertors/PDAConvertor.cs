@@ -495,6 +495,8 @@ namespace GALRALIX.DatabaseModel.Convertors
 			this.card0Node = null;
 			this.RAMLocationNode = null;
 			this.ROMLocationNode = null;
+			this.crypted = false;
+			this.small = null;
 
 			Trace.Indent();
 			Trace.WriteLine("LoadAndConvert " + deviceName, this.ToString());
