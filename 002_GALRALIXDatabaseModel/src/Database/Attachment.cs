@@ -195,14 +195,20 @@ namespace GALRALIX.DatabaseModel.Database
 		{
 			return fileName_.ToString();
 		}
-		public virtual bool Equals(object obj)
+		public override bool Equals(object obj)
 		{
-			if (!this.FileName.Equals((obj as Attachment).FileName)) return false;
+			Attachment other = obj as Attachment;
+			if (other == null) return false;
+			if (!string.Equals(this.FileName, other.FileName)) return false;
 	
-			if (!this.Description.Equals((obj as Attachment).Description)) return false;
-			if (!this.CreationTime.Equals((obj as Attachment).CreationTime)) return false;
-			if (!this.FileSize.Equals((obj as Attachment).FileSize)) return false;
+			if (!string.Equals(this.Description, other.Description)) return false;
+			if (!string.Equals(this.CreationTime, other.CreationTime)) return false;
+			if (!string.Equals(this.FileSize, other.FileSize)) return false;
 			return true;
+		}
+		public override int GetHashCode()
+		{
+			return fileName_ == null ? 0 : fileName_.GetHashCode();
 		}
 		#endregion
 
