@@ -189,7 +189,7 @@ namespace GALRALIX.DatabaseModel.Database
 			MemoryStream str = new MemoryStream();
 			str.Seek(0, SeekOrigin.Begin);
 			serializer.Serialize(str, this);
-			byte[] arr = str.GetBuffer();
+			byte[] arr = str.ToArray();
 			node.Wrapper.SaveToStream(node.PhisicalName + ".grid", arr);
 			str.Close();
 		}
