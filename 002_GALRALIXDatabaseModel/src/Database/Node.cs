@@ -427,6 +427,8 @@ namespace GALRALIX.DatabaseModel.Database
 
 			clone.nodeType = this.nodeType;
 			clone.wrapper = this.wrapper;
+			clone.title = this.title;
+			clone.physicalName = this.physicalName;
 		}
 
 		public override bool Equals(object obj)
