@@ -374,13 +374,16 @@ namespace GALRALIX.DatabaseModel
 			}
 			finally
 			{
-				storageRootNode.DataEntity=null;
-				if (bookmarks!=null)
-					storageRootNode.Remove(bookmarks);
-				if (caseInfoNode!=null)
-					storageRootNode.Remove(caseInfoNode);
-				if (attachmentNode!=null)
-					storageRootNode.Remove(attachmentNode);
+				if (storageRootNode!=null)
+				{
+					storageRootNode.DataEntity=null;
+					if (bookmarks!=null)
+						storageRootNode.Remove(bookmarks);
+					if (caseInfoNode!=null)
+						storageRootNode.Remove(caseInfoNode);
+					if (attachmentNode!=null)
+						storageRootNode.Remove(attachmentNode);
+				}
 				OnEnableCancelButton(true);
 			}
 		}
@@ -636,7 +639,12 @@ namespace GALRALIX.DatabaseModel
 				// Runs after the grid branch; an entity that is neither GridValue nor Value gives
 				// null.
 				if (node.DataEntity is Value)
-					dataEntity=node.DataEntity;
+				{
+					if (((Value)node.DataEntity).Type==DataType.RtfText)
+						dataEntity=((Value)node.DataEntity).Clone() as Value;
+					else
+						dataEntity=node.DataEntity;
+				}
 			}
 			return dataEntity;
 		}
