@@ -63,11 +63,18 @@ namespace GALRALIX
 //				Resize image if it doesn't fit into cell
 				if (imageSize.Width > cellRectangle.Width || imageSize.Height > cellRectangle.Height)
 				{
-					// Scales to the cell width; the height comes from the cell's own proportions,
-					// not the image's. For a 40x20 cell and an 80x10 image, the height becomes
-					// 20*40/80 = 10 and the width becomes 40.
-					imageSize.Height = cellRectangle.Height * cellRectangle.Width / imageSize.Width;
-					imageSize.Width = cellRectangle.Width;
+					// Scales to the cell width or height, whichever keeps the image's proportions.
+					// For a 40x20 cell and an 80x10 image, the width becomes 40 and the height 5.
+					if (imageSize.Width * cellRectangle.Height > imageSize.Height * cellRectangle.Width)
+					{
+						imageSize.Height = imageSize.Height * cellRectangle.Width / imageSize.Width;
+						imageSize.Width = cellRectangle.Width;
+					}
+					else
+					{
+						imageSize.Width = imageSize.Width * cellRectangle.Height / imageSize.Height;
+						imageSize.Height = cellRectangle.Height;
+					}
 				}
 				
 
@@ -306,8 +313,16 @@ namespace GALRALIX
 				//Resize image if it doesn't fit into cell
 				if (imageSize.Width > cellRectangle.Width || imageSize.Height > cellRectangle.Height)
 				{
-					imageSize.Height = cellRectangle.Height * cellRectangle.Width / imageSize.Width;
-					imageSize.Width = cellRectangle.Width;
+					if (imageSize.Width * cellRectangle.Height > imageSize.Height * cellRectangle.Width)
+					{
+						imageSize.Height = imageSize.Height * cellRectangle.Width / imageSize.Width;
+						imageSize.Width = cellRectangle.Width;
+					}
+					else
+					{
+						imageSize.Width = imageSize.Width * cellRectangle.Height / imageSize.Height;
+						imageSize.Height = cellRectangle.Height;
+					}
 				}
 				
 
