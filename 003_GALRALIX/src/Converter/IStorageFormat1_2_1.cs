@@ -128,12 +128,15 @@ namespace GALRALIX.Converter{
       // Must build the same name as SaveAsObsolete so that the restore finds the backup.
       string backupFileName = directoryName + @"\" + fileNameWithoutExtension + OBSOLETE + extension;
       
-      if(System.IO.File.Exists(fileName)){
-        // The current file is deleted before the move, so a missing backup leaves no file at all.
-        System.IO.File.Delete(fileName);
-      }
       try{
-        System.IO.File.Move(backupFileName, fileName);
+        if(System.IO.File.Exists(fileName)){
+          // The current file is overwritten from the backup, so a missing backup leaves it untouched.
+          System.IO.File.Copy(backupFileName, fileName, true);
+          System.IO.File.Delete(backupFileName);
+        }
+        else{
+          System.IO.File.Move(backupFileName, fileName);
+        }
       }
       catch(System.Exception copyException){
         throw new GALRALIX.DatabaseModel.Storage.Exception(copyException.Message);
