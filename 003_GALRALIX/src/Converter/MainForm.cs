@@ -27,6 +27,7 @@ namespace GALRALIX.Converter
         #region Class variables
         string fileName = string.Empty;
         private string oldBaseName = null;
+        private bool converting = false;
         #endregion
 
         private System.ComponentModel.Container components = null;
@@ -59,6 +60,14 @@ namespace GALRALIX.Converter
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
+        }
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            if (converting)
+            {
+                e.Cancel = true;
+            }
+            base.OnClosing(e);
         }
 
 		#region Component Designer generated code
@@ -202,6 +211,17 @@ namespace GALRALIX.Converter
             System.IO.File.Delete(srcName);
             return res;
         }
+
+        private static bool TryGetConvertFromService(string path, out ServiceEnumDM service)
+        {
+            switch (System.IO.Path.GetExtension(path).ToLower())
+            {
+                case ".pda": service = ServiceEnumDM.Pda; return true;
+                case ".csz": service = ServiceEnumDM.Cell; return true;
+                case ".cse": service = ServiceEnumDM.CellExport; return true;
+                default: service = ServiceEnumDM.Undefined; return false;
+            }
+        }
         #endregion
 
 		#region Event Handlers
@@ -235,7 +255,16 @@ namespace GALRALIX.Converter
 					{
 						case ConverterManager.DiskManagerAction.ObsoleteFound:
 							{
-								res = Convertation(fileName);
+								ServiceEnumDM fromService;
+								if (TryGetConvertFromService(fileName, out fromService))
+								{
+									DatabaseModel.Common.Model.ConvertFromService = fromService;
+									res = Convertation(fileName);
+								}
+								else
+								{
+									res = "Incorrect extension";
+								}
 							}
 							break;
 						case ConverterManager.DiskManagerAction.ExistingFound:
@@ -321,6 +350,7 @@ namespace GALRALIX.Converter
 			this.fileName = fileName;
 			Common.ConverterManager.FileName = fileName;
 
+			converting = true;
 			DisableButtons();
 
 			labelProgress.Text = "Saving old database in backup...";
@@ -347,6 +377,7 @@ namespace GALRALIX.Converter
 			{
 				EnableButtons();
 				UnhookFromConverterManager();
+				converting = false;
 			}
 
 			return "File has been converted successfully.";
