@@ -367,7 +367,7 @@ namespace GALRALIX.Converter
 
       while (file_name.EndsWith(OBSOLETE))
       {
-        file_name			= file_name.TrimEnd(OBSOLETE.ToCharArray());
+        file_name			= file_name.Substring(0, file_name.Length - OBSOLETE.Length);
       }
 
       string file_directory	= Path.GetDirectoryName(name);
@@ -404,7 +404,7 @@ namespace GALRALIX.Converter
 
       while (file_name.EndsWith(OBSOLETE))
       {
-        file_name			= file_name.TrimEnd(OBSOLETE.ToCharArray());
+        file_name			= file_name.Substring(0, file_name.Length - OBSOLETE.Length);
       }
 
       string file_directory	= Path.GetDirectoryName(name);
