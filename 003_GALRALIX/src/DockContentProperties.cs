@@ -117,6 +117,7 @@ namespace GALRALIX {
          * HookToView.
          */
         private void HookToView() {
+            UnhookFromView();
             Common.View.BookmarkAdded    += new View.BookmarkEventHandler(this.View_BookmarkAdded);
             Common.View.BookmarkUpdated  += new View.BookmarkEventHandler(this.View_BookmarkUpdated);
             Common.View.BookmarkDeleted  += new View.BookmarkEventHandler(this.View_BookmarkDeleted);
