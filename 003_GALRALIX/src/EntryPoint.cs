@@ -29,7 +29,8 @@ namespace GALRALIX
             // Waits only 1 ms for the named mutex, which other processes can see too. If another
             // instance holds it, this one shows a message and exits. The SAFE service skips this
             // single-instance rule.
-            if (!m.WaitOne(1,true) && Common.Service!=ServiceEnum.SAFE)
+            bool owned = m.WaitOne(1,true);
+            if (!owned && Common.Service!=ServiceEnum.SAFE)
 			{
 				Manager.GUIFactory.MessageBox.Show(Common.ResourceManager.GetString("MainForm.Main.MessageBox.Text"),Common.ResourceManager.GetString("Application.Name.Full"));
                 ma.Exit();
@@ -49,7 +50,8 @@ namespace GALRALIX
             }
             // Reached after Run returns, including after a caught exception, so the mutex is freed
             // for the next launch.
-            m.ReleaseMutex();
+            if (owned)
+                m.ReleaseMutex();
         }
 	}
 }
