@@ -151,7 +151,7 @@ namespace GALRALIX.GUI.MWF
 
 		private void Init()
 		{
-			openFileDialog = Manager.GUIFactory.CreateOpenFileDialog();
+			openFileDialog = (FileDialog)Manager.GUIFactory.CreateOpenFileDialog();
 			openFileDialog.Title = ResourceManager.GetString("Application.OpenSaveDialog.Open.Title");
 			openFileDialog.RestoreDirectory = true;
 			openFileDialog.InitialDirectory = Settings.BasesDirectory;
