@@ -714,6 +714,11 @@ namespace GALRALIX.GUI.MWF.Search
 			checkBoxMatchCase.Checked = GALRALIX.Common.Manager.SearchParameters.MatchCase;
 			textBoxFile.Text = GALRALIX.Common.Manager.SearchParameters.FileName;
 			textBoxText.Text = GALRALIX.Common.Manager.SearchParameters.SearchText;
+			// A hex search keeps its bytes, which the text box shows as '.' where not printable.
+			if (GALRALIX.Common.Manager.SearchParameters.SearchView == Views.Hex && GALRALIX.Common.Manager.SearchParameters.SearchBytes != null)
+			{
+				textBoxText.HexData = GALRALIX.Common.Manager.SearchParameters.SearchBytes;
+			}
 			// Neither box has focus during loading, so the hex box is filled here explicitly.
 			textBoxHex.HexData = textBoxText.HexData;
 			inFiles = GALRALIX.Common.Manager.SearchParameters.InFiles;
@@ -727,6 +732,10 @@ namespace GALRALIX.GUI.MWF.Search
 			if (GALRALIX.Common.Manager.SearchParameters.SearchView == Views.Hex)
 			{
 				tabControl.SelectedIndex = 1;
+			}
+			else
+			{
+				GALRALIX.Common.Manager.SearchParameters.TypeData = TypeData.Text;
 			}
 
 			switch (GALRALIX.Common.Manager.SearchParameters.SearchRegion)
@@ -758,7 +767,8 @@ namespace GALRALIX.GUI.MWF.Search
 		{
 			GALRALIX.Common.Manager.SearchParameters.FileName = textBoxFile.Text;
 
-			// Only the active mode's pattern is stored; the other keeps its previous value.
+			// The text pattern is always stored, since loading reads it back; the bytes are stored
+			// only in hex mode.
 			if (GALRALIX.Common.Manager.SearchParameters.TypeData == TypeData.Text)
 			{
 				GALRALIX.Common.Manager.SearchParameters.SearchText = textBoxText.Text;
@@ -766,6 +776,7 @@ namespace GALRALIX.GUI.MWF.Search
 			else
 			{
 				GALRALIX.Common.Manager.SearchParameters.SearchBytes = textBoxHex.HexData;
+				GALRALIX.Common.Manager.SearchParameters.SearchText = textBoxText.Text;
 			}
 
 			// Inverted so the stored flag is true when the file panel is visible, matching how
