@@ -156,6 +156,7 @@ namespace GALRALIX.GUI.MWF.Search
 			// The manager is told first so the search stops before the window goes away. Esc also
 			// lands here through CancelButton.
 			GALRALIX.Common.Manager.OnSearchCancel();
+			OnhookFromManager();
 			this.Close();
 		}
 
@@ -165,6 +166,7 @@ namespace GALRALIX.GUI.MWF.Search
 		/// <param name="disposing"></param>
 		protected override void Dispose( bool disposing ) {
 			if( disposing ) {
+				OnhookFromManager();
 				if (components != null) {
 					components.Dispose();
 				}
@@ -175,7 +177,14 @@ namespace GALRALIX.GUI.MWF.Search
 		#region IDialog Members
 
 		public GALRALIX.GUI.Common.DialogResult ShowDialog() {
-			return GALRALIX.GUI.MWF.Translate.DialogResult.ToCommon(base.ShowDialog());
+			OnhookFromManager();
+			HookToManager();
+			try {
+				return GALRALIX.GUI.MWF.Translate.DialogResult.ToCommon(base.ShowDialog());
+			}
+			finally {
+				OnhookFromManager();
+			}
 		}
 
 		/// <summary>
@@ -193,6 +202,10 @@ namespace GALRALIX.GUI.MWF.Search
 				return base.Visible;
 			}
 			set {
+				if (value) {
+					OnhookFromManager();
+					HookToManager();
+				}
 				base.Visible = value;
 			}
 		}
