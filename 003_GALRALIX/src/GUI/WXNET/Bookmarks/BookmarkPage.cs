@@ -127,11 +127,12 @@ namespace GALRALIX.GUI.WXNET.Bookmarks
 		}
 
 		/// <summary>
-		/// A created database only gets the view handlers. The list is not rebuilt here.
+		/// A created database attaches the view handlers and then rebuilds the list.
 		/// </summary>
 		private void Model_DatabaseCreated(object sender, System.EventArgs args)
 		{
 			HookToView();
+			Repopulate();
 		}
 
 		private void Model_DatabaseClosed(object sender, System.EventArgs args)
@@ -290,7 +291,7 @@ namespace GALRALIX.GUI.WXNET.Bookmarks
 			wx.ListEvent evt=(wx.ListEvent)e;
 			// Marks the clicked row as selected before the menu opens, so the edit command acts on
 			// that row.
-			this.listViewBookmarks.SetItemState(evt.Index, evt.Item.State, wx.ListCtrl.wxLIST_STATE_SELECTED);
+			this.listViewBookmarks.SetItemState(evt.Index, wx.ListCtrl.wxLIST_STATE_SELECTED, wx.ListCtrl.wxLIST_STATE_SELECTED);
 			wx.Menu menu=new wx.Menu("");
 			
 			menu.Append(MENU_EDIT_BOOKMARK_ID, "&Edit bookmark");
