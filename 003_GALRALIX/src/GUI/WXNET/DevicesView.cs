@@ -11,6 +11,7 @@ namespace GALRALIX.GUI.WXNET {
 	/// </summary>
 	public class DevicesView : Notebook {
 		private bool closed = true;
+		private bool hooked = false;
 		
 		public DevicesView(Window parent ) : base(parent, Window.wxDefaultPosition, parent.ClientSize) {
 			this.EVT_NOTEBOOK_PAGE_CHANGING(this.ID, new EventListener(OnTabPageChanged));
@@ -123,7 +124,10 @@ namespace GALRALIX.GUI.WXNET {
 		private void OnTabPageChanged(object sender, Event e) {
 			// Handlers are unhooked while Activate sets SelectedNode so it does not cycle back
 			// through Manager_SelectedNodeChanged.
-			Unhook();
+			bool wasHooked = this.hooked;
+			if (wasHooked) {
+				Unhook();
+			}
 
 			NotebookEvent notebookEvent = (NotebookEvent)e;
 			if (e.EventType == Event.wxEVT_COMMAND_NOTEBOOK_PAGE_CHANGED) {
@@ -133,19 +137,23 @@ namespace GALRALIX.GUI.WXNET {
 			// Skip lets the notebook go on with its own page change handling.
 			e.Skip();
 
-			Hook();
+			if (wasHooked) {
+				Hook();
+			}
 		}
 
 		private void Hook() {
 			GALRALIX.DatabaseModel.Common.Model.DatabaseOpened += new GALRALIX.DatabaseModel.Model.DatabaseOpenedEventHandler(Model_DatabaseOpened);
 			GALRALIX.DatabaseModel.Common.Model.DatabaseClosed += new GALRALIX.DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 			GALRALIX.Common.Manager.SelectedNodeChanged += new EventHandler(Manager_SelectedNodeChanged);
+			this.hooked = true;
 		}
 
 		private void Unhook() {
 			GALRALIX.DatabaseModel.Common.Model.DatabaseOpened -= new GALRALIX.DatabaseModel.Model.DatabaseOpenedEventHandler(Model_DatabaseOpened);
 			GALRALIX.DatabaseModel.Common.Model.DatabaseClosed -= new GALRALIX.DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 			GALRALIX.Common.Manager.SelectedNodeChanged -= new EventHandler(Manager_SelectedNodeChanged);
+			this.hooked = false;
 		}
 
 		private void Instance_Copy() {
