@@ -163,11 +163,16 @@ namespace GALRALIX.GUI.WXNET.Search
 
         public GALRALIX.GUI.Common.DialogResult ShowDialog()
         {
-            return Translate.DialogResult.ToCommon(ShowModal());
+            OnhookFromManager();
+            HookToManager();
+            GALRALIX.GUI.Common.DialogResult result = Translate.DialogResult.ToCommon(ShowModal());
+            OnhookFromManager();
+            return result;
         }
 
         public new void Close()
         {
+            OnhookFromManager();
             base.Close();
         }
 
@@ -179,6 +184,11 @@ namespace GALRALIX.GUI.WXNET.Search
             }
             set
             {
+                if (value)
+                {
+                    OnhookFromManager();
+                    HookToManager();
+                }
                 Show(value);
             }
         }
