@@ -112,8 +112,8 @@ namespace GALRALIX.GUI.WXNET.Search
 
         public void SearchPositionToEnd()
         {
-            // The next search going up steps to Count-2, skipping the last match.
-            searchIndex = searchResults.Count - 1;
+            // The next search going up steps to Count-1, the last match.
+            searchIndex = searchResults.Count;
         }
 
         public void SearchPositionToBegin()
