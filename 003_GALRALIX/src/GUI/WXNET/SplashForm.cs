@@ -112,8 +112,7 @@ namespace GALRALIX.GUI.WXNET
 			}
 			set
 			{
-				// The value assigned is ignored; setting Visible always shows the form.
-				this.Show(true);
+				this.Show(value);
 			}
 		}
 

@@ -108,7 +108,7 @@ namespace GALRALIX.GUI.WXNET
 			}
 			set
 			{
-				this.Show(true);
+				this.Show(value);
 			}
 		}
 

@@ -203,7 +203,7 @@ namespace GALRALIX.GUI.WXNET.Bookmarks {
             get { return this.IsShown; }
             set
             {
-                Show(true);
+                Show(value);
             }
         }
 

@@ -277,10 +277,9 @@ namespace GALRALIX.GUI.WXNET.Bookmarks
 			{
 				return IsShown;
 			}
-			// Any assigned value shows the dialog. false does not hide it.
 			set
 			{
-				this.Show(true);
+				this.Show(value);
 			}
 		}
 
