@@ -42,9 +42,8 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 		}
 
 		public GALRALIX.GUI.Common.DialogResult ShowDialog() {
-			this.RunWizard(this._start);
-			// Always reports OK, whatever the wizard returned.
-			return DialogResult.OK;
+			// Reports OK only when the wizard ran to completion.
+			return this.RunWizard(this._start) ? DialogResult.OK : DialogResult.Cancel;
 		}
 
 		public void Close() {
