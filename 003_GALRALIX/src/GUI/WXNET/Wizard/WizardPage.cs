@@ -32,6 +32,9 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 			if (_sessionStart) {
 				_sessionStart = false;
 				this._st.Label = "Acquiring...";
+				GALRALIX.Common.DeviceManager.SessionOpened += DeviceManager_SessionOpened;
+				GALRALIX.Common.DeviceManager.DeviceDatabaseFinished += DeviceManager_DeviceDatabaseFinished;
+				GALRALIX.Common.DeviceManager.SessionFinished += DeviceManager_SessionFinished;
 				GALRALIX.Common.DeviceManager.Start(this._parent._conn);
 				return false;
 			}
@@ -56,6 +59,9 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 		}
 
 		public void DeviceManager_SessionFinished(GALRALIX.Device.DeviceManager sender) {
+			GALRALIX.Common.DeviceManager.SessionOpened -= DeviceManager_SessionOpened;
+			GALRALIX.Common.DeviceManager.DeviceDatabaseFinished -= DeviceManager_DeviceDatabaseFinished;
+			GALRALIX.Common.DeviceManager.SessionFinished -= DeviceManager_SessionFinished;
 			this._st.Label = "Acquisition successful";
 		}
 	}
@@ -82,6 +88,7 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 		/// not as a return value.
 		/// </summary>
 		public override bool TransferDataToWindow() {
+			this._databases.Clear();
 			GALRALIX.Common.DeviceManager.GotConnection += new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManager_GotConnection);
 			GALRALIX.Common.DeviceManager.Databases(this._parent._conn);
 			return base.TransferDataToWindow ();
