@@ -163,15 +163,17 @@ namespace GALRALIX
         /// </summary>
         private Size GetSize(RichTextBox rtfbuf)
         {
-            System.Drawing.Graphics g = this.CreateGraphics();
             string strText = rtfbuf.Text;
 
             int size = 12;
             if((null != rtfbuf) && rtfbuf.Rtf != null && rtfbuf.Rtf.IndexOf("{\\object") != -1)
                 size *= 2;
 
-            Font fnt = new Font("Arial CYR", size);
-            return g.MeasureString(strText, fnt).ToSize();
+            using (System.Drawing.Graphics g = this.CreateGraphics())
+            using (Font fnt = new Font("Arial CYR", size))
+            {
+                return g.MeasureString(strText, fnt).ToSize();
+            }
         }
 
         /// <summary>
