@@ -819,7 +819,7 @@ namespace GALRALIX
 				images.Add(image);
 				// The next start is searched after the accepted image, so signatures that appear
 				// inside that image are not reported as separate images.
-				startIndex = startSignature.GetIndex(bData, endIndex+1);
+				startIndex = startSignature.GetIndex(bData, endIndex);
 			}
 			return images;
 		}
@@ -890,8 +890,8 @@ namespace GALRALIX
 			int startIndex = startSignature.GetIndex(bData, 0);
 			while(startIndex != -1)
 			{
-				// A length of zero or less, including the -1 returned when no zero byte follows,
-				// skips ahead by one byte instead of taking a slice.
+				// A length of zero or less, including the -1 returned when fewer than four length
+				// bytes remain, skips ahead by one byte instead of taking a slice.
 				int length = (int) GetLengthBMP(bData, startIndex);
 				if(length>0)
 				{
@@ -909,9 +909,9 @@ namespace GALRALIX
 						images.Add(image);
 					}
 
-					// The next search starts one byte past the slice, so a BMP that begins right
-					// at the end of the previous one is not found.
-					startIndex = startSignature.GetIndex(bData, startIndex+length+1);
+					// The next search starts right after the slice, so a BMP that begins at the
+					// end of the previous one is found.
+					startIndex = startSignature.GetIndex(bData, startIndex+length);
 				}
 					else
 					{
@@ -924,20 +924,11 @@ namespace GALRALIX
 		private long GetLengthBMP(byte[] bData, int index)
 		{
 			int endIndex = 0;
-			// Skips the two signature bytes. The length field is taken as every byte up to the
-			// first zero byte.
+			// Skips the two signature bytes. The length field is the next four bytes.
 			index += 2;
-			for (int i= index; i<bData.Length; i++)
-			{
-				if(bData[i] == 0x00)
-				{
-					endIndex = i;
-					break;
-				}
-			}
-			// When no zero byte is found, endIndex stays 0, which is below index, so -1 is
-			// returned.
-			if((endIndex-index)<0) return -1;
+			endIndex = index + 4;
+			// When fewer than four bytes remain, -1 is returned.
+			if(endIndex > bData.Length) return -1;
 
 			byte[] length =new byte[(endIndex-index)];
 			Array.Copy(bData, index, length, 0, (endIndex-index));
