@@ -171,7 +171,18 @@ namespace GALRALIX
 						
 						Value value = null;
 						
-						value = new Value(di[0].Data,DataType.Binary, DatabaseModel.Database.StorageType.Inner, node);
+						if (node.DataEntity is GridValue)
+						{
+							value = new Value(node);
+							value.id = (int) indexes[0];
+							value.Type = DataType.Binary;
+							value.Name = "."+indexes[0].ToString();
+							value.Data = di[0].Data;
+						}
+						else
+						{
+							value = new Value(di[0].Data,DataType.Binary, DatabaseModel.Database.StorageType.Inner, node);
+						}
 
 						value.Link = "0";
 						firstDataNode.DataEntity = value;
