@@ -33,7 +33,12 @@ namespace GALRALIX
 				case WM_MOUSEWHEEL: 
 					// The low word of WParam holds the modifier keys; only no key or Shift alone
 					// are handled here.
-					short keyState = (short)(int)m.WParam; 
+					short keyState = unchecked((short)m.WParam.ToInt64()); 
+					short wheelDelta = unchecked((short)(m.WParam.ToInt64() >> 16));
+					if (keyState == 0 && wheelDelta > 0)
+					{
+						keyState = KEY_SHIFT;
+					}
 					switch (keyState) 
 					{
 						case KEY_SHIFT: 
