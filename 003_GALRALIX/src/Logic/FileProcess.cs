@@ -17,7 +17,7 @@ namespace GALRALIX.Logic
 			Process process = new Process();
 			try
 			{
-				FileStream fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
+				FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
 				Utils.Copy(stream, fileStream);
 				fileStream.Close();
 				process.StartInfo.FileName = fileName; 
