@@ -10,6 +10,7 @@ namespace GALRALIX.Logic
 	{
 		private string currentOperation;
 		private IWaitingForm waitingForm = null;
+		private readonly ManualResetEvent waitingFormCreated = new ManualResetEvent(true);
 
 		public WaitingForm()
 		{
@@ -23,13 +24,28 @@ namespace GALRALIX.Logic
 		{
 			Thread t = new Thread(new ThreadStart(ShowWaitingForm));
 
+			waitingFormCreated.Reset();
+
 			t.Start();
 		}
 
 		private void ShowWaitingForm()
 		{			
-			waitingForm = Manager.GUIFactory.CreateWaitingForm();
-			waitingForm.Show(currentOperation);
+			try
+			{
+				waitingForm = Manager.GUIFactory.CreateWaitingForm();
+				// A form is closed only once its window exists, on the thread that shows it.
+				Control control = waitingForm as Control;
+				if (control != null)
+					control.HandleCreated += delegate { waitingFormCreated.Set(); };
+				else
+					waitingFormCreated.Set();
+				waitingForm.Show(currentOperation);
+			}
+			finally
+			{
+				waitingFormCreated.Set();
+			}
 		}
 
 		private void Model_DatabaseOpening(string filename)
@@ -49,9 +65,15 @@ namespace GALRALIX.Logic
 		/// </summary>
 		private void CloseWaitingForm(object sender, EventArgs e)
 		{
-			if (waitingForm != null)
+			waitingFormCreated.WaitOne();
+			IWaitingForm form = waitingForm;
+			if (form != null)
 			{
-				waitingForm.Close();
+				Control control = form as Control;
+				if (control != null && control.InvokeRequired)
+					control.Invoke((MethodInvoker)delegate { form.Close(); });
+				else
+					form.Close();
 				waitingForm = null;
 			}
 		}
