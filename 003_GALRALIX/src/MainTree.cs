@@ -237,6 +237,11 @@ namespace GALRALIX
 
 		private void DatabaseClearing ()
 		{
+			if (this.InvokeRequired)
+			{
+				this.Invoke (new MethodInvoker (this.DatabaseClearing));
+				return;
+			}
 			this.Controls.Clear ();
 			this.Nodes.Clear ();
 			this.Refresh ();
