@@ -792,8 +792,11 @@ namespace GALRALIX
 			if(dataType == DataType.Image && Path.GetExtension(fileName).Length == 0)
 			{
 				DataImage image = new DataImage(source);
-			    string extension = image.Item[0].ImageFormat.ToString();
-			    fileName += "." + extension.ToLower();
+			    if(image.Item.Count > 0)
+			    {
+			        string extension = image.Item[0].ImageFormat.ToString();
+			        fileName += "." + extension.ToLower();
+			    }
 			}
 			// The name is passed through CorrectFileName after the extension is added, so the
 			// proposed name is adjusted as a whole.
