@@ -481,13 +481,12 @@ namespace GALRALIX
 
 			Common.Manager.OnSearchFileChange("\"" + node.Title + "\"");
 			Common.Manager.OnSearchStatusChange("0%");
-			// The file-name pattern is compiled for every node, even when InFiles is off and the
-			// match is unused.
-			Regex regex = new Regex(ConvertWildcardsToRegex(Common.Manager.SearchParameters.FileName), RegexOptions.IgnoreCase);
-			Match match = regex.Match(node.Title);
+			// The file-name pattern is compiled only when InFiles is on.
             
 			if (Common.Manager.SearchParameters.InFiles)
 			{                    
+				Regex regex = new Regex(ConvertWildcardsToRegex(Common.Manager.SearchParameters.FileName), RegexOptions.IgnoreCase);
+				Match match = regex.Match(node.Title);
 				if (!match.Success)
 				{
 					return;
@@ -744,9 +743,8 @@ namespace GALRALIX
 			MatchCollection mcs = regex.Matches(text);
 			foreach(Match mc in mcs)
 			{
-				// For regex searches the whole-word end is computed from the pattern length, not
-				// the match length.
-				if (CheckWholeWord(text, searchText, mc.Index))
+				// For regex searches the whole-word end is computed from the match length.
+				if (CheckWholeWord(text, mc.Value, mc.Index))
 				{
 					return true;
 				}
