@@ -292,8 +292,8 @@ namespace GALRALIX
 		/// </summary>
 		public override void Repopulate()
 		{
-			// The caller must make sure a value is selected. Null byte data leaves the previous
-			// stream on display.
+			// The caller must make sure a value is selected. Null byte data clears the stream on
+			// display.
 			byte[] byteData = Common.Manager.SelectedValue.ByteData;
 			if (null != byteData)
 			{
@@ -301,6 +301,11 @@ namespace GALRALIX
 				// length.
 				memoryStream = new MemoryStream(byteData, 0, byteData.Length);
 				StreamHexView.Stream = memoryStream;
+			}
+			else
+			{
+				memoryStream = null;
+				StreamHexView.Stream = null;
 			}
 		}
 		#endregion

@@ -232,13 +232,18 @@ namespace GALRALIX
 
 		public override void Repopulate()
 		{
-			// A null ByteData leaves the previous stream in the view.
+			// A null ByteData clears the stream in the view.
 			byte[] buff = Common.Manager.SelectedValue.ByteData;
 			if (buff != null)
 			{
 				this.memoryStream = new MemoryStream(buff, 0, buff.Length);
 				this.StreamTextView.Stream = this.memoryStream;
-			}		
+			}
+			else
+			{
+				this.memoryStream = null;
+				this.StreamTextView.Stream = null;
+			}
 		}
 
 		
