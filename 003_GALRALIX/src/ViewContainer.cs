@@ -14,7 +14,7 @@ namespace GALRALIX
 		#region Initialization
 
 		/// <summary>
-		/// This list is used only by the indexer and Count; Add and Remove change Controls, not
+		/// This list is used by the indexer and Count; Add and Remove change both Controls and
 		/// this list.
 		/// </summary>
 		private ArrayList items = new ArrayList();
@@ -67,6 +67,7 @@ namespace GALRALIX
 		{
 			// The view must be a Control, or the cast throws InvalidCastException.
 			this.Controls.Add((Control)view);			
+			items.Add(view);
 		}
 
 		/// <summary>
@@ -76,6 +77,7 @@ namespace GALRALIX
 		public void Add(object value)
 		{
 			this.Controls.Add((Control)value);
+			items.Add(value);
 		}
 
 		/// <summary>
@@ -86,6 +88,7 @@ namespace GALRALIX
 		{
 			// The array must really be a Control[], not only hold controls, or the cast fails.
 			this.Controls.AddRange( (Control[]) containerItem);
+			items.AddRange(containerItem);
 		}
 
 		/// <summary>
@@ -95,6 +98,7 @@ namespace GALRALIX
 		public void Remove(IView view)
 		{
 			this.Controls.Remove((Control)view);
+			items.Remove(view);
 		}
 
 		/// <summary>
@@ -104,6 +108,7 @@ namespace GALRALIX
 		public void Remove(object value)
 		{
 			this.Controls.Remove((Control)value);
+			items.Remove(value);
 		}
 
 		/// <summary>
@@ -112,6 +117,7 @@ namespace GALRALIX
 		public void RemoveAll()
 		{
 			this.Controls.Clear();			
+			items.Clear();
 		}
 
 		#endregion
