@@ -155,6 +155,8 @@ namespace GALRALIX.WizardAcquisition
             Common.DeviceManager.GotConnection +=
                 new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManagerGotConnection);
 
+            try
+            {
             Common.DeviceManager.Vendors();
             // Blocks the calling thread until DeviceManagerGotConnection signals. If the reply
             // never arrives, this never returns.
@@ -182,9 +184,13 @@ namespace GALRALIX.WizardAcquisition
             (Wizard.Parent as WizardForm).Connection.Port = selectedItem.Id;
             (Wizard.Parent as WizardForm).Summary.Connection = selectedItem.Name;        
 
+            }
+            finally
+            {
             // Detaches the handler so replies meant for other pages do not reach this one.
             Common.DeviceManager.GotConnection -= new
                 GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManagerGotConnection);
+            }
         }
         private void DetectingCancel()
         {
