@@ -127,7 +127,7 @@ namespace GALRALIX.WizardAcquisition
 
             // Detached on leave so later replies do not fill this list.
             Common.DeviceManager.GotConnection -= new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManagerGotConnection);
-            base.OnLeave(args);
+            base.OnLeavePage(args);
         }
 
         public override void OnBack(System.EventArgs args, ref int pageBack)

@@ -133,7 +133,7 @@ namespace GALRALIX.WizardAcquisition
 			if( Common.AcquisitionManager.AcquisitionType == AcquisitionTypes.ParseData )
 				Common.AcquisitionManager.SetPort();
 
-			base.OnLeave (args);
+			base.OnLeavePage (args);
 		}
 
 		public override void OnBack(EventArgs args, ref int pageBack)
