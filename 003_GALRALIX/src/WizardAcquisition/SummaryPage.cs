@@ -109,7 +109,7 @@ namespace GALRALIX.WizardAcquisition
 			// is forced to match.
 			if(Common.AcquisitionManager.AcquisitionClick && (Common.Service == ServiceEnum.CGUMS) && Common.AcquisitionManager.ContinueAcquisitionCurrentPlugin)
 			{
-				Common.AcquisitionManager.FullAcquisition = true;
+				Common.AcquisitionManager.FullAcquisition = this.checkBoxFullAcquisition.Checked;
 				this.checkBoxFullAcquisition.Visible = true;
 			}
 			else
