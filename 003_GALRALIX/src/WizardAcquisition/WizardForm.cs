@@ -590,6 +590,8 @@ namespace GALRALIX.WizardAcquisition
             {
                 nodeType = Database.NodeTypeEnum.Locked;
 
+                Common.Data.AddNode(addNode, node, true);
+
                 for (int i = 0; i < table.NumberRows; i++)
                 {
                     allValue = Common.Data.AddNode(unicode.GetString(table.Rows[i][1].Data, 0, table.Rows[i][1].Data.Length - 2),
@@ -930,7 +932,7 @@ namespace GALRALIX.WizardAcquisition
                 XmlSerializer serializer = new XmlSerializer(typeof(Connection));
                 serializer.Serialize(memSerialized, connection);
                 // The Connection is kept as Base64 of its XML form because properties hold text.
-                string buffer = Convert.ToBase64String(memSerialized.GetBuffer());
+                string buffer = Convert.ToBase64String(memSerialized.ToArray());
                 Common.Data.AddProperty("[internal]Connection", node, buffer, DataType.Text);
 
                 Common.Data.SaveProperty(node);
