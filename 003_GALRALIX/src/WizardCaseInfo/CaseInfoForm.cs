@@ -39,6 +39,7 @@ namespace GALRALIX.WizardCaseInfo
 		}
 		private System.ComponentModel.Container components = null;
 		private CaseInfo caseInfo = new CaseInfo();
+		private bool cancelRequested = false;
 		
 		#region Designer generated code
 		/// <summary>
@@ -122,6 +123,8 @@ namespace GALRALIX.WizardCaseInfo
 					e.Cancel = true;
 			}
 			base.OnClosing (e);
+			if (cancelRequested && !e.Cancel)
+				LoadCaseInfo();
 		}
 		#endregion
 
@@ -254,8 +257,9 @@ namespace GALRALIX.WizardCaseInfo
 		/// </summary>
 		private void WizardControl_Cancel(object sender, System.EventArgs e)
 		{
-			LoadCaseInfo();
+			cancelRequested = true;
 			Close();
+			cancelRequested = false;
 		}
 	}
 }
