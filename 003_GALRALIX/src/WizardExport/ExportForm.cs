@@ -54,7 +54,7 @@ namespace GALRALIX.WizardExport
 			// completed export moves on to NextPage (finish).
 			_process.BackPage=preprocess;
 			_process.NextPage=finish;
-			this.ResumeLayout(true);
+			ExportWizard.ResumeLayout(true);
 			// These replace the -1 set in InitializeComponent, and are set after AddPage so that
 			// both ids refer to registered pages.
 			ExportWizard.WelcomePage=ExportForm.start;
