@@ -36,6 +36,7 @@ namespace GALRALIX.WizardExport
 		{
 			if( disposing )
 			{
+				UnhookFromManager();
 				if(components != null)
 				{
 					components.Dispose();
