@@ -42,6 +42,7 @@ namespace GALRALIX.WizardExport
 		{
 			if( disposing )
 			{
+				UnhookFromManager();
 				if (components != null) 
 				{
 					components.Dispose();
