@@ -45,6 +45,7 @@ namespace GALRALIX.WizardImport
         {
             if (disposing)
             {
+                UnhookFromManager();
                 if (components != null)
                     components.Dispose();
             }

@@ -35,6 +35,7 @@ namespace GALRALIX.WizardImport
 		{
             if (disposing)
             {
+                UnhookFromManager();
                 if (components != null)
                     components.Dispose();
             }
