@@ -31,6 +31,7 @@ namespace GALRALIX.WizardReport
 		{
 			if( disposing )
 			{
+				UnhookFromManager();
 				if (components != null)
 					components.Dispose();
 			}
