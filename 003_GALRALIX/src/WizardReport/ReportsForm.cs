@@ -52,8 +52,8 @@ namespace GALRALIX.WizardReport
 			_process.BackPage = 4;
 			_process.NextPage = 6;
 
-			// This resumes the form's layout, but ReportWizard stays suspended from the call
-			// above.
+			// This resumes the layout of ReportWizard, suspended above, and of the form.
+			ReportWizard.ResumeLayout(true);
 			this.ResumeLayout(true);
 
 			//This is important to set the welcome and finish pages
