@@ -78,9 +78,13 @@ namespace GALRALIX.WizardReport
 		#region Close and Dispose
 		protected override void Dispose(bool disposing)
 		{
-			if(disposing && components != null)
+			if(disposing)
 			{
-				components.Dispose();
+				UnhookFromManager();
+				if(components != null)
+				{
+					components.Dispose();
+				}
 			}
 			base.Dispose(disposing);
 		}
