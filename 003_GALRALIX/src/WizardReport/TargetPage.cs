@@ -32,6 +32,8 @@ namespace GALRALIX.WizardReport
 		#region Close and Dispose
 		protected override void Dispose(bool disposing)
 		{
+			if(disposing)
+				UnhookFromManager();
 			if(disposing && components != null)
 			{
 				components.Dispose();
@@ -104,7 +106,7 @@ namespace GALRALIX.WizardReport
         {
             base.OnEnterPage(args, PrevPage);
             //lock/unlock buffer
-            Wizard.EnableButton(RennoVia.Controls.Wizard.WizardButtons.Next,Common.WizardReportManager.Target != String.Empty);
+            Wizard.EnableButton(RennoVia.Controls.Wizard.WizardButtons.Next,Common.WizardReportManager.Target != null && Common.WizardReportManager.Target != String.Empty);
             //update target <:: we are coming from mode page
             if(Common.WizardReportManager.Target != null && Common.WizardReportManager.Target != String.Empty)
             {
