@@ -200,7 +200,7 @@ namespace GALRALIX
 			while ((line = sr.ReadLine()) != null)
 			{
 				// Lines starting with '#' are treated as comments and skipped.
-				if (line[0] != '#')
+				if (line.Length > 0 && line[0] != '#')
 					localesArray.Add(line);
 			}
 			return (string[])localesArray.ToArray(typeof(string));
