@@ -218,7 +218,7 @@ namespace RennoVia.Controls
 			{
 				FileStream fs = File.OpenRead(filepath);
 				fs.Seek(position, SeekOrigin.Begin);
-				fs.Read(buffer, offset, count);
+				position += fs.Read(buffer, offset, count);
 				fs.Close();
 			}
 		}
@@ -263,9 +263,9 @@ namespace RennoVia.Controls
 			switch (origin)
 			{
 				case SeekOrigin.End:
-					// A positive offset here moves back from the end: offset 100 gives Length -
+					// A negative offset here moves back from the end: offset -100 gives Length -
 					// 100.
-					return Seek(Length - offset, SeekOrigin.Begin);
+					return Seek(Length + offset, SeekOrigin.Begin);
 				case SeekOrigin.Current:
 					return Seek(position + offset, SeekOrigin.Begin);
 				case SeekOrigin.Begin:
