@@ -280,7 +280,7 @@ namespace RennoVia.Controls.HexView
                 newFormatTxt += txt[i];
              }
             if (second)
-                newFormatTxt += " __";
+                newFormatTxt += txt.Length == 0 ? "__" : " __";
             else
                 newFormatTxt += "_";
             int length = newFormatTxt.Length;
