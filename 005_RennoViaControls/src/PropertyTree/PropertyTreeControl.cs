@@ -338,11 +338,12 @@ namespace RennoVia.Controls.PropertyTree
 		}
 
 		/// <summary>
-		/// Focus moves to the tree every time this control paints.
+		/// Focus moves to the tree when this control paints, unless a control on the page has focus.
 		/// </summary>
 		private void PropertyTreeControl_Paint(object sender, PaintEventArgs e)
 		{
-			this.propertyTreeView.Focus();
+			if (!this.panelPage.ContainsFocus)
+				this.propertyTreeView.Focus();
 		}
 			
 
