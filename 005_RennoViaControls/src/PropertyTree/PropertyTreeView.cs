@@ -345,7 +345,10 @@ namespace RennoVia.Controls.PropertyTree
 				else 
 				{
 					SaveIndexOfSelectedPage(node);				
-					treeView.SelectedNode = node.Parent;
+					if (treeView.SelectedNode == node.Parent)
+						SelectedPropertyPage = node;
+					else
+						treeView.SelectedNode = node.Parent;
 				}					
 			}
 			treeView.Focus();
