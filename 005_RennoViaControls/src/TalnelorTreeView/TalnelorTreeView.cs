@@ -65,10 +65,12 @@ namespace RennoVia.Controls.TalnelorTreeView
 		/// <param name="e">TreeViewCancelEventArgs.</param>
 		protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
 		{
-			// Redraw is held from here until OnAfterExpand calls EndUpdate, so adding or removing
+			// Redraw is held from here until OnAfterExpand calls EndUpdate (or released here if the
+			// expand is cancelled), so adding or removing
 			// child nodes does not repaint the owner-drawn tree at every step.
 			this.BeginUpdate();
 			base.OnBeforeExpand (e);
+			if (e.Cancel) this.EndUpdate();
 		}
 
 		/// <summary>
@@ -90,6 +92,7 @@ namespace RennoVia.Controls.TalnelorTreeView
 			// Paired with the EndUpdate in OnAfterCollapse, as for expanding.
 			this.BeginUpdate();
 			base.OnBeforeCollapse (e);
+			if (e.Cancel) this.EndUpdate();
 		}
 
 		/// <summary>
@@ -158,6 +161,7 @@ namespace RennoVia.Controls.TalnelorTreeView
 					this.EndUpdate();
 					break;
 			}
+			base.OnKeyDown(e);
 		}
 
 		/// <summary>
