@@ -380,6 +380,7 @@ namespace RennoVia.Controls
 					WriteToBrowser(buffer);
 				} else {
 					stream = null;					
+					buffer = null;
 					Clear();
 				}
 			}
