@@ -86,7 +86,7 @@ namespace RennoVia.Controls.WindowContainer
             this.BackColor = System.Drawing.SystemColors.Control;
             this.Controls.Add(this.containerPanel);
             this.DockPadding.Bottom = 5;
-            this.ForeColor = System.Drawing.SystemColors.Control;
+            this.ForeColor = System.Drawing.SystemColors.ControlText;
             this.Name = "HeaderPanel";
             this.Size = new System.Drawing.Size(216, 20);
             this.containerPanel.ResumeLayout(false);
