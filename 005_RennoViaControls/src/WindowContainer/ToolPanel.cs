@@ -52,11 +52,9 @@ namespace RennoVia.Controls.WindowContainer {
 
 			this.headerPanel1.GotFocus			+=	new System.EventHandler( Control_Enter );
 			this.headerPanel1.LostFocus			+=	new System.EventHandler( Control_Leave );
-			this.headerPanel1.Click				+=	new EventHandler( Control_Enter );
 
 			this.mainPanel1.GotFocus			+=	new System.EventHandler( Control_Enter );
 			this.mainPanel1.LostFocus			+=	new System.EventHandler( Control_Leave );
-			this.mainPanel1.Click				+=	new EventHandler( Control_Enter );
 			
 
 			this.headerPanel1.Closing			+=	new ClosingEvent( Closing_Event );
@@ -123,7 +121,8 @@ namespace RennoVia.Controls.WindowContainer {
 		/// </summary>
 		protected override void OnControlAdded( ControlEventArgs e ) {
 			
-			SetChildControlEvents( e.Control );
+			if( e.Control == headerPanel1 || e.Control == mainPanel1 )
+				SetChildControlEvents( e.Control );
 					
 			if( e.Control != headerPanel1 && e.Control != mainPanel1 )
 				mainPanel1.Controls.Add( e.Control );
