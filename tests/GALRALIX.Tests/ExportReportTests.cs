@@ -143,6 +143,9 @@ namespace GALRALIX.Tests
 		public void ReportWithTheShippedTemplateLandsInTheTargetFolder()
 		{
 			MakeCase();
+			Node note = Common.Data.AddNode("Note", Common.Data.Root.Nodes[0], NodeTypeEnum.PhoneItem, false);
+			note.DataEntity = new Value(@"{\rtf1 a memo}", DataType.RtfText, note);
+			string rtf = ((Value)note.DataEntity).Link;
 			WizardReportManager manager = new WizardReportManager();
 			Scheme plain = null;
 			manager.Opening += delegate(string type, Scheme[] schemes) { plain = schemes[0]; };
@@ -163,6 +166,7 @@ namespace GALRALIX.Tests
 			Assert.Contains("350000000000001", html);
 			Assert.DoesNotContain("[internal]", html);
 			Assert.Equal(bytes_, File.ReadAllBytes(Path.Combine(dir_, "report.html Files", "Blob.bin")));
+			Assert.Equal(rtf, ((Value)note.DataEntity).Link);
 		}
 
 		/// <summary>

@@ -287,7 +287,7 @@ namespace GALRALIX.Tests
 		}
 
 		[Fact]
-		public void AClickOnATreeNodesExpandBoxOnlyExpandsItAndOneOnItsCheckBoxTicksAllUnderIt()
+		public void AClickOnATreeNodesExpandBoxOnlyExpandsItOneOnItsCheckBoxTicksAllUnderItAndDownSelectsTheNextNode()
 		{
 			Run(TreeClicks);
 		}
@@ -315,6 +315,11 @@ namespace GALRALIX.Tests
 				Assert.All(device.Nodes.Cast<MainTreeNode>(), node => Assert.Equal(CheckState.Checked, node.CheckStatus));
 				Assert.All(((GridValue)phone.Nodes[2].DataEntity).Rows.Cast<Row>(), row => Assert.True(Program.Data.GetRowChecked(row)));
 				Assert.True(Program.Model.IsDirty);
+
+				device.Expand();
+				tree.SelectedNode = device;
+				typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new KeyEventArgs(Keys.Down) });
+				Assert.Same(device.Nodes[0], tree.SelectedNode);
 			});
 		}
 
@@ -470,6 +475,8 @@ namespace GALRALIX.Tests
 				Node phone = Open(name);
 				Search(delegate(Form dialog)
 				{
+					// A file name pattern counts only when the search is in files.
+					Named<TextBox>(dialog, "textBoxFile").Text = "[";
 					FindNext(dialog, "cat");
 					Assert.Same(phone.Nodes[0], Program.Manager.SelectedNode);
 					StreamTextView text = Page<StreamTextViewTabPage>(main).StreamTextView;
@@ -478,12 +485,12 @@ namespace GALRALIX.Tests
 					Named<CheckBox>(dialog, "checkBoxMatchWholeWord").Checked = true;
 					FindNext(dialog, "cat");
 					Assert.Equal(216, text.FirstSelectedByte);
-					Named<CheckBox>(dialog, "checkBoxMatchWholeWord").Checked = false;
 
 					Named<CheckBox>(dialog, "checkBoxUse").Checked = true;
 					Named<ComboBox>(dialog, "comboBoxUse").SelectedIndex = 1;
 					FindNext(dialog, "Mi*lo");
 					Assert.Equal("Mike hello", Hit(main));
+					Named<CheckBox>(dialog, "checkBoxMatchWholeWord").Checked = false;
 					Named<ComboBox>(dialog, "comboBoxUse").SelectedIndex = 0;
 					FindNext(dialog, "555-010[2]");
 					Assert.Equal("555-0102", Hit(main));
