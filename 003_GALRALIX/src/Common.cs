@@ -79,7 +79,7 @@ namespace GALRALIX
 				return serviceEnum;
 			}
 		}
-		public static string SeviceName
+		public static string ServiceName
 		{
 			get
 			{

@@ -72,7 +72,7 @@ namespace GALRALIX
 	/// <summary> Обработка событий выделений сообщений  </summary>
 	public delegate void MessageEventHandler(string searchText);
 	/// <summary> Обработка событий выделения ссылки в таблице  </summary>
-	public delegate void CellLinkClickedEventHanlder(TarpanGrid.CellLink cell);
+	public delegate void CellLinkClickedEventHandler(TarpanGrid.CellLink cell);
 	/// <summary> Обработка смены состояния отмеченности ChekBox node'а в дереве </summary>
 	public delegate void RowCheckChangedDelegate(GALRALIX.DatabaseModel.Database.Node node);
 	/// <summary> Обработка смены состояния отмеченности ChekBox node'а в дереве </summary>
@@ -82,7 +82,7 @@ namespace GALRALIX
 	/// <summary> Обработка смены состояния ячейки DataGridView </summary>
 	public delegate void EditableModeChangedEvent(int index, TarpanGrid.EditableMode mode);
 	/// <summary> Обработка смены состояния ячейки DataGridView </summary>
-	public delegate void GridCellFocusCengedDelegate(int col, int row);
+	public delegate void GridCellFocusChangedDelegate(int col, int row);
 	/// <summary> Обработка поиска строки </summary>
 	public delegate void SearchEventHandler(SearchEventArgs args);
 	/// <summary> Обработка поиска строки </summary>

@@ -634,7 +634,7 @@ namespace GALRALIX
 
         #endregion
 
-        public event CellLinkClickedEventHanlder CellLinkClicked;
+        public event CellLinkClickedEventHandler CellLinkClicked;
 
         private void OnCellLinkClicked(CellLink cell)
         {

@@ -57,7 +57,7 @@ namespace GALRALIX
 			// Selection changes are pushed to the manager as the selected value; see
 			// SelectionChanged for how feedback is avoided.
 			this.dataGrid.Selection.SelectionChange += new System.EventHandler(this.SelectionChanged);
-			this.dataGrid.CellLinkClicked += new CellLinkClickedEventHanlder(dataGrid_CellLinkClicked);
+			this.dataGrid.CellLinkClicked += new CellLinkClickedEventHandler(dataGrid_CellLinkClicked);
 			this.Controls.Add(this.dataGrid);		
 		}
 		/// <summary>
@@ -72,7 +72,7 @@ namespace GALRALIX
 		/// <summary>
 		/// Unhook From Form Model Events
 		/// </summary>
-		private void UnhookFormModel()
+		private void UnhookFromModel()
 		{
 			Common.Model.DatabaseClosed -= new DatabaseModel.Model.DatabaseClosedEventHandler(this.Model_DatabaseClosed);
 
@@ -148,7 +148,7 @@ namespace GALRALIX
 		/// </summary>
 		protected override void UnhookFromManager()
 		{
-			UnhookFormModel ();
+			UnhookFromModel ();
 
             Common.Manager.Copy -= new GuiEventHandler(Manager_Copy);
             Common.Manager.NewSearch -= new GuiEventHandler(Manager_NewSearch);

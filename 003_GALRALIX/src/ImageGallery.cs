@@ -159,7 +159,7 @@ namespace GALRALIX
 
 		protected override void  UnhookFromManager()
 		{
-			this.UnhookFormModel();
+			this.UnhookFromModel();
 			base.UnhookFromManager();
 		}
 		
@@ -174,7 +174,7 @@ namespace GALRALIX
 
 		}
 
-		private void UnhookFormModel()
+		private void UnhookFromModel()
 		{
 			Common.Model.DatabaseClosed -= new GALRALIX.DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 			Common.Data.NodeDeleting -= new GALRALIX.DatabaseModel.Database.NodeDeletedEventHandler(Data_NodeDeleting);
@@ -523,12 +523,12 @@ namespace GALRALIX
 	/// <summary>
 	/// Отображение иконок в галлерее
 	/// </summary>
-	public class ImageGellaryTreeNode : TreeNode
+	public class ImageGalleryTreeNode : TreeNode
 	{
 		
 		private Node node;
 
-		public ImageGellaryTreeNode(Node node)
+		public ImageGalleryTreeNode(Node node)
 			:base(node.Title, 0, 0)
 		{
 			this.Node = node;

@@ -136,7 +136,7 @@ namespace GALRALIX
 		private void FillSorter(DatabaseModel.Database.Node node, ImageCollection di, ArrayList indexes)
 		{
 			DatabaseModel.Database.Node devNode = new Node();
-			DatabaseModel.Database.Node currentNode = GetCurrectDevice(node);
+			DatabaseModel.Database.Node currentNode = GetCurrentDevice(node);
 			if (!currentNode.Equals(currentDevice))
 			{
 				currentDevice = currentNode;
@@ -339,7 +339,7 @@ namespace GALRALIX
 			else
 				return title.Insert(i, number.ToString());
 		}
-		private Node GetCurrectDevice(Node node)
+		private Node GetCurrentDevice(Node node)
 		{
 			Node nodeIteration = node;
 			Node parent = (Node)nodeIteration.parent;

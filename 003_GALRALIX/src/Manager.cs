@@ -272,11 +272,11 @@ namespace GALRALIX
 		public event GuiEventHandler FillSorter;
 		public event ShowPropertiesHandler ShowProperties;
 		public event ShowPropertiesHandler ShowPropertiesDialog;
-		public event VisibleEventHandler SearchDilalogVisible;
+		public event VisibleEventHandler SearchDialogVisible;
 
 		public event EventHandler FocusViewContainer;
 		
-		public event GridCellFocusCengedDelegate GridCellFocusChanged;
+		public event GridCellFocusChangedDelegate GridCellFocusChanged;
 		
 		public void OnGridCellFocusChanged(int col, int row)
 		{
@@ -348,10 +348,10 @@ namespace GALRALIX
 				RepaintEnd( this, new System.EventArgs() );
 		}
         
-		public void OnSearchDilalogVisible(bool visible)
+		public void OnSearchDialogVisible(bool visible)
 		{
-			if (SearchDilalogVisible != null)
-				SearchDilalogVisible(visible);
+			if (SearchDialogVisible != null)
+				SearchDialogVisible(visible);
 		}
 		
 		public void OnViewFile(Node node)
@@ -832,10 +832,10 @@ namespace GALRALIX
 						GotWorkspace(this, new EventArgs());
 				}
 				
-				private bool	is_opened_hear=false;					
+				private bool	isOpenedHere=false;					
 				public bool IsOpenedByManager
 				{
-					get{ return is_opened_hear; }
+					get{ return isOpenedHere; }
 				}
 
 				public bool IsWorkspaceEmpty
@@ -893,7 +893,7 @@ namespace GALRALIX
 					}
 					// The workspace is recorded as opened here only on success. UndoWorkspace
 					// relies on this flag to close only what this method opened.
-					is_opened_hear=b;
+					isOpenedHere=b;
 					if(!b)
 					{
 						// Any failure, including an empty path or a wrong format, also closes
@@ -909,11 +909,11 @@ namespace GALRALIX
 
 				public void UndoWorkspace()
 				{
-					if( is_opened_hear)
+					if( isOpenedHere)
 					{
 					    Common.Model.Close();
 					}
-					is_opened_hear=false;
+					isOpenedHere=false;
 				}
 			#endregion
 

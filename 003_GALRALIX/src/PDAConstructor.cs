@@ -63,7 +63,7 @@ namespace GALRALIX
         private MenuItem menuItem2 = new MenuItem();
         private MenuItem menuItemFindMain = new MenuItem();
         private MenuItem menuItemGoTo = new MenuItem();
-        private MenuItem menuItemToollbar = new MenuItem();
+        private MenuItem menuItemToolbar = new MenuItem();
         private MenuItem menuItemStatusbar = new MenuItem();
         private MenuItem menuItem4 = new MenuItem();
         private MenuItem menuItem5 = new MenuItem();
@@ -197,7 +197,7 @@ namespace GALRALIX
 			Common.Manager.FileOpen+=new FileOpenEventHandler(Manager_FileOpen);
 			Common.Manager.SelectedNodeChanged+=new System.EventHandler(Manager_SelectedNodeChanged);
             Common.Manager.SelectedValueChanged+=new System.EventHandler(Manager_SelectedValueChanged);
-           	Common.Manager.GridCellFocusChanged+=new GridCellFocusCengedDelegate(Manager_GridCellFocusChanged);
+           	Common.Manager.GridCellFocusChanged+=new GridCellFocusChangedDelegate(Manager_GridCellFocusChanged);
             Common.Manager.HideBookmarkButtons+=new GuiEventHandler(Manager_HideBookmarkButtons);
             Common.Manager.LoaderInitFail+= new GALRALIX.Manager.LoaderInitFailEventHandler(Manager_LoaderInitFail);
             ManagerProxy.Instance.MainFormShow+= new ManagerProxy.MainFormShowHandler(Manager_MainFormShow);			
@@ -207,7 +207,7 @@ namespace GALRALIX
 			Common.Manager.FileOpen-=new FileOpenEventHandler(Manager_FileOpen);
 			Common.Manager.SelectedNodeChanged -=new System.EventHandler(Manager_SelectedNodeChanged);
             Common.Manager.SelectedValueChanged-=new System.EventHandler(Manager_SelectedValueChanged);
-           	Common.Manager.GridCellFocusChanged-=new GridCellFocusCengedDelegate(Manager_GridCellFocusChanged);
+           	Common.Manager.GridCellFocusChanged-=new GridCellFocusChangedDelegate(Manager_GridCellFocusChanged);
             Common.Manager.HideBookmarkButtons-=new GuiEventHandler(Manager_HideBookmarkButtons);
             Common.Manager.LoaderInitFail-=new GALRALIX.Manager.LoaderInitFailEventHandler(Manager_LoaderInitFail);
             ManagerProxy.Instance.MainFormShow-= new ManagerProxy.MainFormShowHandler(Manager_MainFormShow);			
@@ -602,12 +602,12 @@ namespace GALRALIX
 			// normal or maximized state.
 			if (this.ParentControl.WindowState.Equals(FormWindowState.Minimized))
 			{
-				Common.Manager.OnSearchDilalogVisible(false);
+				Common.Manager.OnSearchDialogVisible(false);
 			}
 			
 			if (this.ParentControl.WindowState.Equals(FormWindowState.Normal) || this.ParentControl.WindowState.Equals(FormWindowState.Maximized))
 			{
-				Common.Manager.OnSearchDilalogVisible(true);
+				Common.Manager.OnSearchDialogVisible(true);
 				
 			}
 		}
@@ -1104,12 +1104,12 @@ namespace GALRALIX
 			if ( toolBarControl.Visible==true)
 			{
 				toolBarControl.Visible = false;
-				menuItemToollbar.Checked = false;
+				menuItemToolbar.Checked = false;
 			}
 			else
 			{
 				toolBarControl.Visible = true;
-				menuItemToollbar.Checked = true;
+				menuItemToolbar.Checked = true;
 			}
 			
 			
@@ -1382,7 +1382,7 @@ namespace GALRALIX
 			menuItemEdit.Popup+=new EventHandler(menuItemEdit_Popup);		
 
 			menuItemView.Index = 2;
-			menuItemView.MenuItems.AddRange(new MenuItem[] {menuItemToollbar,
+			menuItemView.MenuItems.AddRange(new MenuItem[] {menuItemToolbar,
 				menuItemStatusbar, menuItem4, menuItemWindows, menuItemViews, menuItem5, menuItemDefaultLayout});			
 			menuItemView.Text = Common.ResourceManager.GetString("Menu.View");
             // Viewers is enabled only while at least one viewer entry is present, and those
@@ -1542,10 +1542,10 @@ namespace GALRALIX
 			menuItemGoTo.Click+=new EventHandler(menuItemGoTo_Click);
 			menuItemGoTo.Enabled = false;
 
-			menuItemToollbar.Checked = true;
-			menuItemToollbar.Index = 0;
-			menuItemToollbar.Text = Common.ResourceManager.GetString("Menu.View.Toolbar");
-			menuItemToollbar.Click += new System.EventHandler(menuItemToolbar_Click);
+			menuItemToolbar.Checked = true;
+			menuItemToolbar.Index = 0;
+			menuItemToolbar.Text = Common.ResourceManager.GetString("Menu.View.Toolbar");
+			menuItemToolbar.Click += new System.EventHandler(menuItemToolbar_Click);
 
 			menuItemStatusbar.Checked = true;
 			menuItemStatusbar.Index = 1;
@@ -1922,7 +1922,7 @@ namespace GALRALIX
 			statusBarControl.Show();
 			menuItemStatusbar.Checked = true;
 			toolBarControl.Show();
-			menuItemToollbar.Checked = true;
+			menuItemToolbar.Checked = true;
 		}
 		/// <summary>
 		/// Lays the panes out fresh: the bottom and left dock areas each take a quarter of the

@@ -87,7 +87,7 @@ namespace GALRALIX
         {
             Common.Model.DatabaseClosing += new DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosing);
         }
-        private void UnhookFormModel()
+        private void UnhookFromModel()
         {
             // Removing a new delegate works because delegates to the same method on the same
             // instance compare equal.
@@ -191,7 +191,7 @@ namespace GALRALIX
 
         protected override void UnhookFromManager()
         {
-            this.UnhookFormModel();
+            this.UnhookFromModel();
             Common.Manager.SelectAll -= new GuiEventHandler(Manager_SelectAll);
             Common.Manager.Copy -= new GuiEventHandler(Manager_Copy);
             base.UnhookFromManager();

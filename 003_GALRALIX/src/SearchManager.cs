@@ -69,7 +69,7 @@ namespace GALRALIX
 			Common.Manager.Search += new GuiEventHandler(Manager_Search); 
             Common.Manager.SearchFinish += new GuiEventHandler(Manager_SearchFinish);                    
 			Common.Manager.SearchClose += new GuiEventHandler(Manager_SearchClose);
-			Common.Manager.SearchDilalogVisible += new VisibleEventHandler(Manager_SearchDilalogVisible);
+			Common.Manager.SearchDialogVisible += new VisibleEventHandler(Manager_SearchDialogVisible);
 			Common.Manager.SearchCancel += new GuiEventHandler(Manager_SearchCancel);
         }
 
@@ -79,7 +79,7 @@ namespace GALRALIX
 			Common.Manager.Search -= new GuiEventHandler(Manager_Search);
             Common.Manager.SearchFinish -= new GuiEventHandler(Manager_SearchFinish);                    
 			Common.Manager.SearchClose -= new GuiEventHandler(Manager_SearchClose);
-			Common.Manager.SearchDilalogVisible -= new VisibleEventHandler(Manager_SearchDilalogVisible);
+			Common.Manager.SearchDialogVisible -= new VisibleEventHandler(Manager_SearchDialogVisible);
 			Common.Manager.SearchCancel -= new GuiEventHandler(Manager_SearchCancel);
         }
 
@@ -113,7 +113,7 @@ namespace GALRALIX
 			}
 		}
 
-		private void Manager_SearchDilalogVisible(bool visible)
+		private void Manager_SearchDialogVisible(bool visible)
 		{
 			if (searchDialog != null && IsSearch)
 			{
@@ -431,7 +431,7 @@ namespace GALRALIX
 				case SearchRegion.CurrentDevice:
 					if (Common.Manager.SelectedNode != null)
 					{
-						Node node = GetCurrectDevice(Common.Manager.SelectedNode);
+						Node node = GetCurrentDevice(Common.Manager.SelectedNode);
 						CheckTree(node);
 					}
 					break;				
@@ -673,7 +673,7 @@ namespace GALRALIX
 			return false;
 		}
 
-		private Node GetCurrectDevice(Node node)
+		private Node GetCurrentDevice(Node node)
 		{
 			Node virtualNode = node;
 			Node parentNode = (Node)virtualNode.parent;

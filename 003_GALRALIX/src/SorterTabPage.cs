@@ -123,7 +123,7 @@ namespace GALRALIX
                     {
                         insert = true;
                         // insert the node
-                        ImageGellaryTreeNode treeNode = new ImageGellaryTreeNode(node);
+                        ImageGalleryTreeNode treeNode = new ImageGalleryTreeNode(node);
                         // recursivly process the node.
                         if (Repopulate(treeNode.Nodes, node))
                         {
@@ -181,15 +181,14 @@ namespace GALRALIX
         /// hook up to model changes handlers.
         private void HookToModelChanges()
         {
-            // The NodeDeleted event is bound to Data_NodeDeleting. Each deletion triggers a full
-            // repopulate.
-            Common.Data.NodeDeleted += new Database.NodeDeletedEventHandler((Data_NodeDeleting));
+            // Each deletion triggers a full repopulate.
+            Common.Data.NodeDeleted += new Database.NodeDeletedEventHandler(Data_NodeDeleted);
             Common.Model.DatabaseSaved += new DatabaseModel.Model.DatabaseSavedEventHandler(Model_DatabaseSaved);
         }
 		/// remove own model changes handler.
 		private void UnhookFromModelChanges()
 		{
-            Common.Data.NodeDeleted -= new Database.NodeDeletedEventHandler(Data_NodeDeleting);
+            Common.Data.NodeDeleted -= new Database.NodeDeletedEventHandler(Data_NodeDeleted);
 			Common.Model.DatabaseSaved -= new DatabaseModel.Model.DatabaseSavedEventHandler(Model_DatabaseSaved);
 		}
 		/// remove own model events handler.
@@ -205,14 +204,14 @@ namespace GALRALIX
             Common.Manager.FillSorter += new GuiEventHandler(Manager_FillSorter);
         }
 		/// Unhook from view events handler.
-		private void UnhookToManager()
+		private void UnhookFromManager()
 		{
             Common.Manager.FillSorter -= new GuiEventHandler(Manager_FillSorter);
 		}
 		#endregion
 		#region Data Events
-		/// called when node is about to be deleted.
-		private void Data_NodeDeleting(DatabaseModel.Database.Node node)
+		/// called when a node has been deleted.
+		private void Data_NodeDeleted(DatabaseModel.Database.Node node)
 		{
 			// Deleted nodes are skipped during the rebuild, so the tree drops them.
 			Repopulate();
@@ -221,31 +220,31 @@ namespace GALRALIX
 		#region UI Events
         private void OnSelectImageNode()
         {
-            ImageGellaryTreeNode imageGellaryNode = treeView.SelectedNode as ImageGellaryTreeNode;
-            int id = imageGellaryNode.Node.Property.id;
+            ImageGalleryTreeNode imageGalleryNode = treeView.SelectedNode as ImageGalleryTreeNode;
+            int id = imageGalleryNode.Node.Property.id;
 
-            if (imageGellaryNode == null)
+            if (imageGalleryNode == null)
                 return;
 
             // A root node is a device. It selects the device node and flags that the selection
             // came from the sorter.
-            if (imageGellaryNode.Parent == null)
+            if (imageGalleryNode.Parent == null)
             {
                 Common.Manager.DeviceInSorter = true;
                 Common.Manager.SelectedNode = Common.Data.FindNode(id);
                 return;
             }
 
-            switch (imageGellaryNode.Node.NodeType)
+            switch (imageGalleryNode.Node.NodeType)
             {
                 case NodeTypeEnum.DataGridSorter:
                     Common.Manager.SelectedNode = Common.Data.FindNode(id);
                     // A data-grid sorter node also selects its value only when its parent is a
                     // list-view sorter node. The value is stored both as the selected value and as
                     // the sorter's own value.
-                    if (((Database.Node)imageGellaryNode.Node.parent).NodeType.Equals(NodeTypeEnum.ListViewSorter))
+                    if (((Database.Node)imageGalleryNode.Node.parent).NodeType.Equals(NodeTypeEnum.ListViewSorter))
                     {
-                        Common.Manager.SelectedValue = (Database.Value)imageGellaryNode.Node.DataEntity;
+                        Common.Manager.SelectedValue = (Database.Value)imageGalleryNode.Node.DataEntity;
                         Common.Manager.SorterSelectedValue = Common.Manager.SelectedValue;
 
                     }

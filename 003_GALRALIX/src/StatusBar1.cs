@@ -12,7 +12,7 @@ namespace GALRALIX
 			// Subscribes to the shared manager and model events here, so each instance reacts to
 			// selection and close events from construction on.
 			Common.Manager.SelectedDataChanged += new EventHandler(Manager_SelectedDataChanged);
-			Common.Manager.GridCellFocusChanged += new GALRALIX.GridCellFocusCengedDelegate(Manager_SelectedGridCellChanged);
+			Common.Manager.GridCellFocusChanged += new GALRALIX.GridCellFocusChangedDelegate(Manager_SelectedGridCellChanged);
 			Common.Model.DatabaseClosed += new GALRALIX.DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 			Common.Manager.SelectedNodeChanged += new EventHandler(Manager_SelectedNodeChanged);
 			Common.Manager.SelectedValueChanged += new EventHandler(Manager_SelectedValueChanged);

@@ -111,7 +111,7 @@ namespace GALRALIX
 
         }
 
-        private void UnhookFormModel()
+        private void UnhookFromModel()
         {
             Common.Model.DatabaseClosed -= new DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 
@@ -238,7 +238,7 @@ namespace GALRALIX
 		/// </summary>
 		protected override void UnhookFromManager()
 		{
-            UnhookFormModel();
+            UnhookFromModel();
 			Common.Manager.GoTo -= new GuiEventHandler(this.Manager_GoTo);
 			Common.Manager.SelectAll -= new GuiEventHandler(this.Manager_SelectAll);
 			Common.Manager.Copy -= new GuiEventHandler(this.Manager_Copy);

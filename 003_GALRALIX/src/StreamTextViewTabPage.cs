@@ -72,7 +72,7 @@ namespace GALRALIX
 			Common.Model.DatabaseClosed += new GALRALIX.DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 		}
 
-		private void UnhookFormModel()
+		private void UnhookFromModel()
 		{
 			Common.Model.DatabaseClosed -= new GALRALIX.DatabaseModel.Model.DatabaseClosedEventHandler(Model_DatabaseClosed);
 		}
@@ -202,7 +202,7 @@ namespace GALRALIX
 		{
 			// Detaches the same handlers HookToManager attached; both lists must stay in step or
 			// the page keeps receiving events after unhooking.
-			this.UnhookFormModel();
+			this.UnhookFromModel();
 
 			Common.Manager.GoTo -= new GuiEventHandler(Manager_GoTo);
 			Common.Manager.SelectAll -= new GuiEventHandler(Manager_SelectAll);

@@ -70,7 +70,7 @@ namespace GALRALIX.WizardExport
 		{
 			if(disposing)
 			{
-				UnhookToManager();
+				UnhookFromManager();
 				if(components != null)
 				components.Dispose();
 			}
@@ -115,7 +115,7 @@ namespace GALRALIX.WizardExport
 			Common.WizardExportManager.Failed+=new WizardExportManager.FailedEventHandler(ExportFailed);
 		}
 		
-		private void UnhookToManager()
+		private void UnhookFromManager()
 		{
 			Common.WizardExportManager.Failed-=new WizardExportManager.FailedEventHandler(ExportFailed);
 		}

@@ -55,7 +55,7 @@ namespace GALRALIX.WizardReport
 			{
 				// Detaches from the long-lived manager so a disposed page is not called on a later
 				// failure.
-				UnhookToManager();
+				UnhookFromManager();
 				if (components != null)
 					components.Dispose();
 			}
@@ -79,7 +79,7 @@ namespace GALRALIX.WizardReport
 			Common.WizardReportManager.Failed += new WizardReportManager.FailedEventHandler(ReportFailed);
 		}
 
-		private void UnhookToManager() 
+		private void UnhookFromManager() 
 		{
 			Common.WizardReportManager.Failed -= new WizardReportManager.FailedEventHandler(ReportFailed);
 		}

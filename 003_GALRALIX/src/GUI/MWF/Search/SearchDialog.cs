@@ -443,7 +443,7 @@ namespace GALRALIX.GUI.MWF.Search
 
 		private void buttonSearch_Click(object sender, System.EventArgs e)
 		{
-			SetCurrentPatameters();
+			SetCurrentParameters();
 			GALRALIX.Common.Manager.OnSearch();
 			changes = false;
 			buttonSearch.Focus();
@@ -610,7 +610,7 @@ namespace GALRALIX.GUI.MWF.Search
 			{
 				comboBoxUse.Enabled = true;
 				// Item 0 pairs with TypeSearch.Hex and item 1 with ASCII, the same mapping
-				// SetCurrentPatameters uses.
+				// SetCurrentParameters uses.
 				comboBoxUse.Text = comboBoxUse.Items[0].ToString();
 				if (GALRALIX.Common.Manager.SearchParameters.TypeSearch.Equals(TypeSearch.ASCII))
 				{
@@ -682,7 +682,7 @@ namespace GALRALIX.GUI.MWF.Search
 
 		/// <summary>
 		/// Tab 0 is text and tab 1 is hex; this writes TypeData straight to the shared state, which
-		/// CheckSearchButton and SetCurrentPatameters read.
+		/// CheckSearchButton and SetCurrentParameters read.
 		/// </summary>
 		private void CheckTabControl()
 		{
@@ -763,7 +763,7 @@ namespace GALRALIX.GUI.MWF.Search
 			}
 		} 
 
-		private void SetCurrentPatameters()
+		private void SetCurrentParameters()
 		{
 			GALRALIX.Common.Manager.SearchParameters.FileName = textBoxFile.Text;
 

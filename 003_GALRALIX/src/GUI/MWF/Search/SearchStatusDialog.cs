@@ -126,7 +126,7 @@ namespace GALRALIX.GUI.MWF.Search
 		/// <summary>
 		/// Отписывает обработчики нотификации от мнеджера
 		/// </summary>
-		private void OnhookFromManager() {
+		private void UnhookFromManager() {
 			// Removal works because a new delegate for the same method on the same instance
 			// compares equal to the one added.
 			GALRALIX.Common.Manager.SearchFileChange -= new MessageEventHandler(Manager_SearchFileChange);
@@ -156,7 +156,7 @@ namespace GALRALIX.GUI.MWF.Search
 			// The manager is told first so the search stops before the window goes away. Esc also
 			// lands here through CancelButton.
 			GALRALIX.Common.Manager.OnSearchCancel();
-			OnhookFromManager();
+			UnhookFromManager();
 			this.Close();
 		}
 
@@ -166,7 +166,7 @@ namespace GALRALIX.GUI.MWF.Search
 		/// <param name="disposing"></param>
 		protected override void Dispose( bool disposing ) {
 			if( disposing ) {
-				OnhookFromManager();
+				UnhookFromManager();
 				if (components != null) {
 					components.Dispose();
 				}
@@ -177,13 +177,13 @@ namespace GALRALIX.GUI.MWF.Search
 		#region IDialog Members
 
 		public GALRALIX.GUI.Common.DialogResult ShowDialog() {
-			OnhookFromManager();
+			UnhookFromManager();
 			HookToManager();
 			try {
 				return GALRALIX.GUI.MWF.Translate.DialogResult.ToCommon(base.ShowDialog());
 			}
 			finally {
-				OnhookFromManager();
+				UnhookFromManager();
 			}
 		}
 
@@ -203,7 +203,7 @@ namespace GALRALIX.GUI.MWF.Search
 			}
 			set {
 				if (value) {
-					OnhookFromManager();
+					UnhookFromManager();
 					HookToManager();
 				}
 				base.Visible = value;

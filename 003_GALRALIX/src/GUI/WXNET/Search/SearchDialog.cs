@@ -306,7 +306,7 @@ namespace GALRALIX.GUI.WXNET.Search
             // CheckInFiles toggles the panel, so running it once here turns the saved state into
             // the layout shown: a loaded inFiles of true shows the panel and stores false.
             CheckInFiles();
-            // Grid is set last, after the defaults are loaded; SetCurrentPatameters copies the
+            // Grid is set last, after the defaults are loaded; SetCurrentParameters copies the
             // search text only while TypeData is still Grid.
             Manager.SearchParameters.TypeData = TypeData.Grid;
         }
@@ -359,7 +359,7 @@ namespace GALRALIX.GUI.WXNET.Search
 		#region Button clicks
         private void buttonSearch_Click(object sender, wx.Event e)
 		{
-            SetCurrentPatameters();
+            SetCurrentParameters();
 			Manager.OnSearch();
             changes = false;
 		}
@@ -486,7 +486,7 @@ namespace GALRALIX.GUI.WXNET.Search
 
 		/// <summary>
 		/// The combo shows entry 0, regular expression, unless the stored type is WildCard, which
-		/// selects entry 1; this order must match the indexes used in SetCurrentPatameters.
+		/// selects entry 1; this order must match the indexes used in SetCurrentParameters.
 		/// </summary>
 		private void CheckUse()
 		{
@@ -633,7 +633,7 @@ namespace GALRALIX.GUI.WXNET.Search
             }
 		}
 
-		private void SetCurrentPatameters()
+		private void SetCurrentParameters()
 		{
             Manager.SearchParameters.FileName = this.textBoxFile.Label;
             // The text box is copied only while TypeData is Grid; once a tab change sets Text or

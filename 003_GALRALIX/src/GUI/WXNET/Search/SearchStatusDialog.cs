@@ -116,7 +116,7 @@ namespace GALRALIX.GUI.WXNET.Search
 		/// Removes the handlers added in HookToManager. A delegate built from the same method and
 		/// target removes the earlier one, so a new instance is enough.
 		/// </summary>
-		private void OnhookFromManager()
+		private void UnhookFromManager()
 		{
             Manager.SearchFileChange            -= new MessageEventHandler(Manager_SearchFileChange);
             Manager.SearchStatusChange          -= new MessageEventHandler(Manager_SearchStatusChange);
@@ -163,16 +163,16 @@ namespace GALRALIX.GUI.WXNET.Search
 
         public GALRALIX.GUI.Common.DialogResult ShowDialog()
         {
-            OnhookFromManager();
+            UnhookFromManager();
             HookToManager();
             GALRALIX.GUI.Common.DialogResult result = Translate.DialogResult.ToCommon(ShowModal());
-            OnhookFromManager();
+            UnhookFromManager();
             return result;
         }
 
         public new void Close()
         {
-            OnhookFromManager();
+            UnhookFromManager();
             base.Close();
         }
 
@@ -186,7 +186,7 @@ namespace GALRALIX.GUI.WXNET.Search
             {
                 if (value)
                 {
-                    OnhookFromManager();
+                    UnhookFromManager();
                     HookToManager();
                 }
                 Show(value);
