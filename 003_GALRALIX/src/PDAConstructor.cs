@@ -128,7 +128,7 @@ namespace GALRALIX
 		private GALRALIX.Properties.PropertiesForm properties = new GALRALIX.Properties.PropertiesForm();
 		
 		//status bar
-		private StatusBar1 statusBar1 = null;
+		private StatusBarUpdater statusBarUpdater = null;
 		
 		private string openingName = string.Empty;
 		/// <summary>
@@ -145,7 +145,7 @@ namespace GALRALIX
             ((StatusBar)statusBar).DrawItem += new StatusBarDrawItemEventHandler(PDAConstructor_DrawItem);
 			viewContainer = new ViewContainer();
 			// The status bar helper receives this constructor.
-			statusBar1 = new StatusBar1(this);
+			statusBarUpdater = new StatusBarUpdater(this);
 			
 			HookToModel();
 

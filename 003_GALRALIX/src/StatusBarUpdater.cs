@@ -2,11 +2,11 @@ namespace GALRALIX
 {
 	using System;
 	
-	public class StatusBar1
+	public class StatusBarUpdater
 	{
 		GuiConstructor constructor;
 
-		public StatusBar1(GuiConstructor constructor)
+		public StatusBarUpdater(GuiConstructor constructor)
 		{
 			this.constructor = constructor;
 			// Subscribes to the shared manager and model events here, so each instance reacts to
