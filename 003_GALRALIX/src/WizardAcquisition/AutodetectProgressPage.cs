@@ -286,9 +286,9 @@ namespace GALRALIX.WizardAcquisition
             System.EventArgs args, int PrevPage)
         {
             base.OnEnterPage(args, PrevPage);
-            // 32791 is the page after this one. On return the earlier results are kept and
+            // Entities is the page after this one. On return the earlier results are kept and
             // detection is not restarted.
-            if (PrevPage == 32791)
+            if (PrevPage == (int)PageCodes.Entities)
             {
                 SetReturnPageStatus();
                 return;
@@ -298,7 +298,7 @@ namespace GALRALIX.WizardAcquisition
             pushCancel = false;
             detectingFinish = false;
 
-            NextPage = 32791;           
+            NextPage = (int)PageCodes.Entities;           
             close = false;
 
             // Detection runs off the UI thread so progress can be reported while it works. A new

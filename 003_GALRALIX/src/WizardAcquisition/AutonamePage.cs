@@ -91,16 +91,16 @@ namespace GALRALIX.WizardAcquisition
 
         public override void OnEnterPage(System.EventArgs args, int PrevPage)
         {
-            // Coming from page 32784, or after an earlier skip, an open workspace sends the wizard
-            // straight to page 32788 with its database as the path. From any other page, the
+            // Coming from the Welcome page, or after an earlier skip, an open workspace sends the
+            // wizard straight to the Manufacturer page with its database as the path. From any other page, the
             // workspace is undone first.
-            if (PrevPage == 32784 || autonameBypassed)
+            if (PrevPage == (int)PageCodes.Welcome || autonameBypassed)
             {
                 if (!Common.Manager.IsWorkspaceEmpty)
                 {
                     autonameBypassed = true;
                     (Wizard.Parent as WizardForm).Summary.AutonamePath = Common.Model.Database;
-                    Wizard.ChangeWizardPage(32788);
+                    Wizard.ChangeWizardPage((int)PageCodes.Manufacturer);
                     return;
                 }
                 autonameBypassed = false;

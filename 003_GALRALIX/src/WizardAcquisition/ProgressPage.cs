@@ -125,19 +125,19 @@ namespace GALRALIX.WizardAcquisition
 			switch( Common.AcquisitionManager.AcquisitionType )
 			{
 				case AcquisitionTypes.Acquisition:
-					specifySelectionPage=32792;
+					specifySelectionPage=(int)PageCodes.Summary;
 					break;
 				case AcquisitionTypes.QuickAcquisition:
-					specifySelectionPage=32792;
+					specifySelectionPage=(int)PageCodes.Summary;
 					break;
 				case AcquisitionTypes.ContinueAcquire:
 					if( Common.AcquisitionManager.FullAcquisition )
-						specifySelectionPage=32784;
+						specifySelectionPage=(int)ContinueAcquirePageCodes.Welcome;
 					else
-						specifySelectionPage=32788;
+						specifySelectionPage=(int)ContinueAcquirePageCodes.Summary;
 					break;
 				case AcquisitionTypes.ParseData:
-					specifySelectionPage=32786;
+					specifySelectionPage=(int)ParseDataPageCodes.SpecifySelection;
 					break;
 			}
 			if( PrevPage==specifySelectionPage )

@@ -157,13 +157,13 @@ namespace GALRALIX.WizardAcquisition
 			// Each run type has a fixed page to go to; any other type leaves pageNext unchanged.
 			switch(Common.AcquisitionManager.AcquisitionType)
 			{
-				case AcquisitionTypes.Acquisition: pageNext = 32793;
+				case AcquisitionTypes.Acquisition: pageNext = (int)PageCodes.Progress;
 					break;
-				case AcquisitionTypes.QuickAcquisition: pageNext = 32793;
+				case AcquisitionTypes.QuickAcquisition: pageNext = (int)PageCodes.Progress;
 					break;
-				case AcquisitionTypes.ContinueAcquire: pageNext = 32789;
+				case AcquisitionTypes.ContinueAcquire: pageNext = (int)ContinueAcquirePageCodes.Progress;
 					break;
-				case AcquisitionTypes.ParseData: pageNext = 32787;
+				case AcquisitionTypes.ParseData: pageNext = (int)ParseDataPageCodes.Progress;
 					break;
 			}
 

@@ -96,7 +96,7 @@ namespace GALRALIX.WizardAcquisition
 				(this.Wizard.Parent as WizardForm).Connection = Common.AcquisitionManager.Connection;
 				(this.Wizard.Parent as WizardForm).Connection.Port = Common.AcquisitionManager.BackupConnection.Port;
 	
-				this.Wizard.ChangeWizardPage(32789);
+				this.Wizard.ChangeWizardPage((int)ContinueAcquirePageCodes.Progress);
 			}
 		}
 	}

@@ -175,7 +175,7 @@ namespace GALRALIX.WizardExport
 		#region ManagerHandler
 		private void ManagerAborted()
 		{
-			WizardReportManager.AbortedEventHandler eh = new WizardReportManager.AbortedEventHandler(InvokeeManagerAborted);
+			WizardExportManager.AbortedEventHandler eh = new WizardExportManager.AbortedEventHandler(InvokeeManagerAborted);
 			Invoke(eh);
 		}
 		#endregion

@@ -100,9 +100,7 @@ namespace GALRALIX.WizardReport
 
 		public void InvokeeManagerFailed(bool result, string text)
 		{
-			// Page index 7 is this wizard's failure page; it must match the page order the wizard
-			// registers.
-			Wizard.ChangeWizardPage(7);
+			Wizard.ChangeWizardPage(ReportsForm.failed);
 		}
 		#endregion
 	}

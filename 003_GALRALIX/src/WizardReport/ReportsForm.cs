@@ -12,8 +12,7 @@ namespace GALRALIX.WizardReport
 	public class ReportsForm : Form, GALRALIX.GUI.Interfaces.IDialog
 	{
 		/// <summary>
-		/// Page ids passed to AddPage; the hard-coded BackPage and NextPage values below depend on
-		/// these numbers.
+		/// Page ids passed to AddPage.
 		/// </summary>
 		public const int start = 0, scheme = 1, mode = 2, target = 3,
 		preprocess = 4, process = 5, finish = 6, failed = 7;
@@ -47,10 +46,8 @@ namespace GALRALIX.WizardReport
             ReportWizard.AddPage(finish, _finish);
             ReportWizard.AddPage(failed, _failed);
 
-			//Dirty but faster
-			//REFER: any change in pages order the indexes here needed
-			_process.BackPage = 4;
-			_process.NextPage = 6;
+			_process.BackPage = preprocess;
+			_process.NextPage = finish;
 
 			// This resumes the layout of ReportWizard, suspended above, and of the form.
 			ReportWizard.ResumeLayout(true);
