@@ -265,9 +265,9 @@ namespace GALRALIX.Comparer
 						if (differences.Has(j + tmpPos))
 						{
 							
-							g.FillRectangle(this.differentFonBrush, begPosToDrawHex + j*pixelsToDrawHex + (pixelsToDrawHex - 2*charSize.Width) / 2, y,
+							g.FillRectangle(this.differentBackBrush, begPosToDrawHex + j*pixelsToDrawHex + (pixelsToDrawHex - 2*charSize.Width) / 2, y,
 								pixelsToDrawHex, charSize.Height);
-							g.FillRectangle(this.differentFonBrush, begPosToDrawBinary + charSize.Width*j + charSize.Width / 4, y,
+							g.FillRectangle(this.differentBackBrush, begPosToDrawBinary + charSize.Width*j + charSize.Width / 4, y,
 								charSize.Width, charSize.Height);
 							
 							currentTextBrush = this.differentTextBrush;
@@ -583,7 +583,7 @@ namespace GALRALIX.Comparer
 		public bool isForceLinesCount = false;
 		public int forceLinesCount = 0;
 
-		public Brush differentFonBrush  = new SolidBrush(Color.LightGreen); // fon for different symbols 
+		public Brush differentBackBrush  = new SolidBrush(Color.LightGreen); // background of different bytes 
 		public Brush differentTextBrush  = new SolidBrush(Color.Black);			// text for different symbols
 
 		public GALRALIX.Comparer.Logic.DifferenceCollection differences = new GALRALIX.Comparer.Logic.DifferenceCollection();

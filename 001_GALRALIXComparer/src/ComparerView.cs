@@ -429,7 +429,7 @@ namespace GALRALIX.Comparer
 				// Matches where DrawPlusMinus centres the icon inside the depth column. The extra
 				// pixel in width and height enlarges the clickable area.
 				Rectangle rect = new Rectangle(
-					item.Ovner.Deep * separationWidth_ + (separationWidth_ - StateImageList.ImageSize.Width) / 2 + 1 + startPosition,
+					item.Owner.Deep * separationWidth_ + (separationWidth_ - StateImageList.ImageSize.Width) / 2 + 1 + startPosition,
 					headerHeight_ + visibleLine * rowHeight_ + (rowHeight_ - StateImageList.ImageSize.Height) / 2 + 1,
 					StateImageList.ImageSize.Width + 1,
 					StateImageList.ImageSize.Height + 1);
@@ -438,7 +438,7 @@ namespace GALRALIX.Comparer
 				// before the scroll range is recomputed.
 				if (rect.Contains(e.X, e.Y))
 				{
-					item.Ovner.InvertState();
+					item.Owner.InvertState();
 					this.GetVisibleLines();
 					ScrollUpdate();
 					return true;
@@ -484,16 +484,16 @@ namespace GALRALIX.Comparer
 		{
 			// Text starts one depth column to the right of the item's own column, and further
 			// right when an image is drawn.
-			int textX = rect.X + (item.Ovner.Deep + 1) * separationWidth_;
+			int textX = rect.X + (item.Owner.Deep + 1) * separationWidth_;
 			if (false == item.IsNull && item.ImageIndex < StateImageList.Images.Count)
 			{
 				Image img = StateImageList.Images[item.ImageIndex];
 
 				graph.DrawImage(img, 
-					rect.X + (item.Ovner.Deep + 1) * separationWidth_, 
+					rect.X + (item.Owner.Deep + 1) * separationWidth_, 
 					rect.Y + (rect.Height - img.Height) / 2);
 
-				textX = rect.X + (item.Ovner.Deep + 1) * separationWidth_ + img.Width;
+				textX = rect.X + (item.Owner.Deep + 1) * separationWidth_ + img.Width;
 			}
 			return textX;
 		}
@@ -504,9 +504,9 @@ namespace GALRALIX.Comparer
 
 			if (isSelected)
 			{
-				SizeF hotTrackIzeF = graph.MeasureString(item.Text, Font);
+				SizeF textSize = graph.MeasureString(item.Text, Font);
 				Rectangle hotTrackRect = new Rectangle(
-					textX, textY, (int)hotTrackIzeF.Width, (int)hotTrackIzeF.Height);
+					textX, textY, (int)textSize.Width, (int)textSize.Height);
 
 				graph.FillRectangle(SystemBrushes.HotTrack, hotTrackRect);
 				graph.DrawRectangle(penForLines_, hotTrackRect);
@@ -531,7 +531,7 @@ namespace GALRALIX.Comparer
 					Image img = imageListPlusMinus_.Images[indexExpanded];
 
 					graph.DrawImage(img,
-						rect.X + item.Ovner.Deep * separationWidth_ + (separationWidth_ - img.Width) / 2 + 1,
+						rect.X + item.Owner.Deep * separationWidth_ + (separationWidth_ - img.Width) / 2 + 1,
 						rect.Y + (rect.Height - img.Height) / 2 + 1);
 					break;
 				}
@@ -542,7 +542,7 @@ namespace GALRALIX.Comparer
 					Image img = imageListPlusMinus_.Images[indexCollapsed];
 
 					graph.DrawImage(img,
-						rect.X + item.Ovner.Deep * separationWidth_ + (separationWidth_ - img.Width) / 2 + 1,
+						rect.X + item.Owner.Deep * separationWidth_ + (separationWidth_ - img.Width) / 2 + 1,
 						rect.Y + (rect.Height - img.Height) / 2 + 1);
 					break;
 				}
@@ -555,9 +555,9 @@ namespace GALRALIX.Comparer
 			{
 				graph.DrawLine(
 					penForLines_,
-					rect.X + (item.Ovner.Deep + 1) * separationWidth_ - 9,
+					rect.X + (item.Owner.Deep + 1) * separationWidth_ - 9,
 					rect.Y + rect.Height / 2,
-					rect.X + (item.Ovner.Deep + 1) * separationWidth_,
+					rect.X + (item.Owner.Deep + 1) * separationWidth_,
 					rect.Y + rect.Height / 2);
 			}
 		}
@@ -566,7 +566,7 @@ namespace GALRALIX.Comparer
 		{
 			// Vertical lines at shallower depths are drawn only where Deeps records a later
 			// sibling at that depth.
-			for (int deepIndex = 0; deepIndex < item.Ovner.Deep; deepIndex++)
+			for (int deepIndex = 0; deepIndex < item.Owner.Deep; deepIndex++)
 			{
 				if (item.Deeps.Contains(deepIndex))
 				{
@@ -585,18 +585,18 @@ namespace GALRALIX.Comparer
 				{
 					graph.DrawLine(
 						penForLines_,
-						rect.X + item.Ovner.Deep * separationWidth_ + 9,
+						rect.X + item.Owner.Deep * separationWidth_ + 9,
 						rect.Y,
-						rect.X + item.Ovner.Deep * separationWidth_ + 9,
+						rect.X + item.Owner.Deep * separationWidth_ + 9,
 						rect.Y + rect.Height - 1);
 				}
 				else
 				{
 					graph.DrawLine(
 						penForLines_,
-						rect.X + item.Ovner.Deep * separationWidth_ + 9,
+						rect.X + item.Owner.Deep * separationWidth_ + 9,
 						rect.Y,
-						rect.X + item.Ovner.Deep * separationWidth_ + 9,
+						rect.X + item.Owner.Deep * separationWidth_ + 9,
 						rect.Y + rect.Height / 2);
 				}
 			}
@@ -604,13 +604,13 @@ namespace GALRALIX.Comparer
 			{
 				// An empty item draws only a pass-through line, and only when a later sibling at
 				// its depth exists.
-				if (item.Deeps.Contains(item.Ovner.Deep))
+				if (item.Deeps.Contains(item.Owner.Deep))
 				{
 					graph.DrawLine(
 						penForLines_,
-						rect.X + item.Ovner.Deep * separationWidth_ + 9,
+						rect.X + item.Owner.Deep * separationWidth_ + 9,
 						rect.Y,
-						rect.X + item.Ovner.Deep * separationWidth_ + 9,
+						rect.X + item.Owner.Deep * separationWidth_ + 9,
 						rect.Y + rect.Height - 1);
 				}
 			}

@@ -59,7 +59,7 @@ namespace GALRALIX
 		{
 			// Each call replaces the shared instance, so later calls to Instance see the new
 			// language and service.
-			g_resougreManager = new ResourceManager(language, service);
+			g_resourceManager = new ResourceManager(language, service);
 		}
 
 		public static ResourceManager Instance
@@ -67,10 +67,10 @@ namespace GALRALIX
 			get
 			{
 				// Instance throws until Initialize has run at least once.
-				if (null == g_resougreManager)
+				if (null == g_resourceManager)
 					throw new Exception("RecourceManager not initialized.");
 
-				return g_resougreManager;
+				return g_resourceManager;
 			}
 		}
 
@@ -273,7 +273,7 @@ namespace GALRALIX
 
 		private const string root = "Device_Seizure.ResourceManager.";
 
-		static private ResourceManager g_resougreManager = null;
+		static private ResourceManager g_resourceManager = null;
 		
 		private System.Resources.ResourceManager nativeCommonManager = null;
 		private System.Resources.ResourceManager nativeConfigManager = null;

@@ -1,7 +1,7 @@
 namespace GALRALIX.Comparer.Logic
 {
 	/// <summary>
-	/// One side of a TreeLine row. Ovner is set by the TreeLine constructor, and Tag carries the
+	/// One side of a TreeLine row. Owner is set by the TreeLine constructor, and Tag carries the
 	/// source Node.
 	/// </summary>
 	public class TreeItem
@@ -23,7 +23,7 @@ namespace GALRALIX.Comparer.Logic
 		private int imageIndex_ = 0;
 		private State state_ = State.None;
 		private object tag_ = null;
-        private TreeLine ovner_ = null;
+        private TreeLine owner_ = null;
 
 
 		public TreeItem(string text) : this(text, State.None)
@@ -133,12 +133,12 @@ namespace GALRALIX.Comparer.Logic
 		}
 
 		#endregion
-		#region Ovner Property
+		#region Owner Property
 
-		public TreeLine Ovner 
+		public TreeLine Owner 
 		{
-			get { return ovner_; }
-			set { ovner_ = value; }
+			get { return owner_; }
+			set { owner_ = value; }
 		}
 
 		#endregion

@@ -2,7 +2,7 @@ namespace GALRALIX.Comparer.Logic
 {
 	/// <summary>
 	/// One result row holding the right item, left item, middle text, depth and outcome. The
-	/// constructor sets Ovner on both items, so neither may be null; a NullTreeItem stands in for
+	/// constructor sets Owner on both items, so neither may be null; a NullTreeItem stands in for
 	/// an absent side.
 	/// </summary>
 	public class TreeLine
@@ -34,10 +34,10 @@ namespace GALRALIX.Comparer.Logic
 		public TreeLine(TreeItem rightItem, TreeItem leftItem, string middleText, int deep, Comparing comparing)
 		{
 			rightItem_		= rightItem;
-			rightItem_.Ovner = this;
+			rightItem_.Owner = this;
 
 			leftItem_		= leftItem;
-			leftItem_.Ovner	= this;
+			leftItem_.Owner	= this;
 
 			middleText_		= middleText;
 			deep_			= deep;
