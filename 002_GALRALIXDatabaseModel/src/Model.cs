@@ -212,7 +212,7 @@ namespace GALRALIX.DatabaseModel
 		/// <summary>
 		/// Clears the top-level entries of an existing folder, or creates the folder.
 		/// </summary>
-		private void CrearDirectory(string path)
+		private void ClearDirectory(string path)
 		{
 			if (Directory.Exists(path))
 			{
@@ -351,7 +351,7 @@ namespace GALRALIX.DatabaseModel
 				if (attachmentNode!=null)
 					storageRootNode.Add(attachmentNode);
 				// Made after the additions, which the finally block takes out even when this fails.
-				CrearDirectory(directoryName);
+				ClearDirectory(directoryName);
 				SaveBinaryRecurrent(storageRootNode);
 				CreateXMLFile(AplicationName,storageRootNode,xmlFile);
 				CreateHTMLFile(xslfile,xmlFile, htmlFile);
@@ -483,15 +483,15 @@ namespace GALRALIX.DatabaseModel
 		/// </summary>
 		public string SaveValue(Value v)
 		{
-			string rootDirecory=((Value)Common.Data.Root.DataEntity).Link;
+			string rootDirectory=((Value)Common.Data.Root.DataEntity).Link;
 			fileName=String.Empty;
 			if (v.Type==DataType.RtfText)
 			{
 				string rtf=FixRTFText(v.Link);
 				// Because of the extra extension, a node titled "notes" becomes "notes.rtf", and
 				// one titled "x.txt" becomes "x.txt.rtf".
-				v.Link=CreateUniqueFileName(v.Node,rootDirecory, ".rtf");
-				fileName=rootDirecory+Path.DirectorySeparatorChar+v.Link;
+				v.Link=CreateUniqueFileName(v.Node,rootDirectory, ".rtf");
+				fileName=rootDirectory+Path.DirectorySeparatorChar+v.Link;
 				if (!File.Exists(fileName))
 				{
 					StreamWriter writer=null;
@@ -512,8 +512,8 @@ namespace GALRALIX.DatabaseModel
 			else
 				if (Common.Model.IsBinaryType(v.Type))
 			{
-				v.Link=CreateUniqueFileName(v.Node,rootDirecory);
-				fileName=rootDirecory+Path.DirectorySeparatorChar+v.Link;
+				v.Link=CreateUniqueFileName(v.Node,rootDirectory);
+				fileName=rootDirectory+Path.DirectorySeparatorChar+v.Link;
 				Stream writer=Stream.Null, writer2=Stream.Null;
 				if (!File.Exists(fileName))
 				{
@@ -556,10 +556,10 @@ namespace GALRALIX.DatabaseModel
 		}
 		private void SaveAttachment(Attachment attachment)
 		{
-			string rootDirecory=((Value)Common.Data.Root.DataEntity).Link;
+			string rootDirectory=((Value)Common.Data.Root.DataEntity).Link;
 			fileName = String.Empty;
-			attachment.UniqueFileName = CreateUniqueFileName(attachment.FileName,rootDirecory,"");
-			fileName = rootDirecory+Path.DirectorySeparatorChar+attachment.UniqueFileName;
+			attachment.UniqueFileName = CreateUniqueFileName(attachment.FileName,rootDirectory,"");
+			fileName = rootDirectory+Path.DirectorySeparatorChar+attachment.UniqueFileName;
 			attachment.Save(fileName);
 		}
 		#endregion

@@ -162,7 +162,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 			{
 				idsRows[j++] = (int) row["ID"];
 			}
-			DataRow[] valCell;
+			DataRow[] nameCell;
 			i = 0;
 			// Each properties row needs value cells in both of the first two columns: the first
 			// cell's text becomes the property name and the second cell its value. With fewer than
@@ -170,9 +170,9 @@ namespace GALRALIX.DatabaseModel.Convertors
 			foreach(int row in idsRows)
 			{
 				j = 0;
-				valCell = tableValues.Select("IDColumn='"+idsColumn[0]+"' and IDRow='"+row+"'");
-				DataRow[] titleCell = tableValues.Select("IDColumn='"+idsColumn[1]+"' and IDRow='"+row+"'");
-				Common.Data.AddProperty(valCell[0]["Data"].ToString(), node, titleCell[0]["Data"], DataType.Text);
+				nameCell = tableValues.Select("IDColumn='"+idsColumn[0]+"' and IDRow='"+row+"'");
+				DataRow[] valueCell = tableValues.Select("IDColumn='"+idsColumn[1]+"' and IDRow='"+row+"'");
+				Common.Data.AddProperty(nameCell[0]["Data"].ToString(), node, valueCell[0]["Data"], DataType.Text);
 				i ++;
 			}
 			// All properties of the node are saved once, after the loop.
@@ -236,9 +236,9 @@ namespace GALRALIX.DatabaseModel.Convertors
 				// parent node.
 				if(row["Title"].ToString() == "Properties")
 				{
-					int fox = (int)row["ID"];
-					DataRow[] rowsColumn = tableColumns.Select("IDNode='" + fox + "'");
-					DataRow[] rowsRows = tableRows.Select("IDNode='" + fox + "'");
+					int propertiesId = (int)row["ID"];
+					DataRow[] rowsColumn = tableColumns.Select("IDNode='" + propertiesId + "'");
+					DataRow[] rowsRows = tableRows.Select("IDNode='" + propertiesId + "'");
 					SaveProperties(rowsColumn, rowsRows, node);
 				}
 				else

@@ -68,7 +68,7 @@ namespace GALRALIX.DatabaseModel.Convertors
             }
         }
         /// <summary>
-        /// This must test the same service value as the hook step. If the service changes between
+        /// This must test the same service value as HookToPDALoader. If the service changes between
         /// construction and Dispose, the handlers stay attached.
         /// </summary>
         private void UnHookToPDALoader()
@@ -146,7 +146,7 @@ namespace GALRALIX.DatabaseModel.Convertors
                 this.ProgressInitialization(maximum);
         }
 
-        public void OnProgessChanged(int step)
+        public void OnProgressChanged(int step)
         {
             if (ProgressChanged != null)
                 this.ProgressChanged(step);
@@ -159,8 +159,8 @@ namespace GALRALIX.DatabaseModel.Convertors
         }
         #endregion
         /// <summary>
-        /// Sim does not roll back the cell converter here, because the hook step never subscribed it
-        /// for Sim.
+        /// Sim does not roll back the cell converter here, because HookToPDALoader does not subscribe
+        /// it for Sim.
         /// </summary>
         public void Cancel()
         {
@@ -216,14 +216,14 @@ namespace GALRALIX.DatabaseModel.Convertors
                 if (++fileCounter > step)
                 {
                     fileCounter = 0;
-                    OnProgessChanged(MIN_PROGRESS_STEP); 
+                    OnProgressChanged(MIN_PROGRESS_STEP); 
                 }
             }
             else
             {
                 // Large-delta path: every entity advances the bar by the truncated step. With 3
                 // entities, step 33 gives a total of 99, not 100.
-                OnProgessChanged(step); 
+                OnProgressChanged(step); 
             }
         }
     }

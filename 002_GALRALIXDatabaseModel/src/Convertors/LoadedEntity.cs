@@ -51,7 +51,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 				{
 					// The stream is opened fresh on each call and closed before returning, so no
 					// handle is kept between calls.
-					istorageWrapper.FileObjectsCollection.Item(x).FileStream = istorageWrapper.Storage.OpenStream(istorageWrapper.FileObjectsCollection.Item(x).FileName, 18);
+					istorageWrapper.FileObjectsCollection.Item(x).FileStream = istorageWrapper.Storage.OpenStream(istorageWrapper.FileObjectsCollection.Item(x).FileName, (uint)STGM.SHARE_EXCLUSIVE | (uint)STGM.READWRITE);
 					istorageWrapper.FileObjectsCollection.Item(x).FileStream.Position = (long)position;
 					
                     // A full load reads the whole stream length from the given position, and the

@@ -21,7 +21,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 		public const int    FILE_ATTRIBUTE_ROMMODULE = 8192;
 		public const int    MASK_RAM            = 1;
 		public const int    MASK_DATABASE       = 1;
-		public static readonly DateTime datetTime1970 = new DateTime(1970, 1, 1);
+		public static readonly DateTime dateTime1970 = new DateTime(1970, 1, 1);
         public static long timeConversionFactor = TimeSpan.TicksPerSecond;
         private static Encoding encoding = Encoding.Default;
 
@@ -54,8 +54,8 @@ namespace GALRALIX.DatabaseModel.Convertors
 		{
 			// The subtraction is done in uint. If iD is below TIME_DIST it wraps around before the
 			// widening.
-			Int64 tics6 = (Int64)(iD - TIME_DIST) * (Int64)10000000;
-			DateTime dtime = new DateTime(tics6);
+			Int64 ticks = (Int64)(iD - TIME_DIST) * TimeSpan.TicksPerSecond;
+			DateTime dtime = new DateTime(ticks);
 			return dtime.ToString();
 		}
 
@@ -95,7 +95,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 
 		public static DateTime convertIntToDateTime(uint dosTime)
 		{
-			DateTime dosconverted = new DateTime(datetTime1970.Ticks + dosTime * timeConversionFactor);
+			DateTime dosconverted = new DateTime(dateTime1970.Ticks + dosTime * timeConversionFactor);
 			dosconverted = TimeZone.CurrentTimeZone.ToLocalTime(dosconverted);
             return dosconverted;
 		}

@@ -82,8 +82,8 @@ namespace GALRALIX.DatabaseModel.Convertors
 		{
 			viewStream = Common.Model.ViewStorage.GetWriteStream("view");
 			Common.View.UpdateSettings();
-			XmlSerializer langNames = new XmlSerializer(typeof(View));
-			langNames.Serialize(viewStream, Common.View);
+			XmlSerializer viewSerializer = new XmlSerializer(typeof(View));
+			viewSerializer.Serialize(viewStream, Common.View);
 		}
 		finally
 		{
@@ -324,7 +324,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 
 		switch (oldFileHeader.head)
 		{
-			case "PDAB":
+			case MyConvert.BLACKBERRY_HEADER:
 			{
 				if (entity.Name == "Memory")
 				{
@@ -356,7 +356,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 				Common.Data.SetTypes(newNode);
 				break;
 			}
-			case "PDAW":
+			case MyConvert.WINCE_HEADER:
 			{
 				if (entity.Location == "Database")
 				{
@@ -386,8 +386,8 @@ namespace GALRALIX.DatabaseModel.Convertors
 				Common.Data.SetTypes(newNode);
 				break;
 			}
-			case "PDPD":
-			case "PDAS":
+			case MyConvert.PALM_DEMO_HEADER:
+			case MyConvert.PALM_HEADER:
 			{
 				if (((LoadedEntity)entity).identifier.ToLower() == "memoryimage")
 				{
@@ -588,12 +588,12 @@ namespace GALRALIX.DatabaseModel.Convertors
 /*------------ conversion -------------*/
 		switch (oldFileHeader.head)
 		{
-			case "PDAB":
+			case MyConvert.BLACKBERRY_HEADER:
 			{
 				device = Common.Data.AddNode("RIM Blackberry", true);
 				break;
 			}
-			case "PDAW":
+			case MyConvert.WINCE_HEADER:
 			{
 				device = Common.Data.AddNode("WindowsCE/PocketPC", true);
 				// And add more type information
@@ -601,12 +601,12 @@ namespace GALRALIX.DatabaseModel.Convertors
 				Common.Data.AddProperty("Device", device, "PocketPC/WindowsCE Device", GALRALIX.DatabaseModel.DataType.Text);
 				break;
 			}
-			case "PDAS":
+			case MyConvert.PALM_HEADER:
 			{
 				device = Common.Data.AddNode("Palm OS - Based Device", true);
 				break;
 			}
-			case "PDPD":
+			case MyConvert.PALM_DEMO_HEADER:
 			{
 				device = Common.Data.AddNode("Palm Demo", true);
 				break;
@@ -639,7 +639,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 			{
 				length = (entities[i].needToRead) ? entities[i].Size : 0;
 				streamOffset = entities[i].streamOffset;
-				if (oldFileHeader.head == "PDAW" && entities[i].streamName.ToLower() == "small")
+				if (oldFileHeader.head == MyConvert.WINCE_HEADER && entities[i].streamName.ToLower() == "small")
 				{
 					streamOffset += 10;
 				}

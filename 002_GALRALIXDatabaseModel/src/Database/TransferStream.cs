@@ -214,9 +214,9 @@ namespace GALRALIX.DatabaseModel.Database
 			}
 
 			byte[] copybuffer = new byte[size];
-			int readed = stream_.Read(copybuffer, 0, size);
-			Marshal.Copy(copybuffer, 0, buffer, readed);
-			return readed;
+			int bytesRead = stream_.Read(copybuffer, 0, size);
+			Marshal.Copy(copybuffer, 0, buffer, bytesRead);
+			return bytesRead;
 		}
 
 		private void Write(byte[] buffer, int size)

@@ -338,7 +338,7 @@ namespace GALRALIX.Converter
 		/// The progress state has changed!!!
 		/// </summary>
 		/// <param name="step"></param>
-		public void OnProgessChanged(int step)
+		public void OnProgressChanged(int step)
 		{
 			if(ProgressChanged != null)
 				ProgressChanged(step);
@@ -398,7 +398,7 @@ namespace GALRALIX.Converter
 		private void pdaConvertor_GetNextEntity(int number, string name)
 		{
 			// Only the entity number reaches ProgressChanged; the name is dropped.
-			this.OnProgessChanged(number);
+			this.OnProgressChanged(number);
 		}
 		#endregion
 
