@@ -76,7 +76,7 @@ namespace RennoVia.Controls {
             this.Controls.Add(HScrollBar);
             this.Controls.Add(VScrollBar);
 
-            this.Disposed += new EventHandler(StreamTextRangeControl_Disposed);
+            this.Disposed += new EventHandler(StreamTextView_Disposed);
 
             searchBuffer = new byte[searchbufferlength];
 
@@ -140,7 +140,7 @@ namespace RennoVia.Controls {
 
         #region Protected
 
-        private void StreamTextRangeControl_Disposed(object sender, EventArgs e) {
+        private void StreamTextView_Disposed(object sender, EventArgs e) {
             // The stream reference is dropped, not closed. Its owner keeps that responsibility.
             stream = null;
             VScrollBar.Dispose();
@@ -424,7 +424,7 @@ namespace RennoVia.Controls {
         protected override void OnMouseWheel(MouseEventArgs e) {
             // A standard wheel notch of 120 divided by 50 gives 2 lines. A positive delta (wheel
             // up) scrolls toward the start.
-            int k = VScrollBar.Value - e.Delta / mouseWheelStepDiver;
+            int k = VScrollBar.Value - e.Delta / mouseWheelStepDivider;
             ControlVerticalValue(ref k);
             VScrollBar.Value = k;
             base.OnMouseWheel(e);
@@ -669,11 +669,11 @@ namespace RennoVia.Controls {
 				this.searchIndex = -1;
 				return new SearchResult(RennoVia.Controls.SearchPosition.End);
 			}
-			int begin = (int)indexs[searchIndex];
+			int begin = indexs[searchIndex];
 			// The table maps each hit's start offset to its match length in characters. The
 			// selection covers begin .. begin + length - 1 inclusive.
-			int lenght = (int)table[indexs[searchIndex]];				
-			this.SelectText(begin, begin + lenght - 1);
+			int length = (int)table[indexs[searchIndex]];				
+			this.SelectText(begin, begin + length - 1);
 			// Coming back to the hit where the cycle started is reported as Not rather than
 			// Inside, so callers can tell that every hit has been visited.
 			if (searchIndex == beginSearchIndex) {
@@ -2033,7 +2033,7 @@ namespace RennoVia.Controls {
         /// <summary>
         /// Divider of the mouse wheel delta
         /// </summary>
-        private const int mouseWheelStepDiver = 50;
+        private const int mouseWheelStepDivider = 50;
 
         /// <summary>
         /// Length of the search buffer. Large chunks are read faster,
@@ -2231,7 +2231,7 @@ namespace RennoVia.Controls {
 		private Stream oldStream;
 
 		/// <summary>
-		/// If newSearch is true text in the cache not re-reading
+		/// If newSearch is true, the next search rebuilds the cached hits
 		/// </summary>
 		public bool newSearch = false;
 
@@ -2363,7 +2363,7 @@ namespace RennoVia.Controls {
 		/// <summary>
         /// True if stream exists
         /// </summary>
-        public bool StreamIsOk	// If there is no stream
+        public bool StreamIsOk
         {
             get{ return ((stream != null) && stream.CanRead &&  stream.CanSeek); }
         }

@@ -48,17 +48,17 @@ namespace RennoVia.Controls.HexView
                 // Assigning Text raises TextChanged again. The flag stops that nested call from
                 // resizing the mask a second time.
                 freez = true;
-                string CurTxt = this.Text;
+                string oldText = this.Text;
                 this.InputMask = this.InputMask + " HH";
-                string T1 = this.Text;
+                string newText = this.Text;
                 // Keeps the text typed so far and appends only what the longer mask added past the
                 // old length, so the filled pairs are not re-entered through the mask.
-                T1 = T1.Remove(0, CurTxt.Length);
-                T1 = CurTxt + T1;
+                newText = newText.Remove(0, oldText.Length);
+                newText = oldText + newText;
                 // Text is written while the mask type is None, and Custom is restored right after.
                 // Every rewrite in this class follows this order.
                 this.m_maskType = InputMaskType.None;
-                this.Text = T1;
+                this.Text = newText;
                 this.m_maskType = InputMaskType.Custom;
                 freez = false;
                 base.OnTextChanged(e);

@@ -154,7 +154,7 @@ namespace RennoVia.Controls.PropertyTree
 					}
 					// Collapses the sibling nodes, so only the selected branch stays open at its
 					// level.
-					CollepseNearNodes(selectedPropertyPage);
+					CollapseNearNodes(selectedPropertyPage);
 				}
 			
 			}
@@ -228,7 +228,7 @@ namespace RennoVia.Controls.PropertyTree
 					else
 						SelectedPropertyPage = null;										
 				}
-				CollepseNearNodes(args.Node);
+				CollapseNearNodes(args.Node);
 			}
 		}		
 
@@ -266,7 +266,7 @@ namespace RennoVia.Controls.PropertyTree
 			}			
 		}
 
-		private void CollepseNearNodes(TreeNode treeNode)
+		private void CollapseNearNodes(TreeNode treeNode)
 		{
 			int index = -1;
 			if (treeNode.Parent == null) 

@@ -143,12 +143,12 @@ namespace RennoVia.Controls.TalnelorTreeView
 				Point pLocation = new Point(tvm.regions[(int) NodeRegion.NR_EXPAND_COLLAPSE].X + this.Bounds.X, this.Bounds.Y);
 				Rectangle oRectangle = new Rectangle(pLocation, SystemInformation.SmallIconSize);
 
-				TalnelorTreeNode tmpNode = (TalnelorTreeNode) this.PrevNode;
+				TalnelorTreeNode prevNode = (TalnelorTreeNode) this.PrevNode;
 				int nTop=0;
 
-				if (tmpNode != null)
+				if (prevNode != null)
 				{
-					nTop = tmpNode.Bounds.Top + (tmpNode.Bounds.Height/2);
+					nTop = prevNode.Bounds.Top + (prevNode.Bounds.Height/2);
 				}
 				else
 				{
@@ -164,12 +164,12 @@ namespace RennoVia.Controls.TalnelorTreeView
 
 				pStartingPoint = new Point(oRectangle.Left + (oRectangle.Width/2), nTop);
 
-				TalnelorTreeNode tmpDotNode = (TalnelorTreeNode) this.NextNode;
+				TalnelorTreeNode nextNode = (TalnelorTreeNode) this.NextNode;
 
 				int nDotTop=0;
-				if (tmpDotNode != null)
+				if (nextNode != null)
 				{
-					nDotTop = tmpDotNode.Bounds.Top + (tmpDotNode.Bounds.Height/2);
+					nDotTop = nextNode.Bounds.Top + (nextNode.Bounds.Height/2);
 				}
 				else 
 				{
@@ -206,10 +206,10 @@ namespace RennoVia.Controls.TalnelorTreeView
 				{
 					pStartingPoint = new Point(oRectangle.Left + (oRectangle.Width/2), this.Bounds.Top);
 
-					TalnelorTreeNode tmpDotNode = (TalnelorTreeNode) this.NextNode;
+					TalnelorTreeNode nextNode = (TalnelorTreeNode) this.NextNode;
 
 					int nDotTop=0;
-					if (tmpDotNode == null)
+					if (nextNode == null)
 					{
 						nDotTop = this.Bounds.Top + (this.Bounds.Height/2);
 					}

@@ -98,15 +98,15 @@ namespace RennoVia.Controls.TextRange {
 		/// Returns how many chars of the run remain from k; with runs 3 and 2 and k = 3, the result
 		/// is 5 - 3 = 2.
 		/// </summary>
-		public int getTaleInBlock (int k) {
+		public int getTailInBlock (int k) {
 			int globalIndex = 0;
-			int tale = 0;
+			int tail = 0;
 			bool found = false;
 
 			for (int i = 0; i < blocks.Count; i++) {
 				globalIndex += ((TextInfoBlock)blocks [i]).Length;
 				if (globalIndex > k) {
-					tale = globalIndex - k;
+					tail = globalIndex - k;
 					found = true;
 					break;
 				}
@@ -116,7 +116,7 @@ namespace RennoVia.Controls.TextRange {
 				throw new ArgumentOutOfRangeException ("No Information for this char");
 			}
 
-			return tale;
+			return tail;
 		}
 
 		public Color getCharForeColor (int k) {
