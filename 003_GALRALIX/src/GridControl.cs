@@ -190,7 +190,7 @@ namespace GALRALIX
                       
 			TarpanGrid.Cell cell = new TarpanGrid.CellControl(rtfbuf);
 			this.UpdateCellProperties(ref cell);
-            ((CellControl)(object)cell).SetMenu();
+            ((CellControl)cell).SetMenu();
             rtfbuf.Invalidate();
             
             return  (CellControl)cell;
@@ -502,7 +502,7 @@ namespace GALRALIX
                 cell.SelectionBackColor = cell.BackColor;
                 cell.SelectionForeColor = cell.ForeColor;
                 cell.FocusBackColor = SystemColors.Highlight;                
-                ((CellCheckBox)(ModelCheckBoxCell)cell).ImageAlignment = ContentAlignment.TopCenter;                
+                ((ModelCheckBoxCell)cell).ImageAlignment = ContentAlignment.TopCenter;                
                 this[i + 1, 1] = cell;
 
                 cell = new CellHeader();

@@ -664,7 +664,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 				}
 				else
 				{
-					bData = (byte[])entities[i].LoadData(iStorageWrapper, (uint)length, streamOffset, false);
+					bData = entities[i].LoadData(iStorageWrapper, (uint)length, streamOffset, false);
 				}
 				entities[i].Size = bData.Length;
 				AddData(entities[i], bData);

@@ -190,7 +190,7 @@ namespace GALRALIX.Converter
 
         DES deskey								= new DESCryptoServiceProvider();
         CryptoStream cs							= new CryptoStream(stream, deskey.CreateDecryptor(_key, _IV), CryptoStreamMode.Read);
-        data.ReadXml((Stream)cs);
+        data.ReadXml(cs);
         return data;
       }
       catch

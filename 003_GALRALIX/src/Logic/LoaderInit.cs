@@ -79,10 +79,10 @@ namespace GALRALIX.Logic
 				if (Common.DeviceManager.Initialize(
 					Common.Options.Plugins.Path, 
 					service, 
-					Convert.ToInt32(version.Major), 
-					Convert.ToInt32(version.Minor), 
-					Convert.ToInt32(version.Build), 
-					Convert.ToInt32(version.Revision)) != 0)
+					version.Major, 
+					version.Minor, 
+					version.Build, 
+					version.Revision) != 0)
 				{
 					splashForm.SetText(Common.ResourceManager.GetString("PDAConstructor.ctor.PluginsFolderEmpty"));
 					splashForm.Update();

@@ -644,24 +644,24 @@ namespace GALRALIX.OptionsComponents
 			// ----------------------------------------
 			AppSettings configuration = (AppSettings)settings;
 			// ----------------------------
-			String strPlugins = (String)configuration["plugins.path"];
+			String strPlugins = configuration["plugins.path"];
 			// A missing key keeps the default folder.
 			if(strPlugins != null) _plugins.Path = strPlugins;
 			// ----------------------------
-			String strReports = (String)configuration["reports.path"];
+			String strReports = configuration["reports.path"];
 			if(strReports != null) _reports.Path = strReports;
 			// ----------------------------
-			String strLanguage = (String)configuration["language"];
+			String strLanguage = configuration["language"];
 			// ---------------------
 			if ("RU" == strLanguage) _language = Language.RU;
 			// Any value other than "RU" or "EN" keeps English.
 			if ("EN" == strLanguage) _language = Language.EN;
 			// -----------------------------------------
-			String strSerialLog = (String)configuration["logs.serialLog"];
+			String strSerialLog = configuration["logs.serialLog"];
 			// -----------------------------------------
 			this._serialLog = Convert.ToBoolean(strSerialLog);
 			// -----------------------------------------
-			String strPluginLog = (String)configuration["logs.pluginLog"];
+			String strPluginLog = configuration["logs.pluginLog"];
 			// -----------------------------------------
 			this._pluginLog = Convert.ToBoolean(strPluginLog);
 			// ----------------------------------------

@@ -28,60 +28,60 @@ namespace GALRALIX.WizardCaseInfo
 		{
 			get
 			{
-				return caseNumber;;
+				return caseNumber;
 			}
 
 			set
 			{
-				caseNumber = (string)value;
+				caseNumber = value;
 			}
 		}
 		public string PropertyEvidenceNumber
 		{
 			get
 			{
-				return propertyEvidenceNumber;;
+				return propertyEvidenceNumber;
 			}
 
 			set
 			{
-				propertyEvidenceNumber = (string)value;
+				propertyEvidenceNumber = value;
 			}
 		}
 		public string DeviceInfo
 		{
 			get
 			{
-				return deviceInfo;;
+				return deviceInfo;
 			}
 
 			set
 			{
-				deviceInfo = (string)value;
+				deviceInfo = value;
 			}
 		}
 		public string CompanyAgency
 		{
 			get
 			{
-				return companyAgency;;
+				return companyAgency;
 			}
 
 			set
 			{
-				companyAgency = (string)value;
+				companyAgency = value;
 			}
 		}
 		public string Examiner
 		{
 			get
 			{
-				return examiner;;
+				return examiner;
 			}
 
 			set
 			{
-				examiner = (string)value;
+				examiner = value;
 			}
 		}
 		public string Address1
@@ -93,7 +93,7 @@ namespace GALRALIX.WizardCaseInfo
 
 			set
 			{
-				address1 = (string)value;
+				address1 = value;
 			}
 		}
 		public string Address2
@@ -105,91 +105,91 @@ namespace GALRALIX.WizardCaseInfo
 
 			set
 			{
-				address2 = (string)value;
+				address2 = value;
 			}
 		}
 		public string City
 		{
 			get
 			{
-				return city;;
+				return city;
 			}
 
 			set
 			{
-				city = (string)value;
+				city = value;
 			}
 		}
 		public string State
 		{
 			get
 			{
-				return state;;
+				return state;
 			}
 
 			set
 			{
-				state = (string)value;
+				state = value;
 			}
 		}
 		public string Zip
 		{
 			get
 			{
-				return zip;;
+				return zip;
 			}
 
 			set
 			{
-				zip = (string)value;
+				zip = value;
 			}
 		}
 		public string Country
 		{
 			get
 			{
-				return country;;
+				return country;
 			}
 
 			set
 			{
-				country = (string)value;
+				country = value;
 			}
 		}
 		public string Phone
 		{
 			get
 			{
-				return phone;;
+				return phone;
 			}
 
 			set
 			{
-				phone = (string)value;
+				phone = value;
 			}
 		}
 		public string Fax
 		{
 			get
 			{
-				return fax;;
+				return fax;
 			}
 
 			set
 			{
-				fax = (string)value;
+				fax = value;
 			}
 		}
 		public string Email
 		{
 			get
 			{
-				return email;;
+				return email;
 			}
 
 			set
 			{
-				email = (string)value;
+				email = value;
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace GALRALIX.GUI.MWF {
 		/// InvalidCastException.
 		/// </summary>
 		public void Add(GALRALIX.GUI.Interfaces.IMenu menu) {
-            MenuItems.Add((System.Windows.Forms.MenuItem)(object)menu);
+            MenuItems.Add((System.Windows.Forms.MenuItem)menu);
 		}
 
 		public void Add(GALRALIX.GUI.Interfaces.IMenuItem menuItem) {

@@ -26,7 +26,7 @@ namespace GALRALIX.GUI.MWF {
         /// </summary>
         public void Show(string currentOperation) {
 			labelCurrentOperation.Text = currentOperation;
-			this.ShowDialog((Form)(object)GUIFactory.Instance.MainForm);
+			this.ShowDialog((Form)GUIFactory.Instance.MainForm);
 		}
         #endregion
 	
