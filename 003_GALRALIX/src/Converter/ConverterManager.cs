@@ -245,9 +245,6 @@ namespace GALRALIX.Converter
 				// сохранить предыдущую версию БД (требуется при очистке)
 				_current_format.SaveAsObsolete(name);
 
-				// cur_name is read but never used afterwards.
-				string cur_name = GALRALIX.DatabaseModel.Common.Model.Database;
-
 				// закрыть БД
 				GALRALIX.DatabaseModel.Common.Model.Close();
 
