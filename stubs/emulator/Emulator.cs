@@ -1,6 +1,6 @@
 // Stand-in for the Palm OS handheld emulator, a host program that can't be had here. GALRALIX's
 // Tools > Palm Emulator starts StartupPath\Emulator\Emulator.exe (Application.PalmEmulatorPath), and the
-// command is enabled only while that file exists; 003_GALRALIX/GALRALIX.csproj builds this project and
+// command is enabled only while that file exists; GALRALIX/GALRALIX.csproj builds this project and
 // copies Emulator.exe there. It only opens a plain window that says what it stands in for.
 using System;
 using System.Drawing;

@@ -8,7 +8,7 @@
  *
  * EncryptBlock/DecryptBlock/...FinalBlock: the stream cipher of the case files, one fixed key.
  * Crypt: whole buffers (old files), keyed by the service chosen with SetService.
- * Built by the 002 project (gcc -shared) into libldr.so, which Mono loads for "ldr.dll".
+ * Built by the GALRALIX.DatabaseModel project (gcc -shared) into libldr.so, which Mono loads for "ldr.dll".
  */
 #include <stdlib.h>
 #include <string.h>

@@ -13,7 +13,7 @@ namespace GALRALIX.Tests
 	using Common = GALRALIX.DatabaseModel.Common;
 
 	/// <summary>
-	/// The comparer (001) on cases made through the data model: the open case on the first side, a
+	/// The comparer (GALRALIX.Comparer) on cases made through the data model: the open case on the first side, a
 	/// saved case loaded beside it on the second.
 	/// </summary>
 	[Collection("DatabaseModel")]

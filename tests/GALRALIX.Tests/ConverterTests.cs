@@ -14,7 +14,7 @@ namespace GALRALIX.Tests
 	using Common = GALRALIX.DatabaseModel.Common;
 
 	/// <summary>
-	/// Tools > Converter: old case files, made here in the layouts their readers in 003/Converter
+	/// Tools > Converter: old case files, made here in the layouts their readers in GALRALIX/src/Converter
 	/// expect, converted by the converter form (Converter.MainForm) as the user runs it, then opened
 	/// in the current format through Model.
 	/// </summary>
