@@ -5,7 +5,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 {
     public class ConvertionManager : IDisposable
     {
-        #region Minins and Maxinums
+        #region Minimums and maximums
 
         private const int MAX_PROGRESS = 100;
         private const int MIN_PROGRESS_STEP = 1;
@@ -45,7 +45,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 		}
         #endregion
 
-        #region Rrivate region
+        #region Private region
 
         /// <summary>
         /// Only the converter that matches the current service is subscribed. Both converters share
@@ -90,7 +90,7 @@ namespace GALRALIX.DatabaseModel.Convertors
         }
         #endregion
       
-        #region Pablic methods
+        #region Public methods
         /// <summary>
         /// This only stores the paths and raises Converting. The work starts later, in
         /// StartConvertation.
@@ -126,7 +126,7 @@ namespace GALRALIX.DatabaseModel.Convertors
 
         #endregion
 
-        #region Protected methoods
+        #region Protected methods
 
         private void OnConverting()
         {

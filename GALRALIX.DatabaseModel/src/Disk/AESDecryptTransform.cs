@@ -98,5 +98,5 @@ namespace GALRALIX.DatabaseModel.Disk
         }
         #endregion
 
-    } // AESDecriptTransform
+    } // AESDecryptTransform
 }

@@ -101,5 +101,5 @@ namespace GALRALIX.DatabaseModel.Disk
         }
         #endregion
 
-    } // AESEncriptTransform
+    } // AESEncryptTransform
 }

@@ -8,7 +8,7 @@ namespace GALRALIX.Logic
 	internal class NLib
 	{
 		[DllImport("kernel32.dll", EntryPoint="GetEnvironmentVariable", CallingConvention=CallingConvention.StdCall)]
-		public static extern int GetEnviromentVariable(string lpName, out  StringBuilder lpBuilder, int size);
+		public static extern int GetEnvironmentVariable(string lpName, out  StringBuilder lpBuilder, int size);
 
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace RennoVia.Controls.WindowContainer
 		private System.Windows.Forms.Panel containerPanel;
 		private System.Windows.Forms.Button closeButton;
 		private System.Windows.Forms.Label headerLabel;
-		private ClosingEvent cr;
+		private ClosingEvent closingHandlers;
 		private System.ComponentModel.Container components = null;
 
 		public HeaderPanel()
@@ -133,8 +133,8 @@ namespace RennoVia.Controls.WindowContainer
 		public virtual void OnClosing () {
 			
 			CancelEventArgs e = new CancelEventArgs();
-			if (cr != null) { 
-				cr(e);
+			if (closingHandlers != null) { 
+				closingHandlers(e);
 			}
 			if (! e.Cancel) this.Visible = false;
 		}
@@ -197,10 +197,10 @@ namespace RennoVia.Controls.WindowContainer
 		#region Events
 		public event ClosingEvent Closing {
 			add {
-				cr += value;
+				closingHandlers += value;
 			}
 			remove {
-				cr -= value;
+				closingHandlers -= value;
 			}
 		}
 		#endregion

@@ -11,7 +11,7 @@ namespace RennoVia.Controls.WindowContainer {
 		private HeaderPanel headerPanel1;
 		private Panel mainPanel1;
 	
-		private ClosingEvent cs;
+		private ClosingEvent closingHandlers;
 		private System.ComponentModel.Container components = null;
 
 		public ToolPanel() {
@@ -80,8 +80,8 @@ namespace RennoVia.Controls.WindowContainer {
 		
 		#region " EVENTS "
 		protected void Closing_Event( System.ComponentModel.CancelEventArgs e ) {
-			if( cs != null )
-				cs( e );			
+			if( closingHandlers != null )
+				closingHandlers( e );			
 
 			// Hidden unless a Closing handler set Cancel; the header always gets Cancel back as
 			// true, so closing here only ever means hiding.
@@ -151,10 +151,10 @@ namespace RennoVia.Controls.WindowContainer {
 		/// </summary>
 		public event ClosingEvent Closing { 
 			add {
-				this.cs	+= value;
+				this.closingHandlers	+= value;
 				}
 			remove {
-				this.cs	-= value;
+				this.closingHandlers	-= value;
 				}
 		}
 		public string HeaderCaption { 
