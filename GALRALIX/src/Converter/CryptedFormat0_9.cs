@@ -379,14 +379,14 @@ namespace GALRALIX.Converter
 	
       file_directory	= ((file_directory == null || file_directory == string.Empty) ? "" : file_directory+"\\");
 
-      // Delete the current files before restoring the backups.
-      if (File.Exists(file_directory + file_name + DOCUMENT))
+      // Delete each current file before restoring its backup, and only when that backup is there.
+      if (File.Exists(file_directory + file_name + DOCUMENT) && File.Exists(file_directory + file_name + ".csz.backup"))
       {
         File.Delete(file_directory + file_name + DOCUMENT);
 
       }
 
-      if (File.Exists(file_directory + file_name + ".csz" + MD5))
+      if (File.Exists(file_directory + file_name + ".csz" + MD5) && File.Exists(file_directory + file_name + ".csz.md5.backup"))
       {
         File.Delete(file_directory + file_name + ".csz" + MD5);
 

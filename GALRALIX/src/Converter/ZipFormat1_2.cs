@@ -612,27 +612,27 @@ namespace GALRALIX.Converter
 			path = Path.GetDirectoryName(name);
 			path = (path == null || path == string.Empty ? "":path + "\\");
 
-			// File.Move throws when the target exists, so the current files are deleted before the
-			// backups are moved back.
-			if (File.Exists(path + title + DOCUMENT))
+			// File.Move throws when the target exists, so each current file is deleted before its
+			// backup is moved back, and only when that backup is there.
+			if (File.Exists(path + title + DOCUMENT) && File.Exists(path + title + DOCUMENT + OBSOLETE))
 			{
 				File.Delete(path + title + DOCUMENT);
 			}
-			if (File.Exists(path + title + VIEW))
+			if (File.Exists(path + title + VIEW) && File.Exists(path + title + VIEW + OBSOLETE))
 			{
 				File.Delete(path + title + VIEW);
 			}
-			if (File.Exists(path + title + MD5))
+			if (File.Exists(path + title + MD5) && File.Exists(path + title + MD5 + OBSOLETE))
 			{
 				File.Delete(path + title + MD5);
 			}
-			if (File.Exists(path + title + VERSION))
+			if (File.Exists(path + title + VERSION) && File.Exists(path + title + VERSION + OBSOLETE))
 			{
 				File.Delete(path + title + VERSION);
 			}
 
-			// Each move throws if its backup is missing. The current files have already been
-			// deleted by then, and files moved earlier stay moved.
+			// Each move throws if its backup is missing; that current file is kept, and files moved
+			// earlier stay moved.
 			File.Move(path + title + DOCUMENT + OBSOLETE, path + title + DOCUMENT);
 			File.Move(path + title + VIEW + OBSOLETE, path + title + VIEW);
 			File.Move(path + title + MD5 + OBSOLETE, path + title + MD5);

@@ -440,21 +440,21 @@ namespace GALRALIX.Converter
 			path = path == null || path == string.Empty ? "" : path + @"\";
 
 
-			// The live files are deleted first because File.Move throws when the destination
-			// exists.
-			if (File.Exists(path + justName + DOCUMENT))
+			// A live file is deleted first, and only when its backup is there, because File.Move
+			// throws when the destination exists.
+			if (File.Exists(path + justName + DOCUMENT) && File.Exists(path + justName + ".csz" + OBSOLETE))
 			{
 				File.Delete(path + justName + DOCUMENT);
 			}
-			if (File.Exists(path + justName + VIEW))
+			if (File.Exists(path + justName + VIEW) && File.Exists(path + justName + ".viw" + OBSOLETE))
 			{
 				File.Delete(path + justName + VIEW);
 			}
-			if (File.Exists(path + justName + ".csz" + MD5))
+			if (File.Exists(path + justName + ".csz" + MD5) && File.Exists(path + justName + ".csz" + MD5 + OBSOLETE))
 			{
 				File.Delete(path + justName + ".csz" + MD5);
 			}
-			if (File.Exists(path + justName + VERSION))
+			if (File.Exists(path + justName + VERSION) && File.Exists(path + justName + VERSION + OBSOLETE))
 			{
 				File.Delete(path + justName + VERSION);
 			}

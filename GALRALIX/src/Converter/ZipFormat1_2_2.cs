@@ -506,19 +506,19 @@ namespace GALRALIX.Converter{
       dp = dp == null || dp == String.Empty ? "": dp + @"\";
       
       //ДАННЫЕ
-      if(System.IO.File.Exists(dp + n + DOCUMENT)){
+      if(System.IO.File.Exists(dp + n + DOCUMENT) && System.IO.File.Exists(dp + n + DOCUMENT + OBSOLETE)){
         System.IO.File.Delete(dp + n + DOCUMENT);
       }
       //ОФ
-      if(System.IO.File.Exists(dp + n + VIEW)){
+      if(System.IO.File.Exists(dp + n + VIEW) && System.IO.File.Exists(dp + n + VIEW + OBSOLETE)){
         System.IO.File.Delete(dp + n + VIEW);
       }
       //ДОКУМЕНТ HASH
-      if(System.IO.File.Exists(dp + n + ".csz" + MD5)){
+      if(System.IO.File.Exists(dp + n + ".csz" + MD5) && System.IO.File.Exists(dp + n + ".csz" + MD5 + OBSOLETE)){
         System.IO.File.Delete(dp + n + ".csz" + MD5);
       }
       //ВЕРСИЯ
-      if(System.IO.File.Exists(dp + n + VERSION)){
+      if(System.IO.File.Exists(dp + n + VERSION) && System.IO.File.Exists(dp + n + VERSION + OBSOLETE)){
         System.IO.File.Delete(dp + n + VERSION);
       }
       
