@@ -28,9 +28,20 @@ namespace GALRALIX.Converter
         string fileName = string.Empty;
         private string oldBaseName = null;
         private bool converting = false;
+        /// <summary>
+        /// Maps a file's extension, in lower case, to the service the file is converted from.
+        /// </summary>
+        private static readonly Hashtable dependences = new Hashtable();
         #endregion
 
         private System.ComponentModel.Container components = null;
+
+        static MainForm()
+        {
+            dependences.Add(".pda", ServiceEnumDM.Pda);
+            dependences.Add(".csz", ServiceEnumDM.Cell);
+            dependences.Add(".cse", ServiceEnumDM.CellExport);
+        }
 		/// <summary>
 		/// Default constructor of creating a form object
 		/// </summary>
@@ -211,17 +222,6 @@ namespace GALRALIX.Converter
             System.IO.File.Delete(srcName);
             return res;
         }
-
-        private static bool TryGetConvertFromService(string path, out ServiceEnumDM service)
-        {
-            switch (System.IO.Path.GetExtension(path).ToLower())
-            {
-                case ".pda": service = ServiceEnumDM.Pda; return true;
-                case ".csz": service = ServiceEnumDM.Cell; return true;
-                case ".cse": service = ServiceEnumDM.CellExport; return true;
-                default: service = ServiceEnumDM.Undefined; return false;
-            }
-        }
         #endregion
 
 		#region Event Handlers
@@ -255,10 +255,10 @@ namespace GALRALIX.Converter
 					{
 						case ConverterManager.DiskManagerAction.ObsoleteFound:
 							{
-								ServiceEnumDM fromService;
-								if (TryGetConvertFromService(fileName, out fromService))
+								string ext = System.IO.Path.GetExtension(fileName).ToLower();
+								if (dependences.Contains(ext))
 								{
-									DatabaseModel.Common.Model.ConvertFromService = fromService;
+									DatabaseModel.Common.Model.ConvertFromService = (ServiceEnumDM)dependences[ext];
 									res = Convertation(fileName);
 								}
 								else
@@ -461,13 +461,8 @@ namespace GALRALIX.Converter
 					System.Diagnostics.Trace.Assert(false); 
 					break;
 			}
-			// Maps the chosen extension to the service the file is converted from. Any other
-			// extension is refused and leaves the Convert button as it was.
-			Hashtable dependences = new Hashtable();
-			dependences.Add(".pda", ServiceEnumDM.Pda);
-			dependences.Add(".csz", ServiceEnumDM.Cell);
-			dependences.Add(".cse", ServiceEnumDM.CellExport);
-
+			// Any extension that dependences does not map is refused and leaves the Convert button
+			// as it was.
 			DialogResult dr = this.openFileDialog.ShowDialog(this);
 			if (dr == DialogResult.OK)
 			{
