@@ -767,8 +767,7 @@ namespace GALRALIX.GUI.MWF.Search
 		{
 			GALRALIX.Common.Manager.SearchParameters.FileName = textBoxFile.Text;
 
-			// The text pattern is always stored, since loading reads it back; the bytes are stored
-			// only in hex mode.
+			// Only the active mode's pattern is stored; the other keeps its previous value.
 			if (GALRALIX.Common.Manager.SearchParameters.TypeData == TypeData.Text)
 			{
 				GALRALIX.Common.Manager.SearchParameters.SearchText = textBoxText.Text;
@@ -776,7 +775,6 @@ namespace GALRALIX.GUI.MWF.Search
 			else
 			{
 				GALRALIX.Common.Manager.SearchParameters.SearchBytes = textBoxHex.HexData;
-				GALRALIX.Common.Manager.SearchParameters.SearchText = textBoxText.Text;
 			}
 
 			// Inverted so the stored flag is true when the file panel is visible, matching how
