@@ -418,8 +418,8 @@ namespace GALRALIX
 			}
 
 			MemoryStream mStream=new MemoryStream();
-			// tempImage is still null when the list is visible but nothing is selected; the Popup
-			// handler disables this item in that case.
+			// tempImage is still null when nothing is selected in the list or the single image did
+			// not decode; the Popup handler disables this item in those cases.
 			tempImage.Save(mStream, tempImage.RawFormat);
 			
 			if(this.listView.Visible && this.listView.SelectedItems.Count!=0)
@@ -477,7 +477,8 @@ namespace GALRALIX
 			}
 			else
 			{
-				this.ctxItemExportImage.Enabled = true;
+				// A single image that did not decode has nothing to export.
+				this.ctxItemExportImage.Enabled = this.imageView.Image != null;
 				this.ctxItemExportFile.Enabled = false;
 				this.ctxItemAddBookmark.Enabled = true;
 			}

@@ -221,10 +221,10 @@ namespace GALRALIX
         private void OnSelectImageNode()
         {
             ImageGalleryTreeNode imageGalleryNode = treeView.SelectedNode as ImageGalleryTreeNode;
-            int id = imageGalleryNode.Node.Property.id;
 
             if (imageGalleryNode == null)
                 return;
+            int id = imageGalleryNode.Node.Property.id;
 
             // A root node is a device. It selects the device node and flags that the selection
             // came from the sorter.

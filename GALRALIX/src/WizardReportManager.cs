@@ -286,8 +286,8 @@ namespace GALRALIX
 					{	// получаем все файлы с схемами
 						FileInfo[] files = d.GetFiles("*" + SchemeExt);
 						// The array is sized to all .xslt files. Templates that fail to read leave
-						// null slots at the end, and those slots are passed on to the collection
-						// and to Opening.
+						// null slots at the end, which are cut off before the collection and
+						// Opening get the array.
 						Scheme[] schemes = new Scheme[files.Length];
 						int Count = 0;
 						// попытка считать схему в объект класса и добавление её в массив
@@ -300,6 +300,7 @@ namespace GALRALIX
 						// добавление получиншогося массива схем в коллекцию
 						if (Count > 0)
 						{
+							Array.Resize(ref schemes, Count);
 							// Groups are keyed by subdirectory name. Only subdirectories directly
 							// under the given directory are read.
 							_collection[d.Name] = new FilesCollection(schemes);

@@ -167,6 +167,17 @@ namespace GALRALIX.Tests
 			Assert.DoesNotContain("[internal]", html);
 			Assert.Equal(bytes_, File.ReadAllBytes(Path.Combine(dir_, "report.html Files", "Blob.bin")));
 			Assert.Equal(rtf, ((Value)note.DataEntity).Link);
+
+			// A template beside it without its description file is left out of the list.
+			string types = Path.Combine(dir_, "Schemes", "html");
+			Directory.CreateDirectory(types);
+			plain.File.CopyTo(Path.Combine(types, "Plain.xslt"));
+			File.Copy(Path.ChangeExtension(plain.File.FullName, "dio"), Path.Combine(types, "Plain.dio"));
+			File.WriteAllText(Path.Combine(types, "Draft.xslt"), "");
+			Scheme[] listed = null;
+			manager.Opening += delegate(string type, Scheme[] schemes) { listed = schemes; };
+			manager.Open(Path.Combine(dir_, "Schemes"));
+			Assert.Equal(plain.Name, Assert.Single(listed).Name);
 		}
 
 		/// <summary>

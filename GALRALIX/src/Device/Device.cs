@@ -242,6 +242,8 @@ namespace GALRALIX.Device
 		}
 		internal override void ReleaseMarshalPtr(IntPtr marshal)
 		{
+			// The strings that StructureToPtr copied out are freed before the block.
+			Marshal.DestroyStructure(marshal, typeof(MarshalClass));
 			Marshal.FreeCoTaskMem(marshal);
 		}
 		#endregion
@@ -507,6 +509,8 @@ namespace GALRALIX.Device
 
 		internal override void ReleaseMarshalPtr(IntPtr marshal)
 		{
+			// The strings that StructureToPtr copied out are freed before the block.
+			Marshal.DestroyStructure(marshal, typeof(MarshalClass));
 			Marshal.FreeCoTaskMem(marshal);
 		}
 

@@ -92,20 +92,21 @@ namespace GALRALIX.WizardExport
 		#region Manager
 		public void ExportFailed(bool result,string text)
 		{
-			// Each failure replaces the previous message, so after a failure the list holds one
-			// entry.
-			listBoxMessage.Items.Clear();
-			ParseMessageEventArgs itm=new ParseMessageEventArgs(ParseMessageType.Error,"Exporting error",text);
-			listBoxMessage.Items.Add(itm);		
-			// Invoke runs the page switch on the UI thread and blocks the raising thread until it
-			// returns. It goes through the shown wizard: under Mono, this page, hidden and without
-			// a handle yet, would get it on the raising thread and never be painted.
+			// Invoke runs the list and the page switch on the UI thread and blocks the raising
+			// thread until it returns. It goes through the shown wizard: under Mono, this page,
+			// hidden and without a handle yet, would get it on the raising thread and never be
+			// painted.
 			WizardExportManager.FailedEventHandler eh=new WizardExportManager.FailedEventHandler(InvokeeManagerFailed);
             Wizard.Invoke(eh,new object[]{result,text});
 		}
 		#endregion
 		public void InvokeeManagerFailed(bool result, string text)
 		{
+			// Each failure replaces the previous message, so after a failure the list holds one
+			// entry.
+			listBoxMessage.Items.Clear();
+			ParseMessageEventArgs itm=new ParseMessageEventArgs(ParseMessageType.Error,"Exporting error",text);
+			listBoxMessage.Items.Add(itm);		
 			this.Wizard.ChangeWizardPage(ExportForm.failed);
 		}
 		

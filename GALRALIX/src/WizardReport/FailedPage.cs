@@ -85,21 +85,21 @@ namespace GALRALIX.WizardReport
 		}
 
 		/// <summary>
-		/// Raised from the reporting thread, so only the marshalled part changes pages; the list
+		/// Raised from the reporting thread, so only the marshalled part touches the page; the list
 		/// box is filled before the switch so the error is visible on arrival. It is marshalled
 		/// through the shown wizard: under Mono, this page, hidden and without a handle yet, would
 		/// get it on the reporting thread and never be painted.
 		/// </summary>
 		public void ReportFailed(bool result, string text)
 		{
-			listboxMessage.Items.Clear();
-			ParseMessageEventArgs info = new ParseMessageEventArgs(ParseMessageType.Error, "Reporting error", text);
-			listboxMessage.Items.Add(info);
 			Wizard.Invoke(new WizardReportManager.FailedEventHandler(this.InvokeeManagerFailed), new object[] {result, text});
 		}
 
 		public void InvokeeManagerFailed(bool result, string text)
 		{
+			listboxMessage.Items.Clear();
+			ParseMessageEventArgs info = new ParseMessageEventArgs(ParseMessageType.Error, "Reporting error", text);
+			listboxMessage.Items.Add(info);
 			Wizard.ChangeWizardPage(ReportsForm.failed);
 		}
 		#endregion

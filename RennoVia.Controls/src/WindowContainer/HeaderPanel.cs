@@ -95,8 +95,8 @@ namespace RennoVia.Controls.WindowContainer
 		}
 		#endregion
 		private void OwnInitialize () {
-			// Not selectable itself, so focus goes to the label or button, whose Enter and Leave
-			// events drive the highlighting.
+			// Not selectable itself, so focus goes to its parts, whose Enter and Leave events drive
+			// the highlighting.
 			this.SetStyle (ControlStyles.Selectable, false);
 			headerLabel.Enter += new EventHandler (Control_Enter);
 			headerLabel.Leave += new EventHandler (Control_Leave);
@@ -117,9 +117,12 @@ namespace RennoVia.Controls.WindowContainer
 			this.SelectNextControl(this, true, true, true, false);
 		}
 
+		/// <summary>
+		/// Highlights only when the part took focus: a clicked label can't, and would never raise
+		/// the Leave that clears the highlight.
+		/// </summary>
 		protected void Control_Enter (object sender, EventArgs e) {
-			(sender as Control).Focus();
-			Focus(true);
+			if ((sender as Control).Focus()) Focus(true);
 		}
 
 		protected void Control_Leave (object sender, EventArgs e) {

@@ -235,13 +235,21 @@ namespace GALRALIX.GUI.WXNET.Search
 
             System.Text.RegularExpressions.Regex searcher;
 
-            if (matchCase)
+            // A pattern that does not parse matches nothing.
+            try
             {
-                searcher = new System.Text.RegularExpressions.Regex(searchText);
-            } 
-            else
+                if (matchCase)
+                {
+                    searcher = new System.Text.RegularExpressions.Regex(searchText);
+                } 
+                else
+                {
+                    searcher = new System.Text.RegularExpressions.Regex(searchText, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                }
+            }
+            catch (System.ArgumentException)
             {
-                searcher = new System.Text.RegularExpressions.Regex(searchText, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                return false;
             }
 
             System.Text.RegularExpressions.MatchCollection results = searcher.Matches(text);

@@ -12,10 +12,10 @@ namespace GALRALIX.GUI.WXNET.Translate
         {
             switch (mbb)
             {
-                // wx has no separate yes-no-cancel flag here, so YesNoCancel maps to the same
-                // YES_NO value and shows no Cancel button.
+                // wx has no separate yes-no-cancel flag, so YesNoCancel adds the Cancel button to
+                // YES_NO.
                 case GALRALIX.GUI.Common.MessageBoxButtons.YesNoCancel:
-                    return MessageBoxWX.wxYES_NO;
+                    return MessageBoxWX.wxYES_NO | MessageBoxWX.wxCANCEL;
                 case GALRALIX.GUI.Common.MessageBoxButtons.YesNo:
                     return MessageBoxWX.wxYES_NO;
                 case GALRALIX.GUI.Common.MessageBoxButtons.OK:

@@ -115,6 +115,8 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 		}
 
 		private void DeviceManager_GotConnection(GALRALIX.Device.DeviceManager sender, GALRALIX.Device.Connection con, GALRALIX.Device.Item[] items) {
+			// One reply a request: Back calls no TransferDataFromWindow, so the page lets go here.
+			GALRALIX.Common.DeviceManager.GotConnection -= new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManager_GotConnection);
 			this._items = items;
 			foreach (GALRALIX.Device.Item item in this._items) {
 			    this._databases.Append(item.Name);
@@ -173,6 +175,8 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 
 
         private void DeviceManager_GotConnection(GALRALIX.Device.DeviceManager sender, GALRALIX.Device.Connection con, GALRALIX.Device.Item[] items) {
+			// One reply a request: Back calls no TransferDataFromWindow, so the page lets go here.
+			GALRALIX.Common.DeviceManager.GotConnection -= new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManager_GotConnection);
 			this._items = items;
 			foreach (GALRALIX.Device.Item item in this._items) {
 				this._models.Append(item.Name);
@@ -228,6 +232,8 @@ namespace GALRALIX.GUI.WXNET.Wizard {
         /// The first port is preselected so Next works without a manual choice.
         /// </summary>
         private void DeviceManager_GotConnection(GALRALIX.Device.DeviceManager sender, GALRALIX.Device.Connection con, GALRALIX.Device.Item[] items) {
+			// One reply a request: Back calls no TransferDataFromWindow, so the page lets go here.
+			GALRALIX.Common.DeviceManager.GotConnection -= new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManager_GotConnection);
 			this._items = items;
 			foreach (GALRALIX.Device.Item item in this._items) {
 				this._ports.Append(item.Name);
@@ -286,6 +292,8 @@ namespace GALRALIX.GUI.WXNET.Wizard {
 		/// that instance.
 		/// </summary>
 		private void DeviceManager_GotConnection(GALRALIX.Device.DeviceManager sender, GALRALIX.Device.Connection con, GALRALIX.Device.Item[] items) {
+			// One reply a request: Back calls no TransferDataFromWindow, so the page lets go here.
+			GALRALIX.Common.DeviceManager.GotConnection -= new GALRALIX.Device.DeviceManager.ConnectionEventHandler(DeviceManager_GotConnection);
 			this._items = items;
 			this._parent._conn = con;
 			
