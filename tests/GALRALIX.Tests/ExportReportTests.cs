@@ -177,7 +177,7 @@ namespace GALRALIX.Tests
 			Scheme[] listed = null;
 			manager.Opening += delegate(string type, Scheme[] schemes) { listed = schemes; };
 			manager.Open(Path.Combine(dir_, "Schemes"));
-			Assert.Equal(plain.Name, Assert.Single(listed).Name);
+			Assert.Equal("Plain.xslt", Assert.Single(listed).File.Name);
 		}
 
 		/// <summary>

@@ -71,9 +71,6 @@ namespace GALRALIX.Device
 						{
 							Table.MarshalClass st = (Table.MarshalClass)System.Runtime.InteropServices.Marshal.PtrToStructure(outputs[0].objectData, typeof(Table.MarshalClass));
 							item = new Table(st);
-							// The native output is freed once PtrToStructure has copied it into
-							// the managed struct.
-							Import.Free(outputs[0]);
 						}
 						else
 						{
@@ -83,29 +80,28 @@ namespace GALRALIX.Device
 					case IStructure.TypeEnum.Connection:
 						Connection.MarshalClass sc = (Connection.MarshalClass)System.Runtime.InteropServices.Marshal.PtrToStructure(outputs[0].objectData, typeof(Connection.MarshalClass));
 						item = new Connection(sc);
-						Import.Free(outputs[0]);
 						break;
 					case IStructure.TypeEnum.Item:
 						Item.MarshalClass si = (Item.MarshalClass)System.Runtime.InteropServices.Marshal.PtrToStructure(outputs[0].objectData, typeof(Item.MarshalClass));
 						item = new Item(si);
-						Import.Free(outputs[0]);
 						break;
 					case IStructure.TypeEnum.Session:
 						ApiSession.MarshalClass ss = (ApiSession.MarshalClass)System.Runtime.InteropServices.Marshal.PtrToStructure(outputs[0].objectData, typeof(ApiSession.MarshalClass));
 						item = new ApiSession(ss);
-						Import.Free(outputs[0]);
 						break;
 					case IStructure.TypeEnum.Status:
 						Status.MarshalClass sst = (Status.MarshalClass)System.Runtime.InteropServices.Marshal.PtrToStructure(outputs[0].objectData, typeof(Status.MarshalClass));
 						item = new Status(sst);
-						Import.Free(outputs[0]);
 						break;
 					case IStructure.TypeEnum.Ui:
 						Ui.MarshalClass su = (Ui.MarshalClass)System.Runtime.InteropServices.Marshal.PtrToStructure(outputs[0].objectData, typeof(Ui.MarshalClass));
 						item = new Ui(su);
-						Import.Free(outputs[0]);
 						break;
 				}
+				// The native output is given back once PtrToStructure has copied it into the
+				// managed struct.
+				if (outputs[0].objectData != System.IntPtr.Zero)
+					Import.Free(outputs[0]);
 			}
 			return item;
 		}
